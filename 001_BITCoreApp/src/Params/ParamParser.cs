@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Globalization;
+using System.Linq;
+
+using BIT.Core.Domain;
+using BIT.Core.Domain.Geometry;
+using BIT.Core.Domain.Params;
+
+namespace BIT.Core.App.Params
+{
+    [Export(typeof(IParamParser))]
+    public class ParamParser : IParamParser
+    {
+        private readonly IParamSolver _solver;
+
+        public ParamParser(IParamSolver solver = null)
+        {
+            this._solver = solver;
+        }
+
+        public ParamParser() : this(null)
+        {
+        }
+
+        private double? TryParse(string formula)
+        {
+            double? eval = null;
+            var decseparator = CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+
+            // Both '.' and ',' become the culture's decimal separator, so "1.5" and "1,5" read the
+            // same. Digit grouping is not supported.
+            var fml_str = formula.Replace(".", decseparator).Replace(",", decseparator);
+
+            if (double.TryParse(fml_str, out double result))
+            {
+                return result;
+            }
+
+            // A formula is evaluated only when there is a solver and it knows every identifier.
+            // Otherwise the result is null and the item is dropped.
+            if (_solver != null && _solver.GetUnknownIdentifiers(fml_str).Count() == 0)
+            {
+                eval = _solver.GetEval(fml_str);
+            }
+
+            return eval;
+        }
+
+        public IEnumerable<double> ParseParameters(String stringToParse)
+        {
+            string[] paramStrs = stringToParse.Split(new char[] { ';' });
+
+            foreach (var paststr_raw in paramStrs)
+            {
+                var paststr = paststr_raw.Trim();
+                if (paststr.Contains('@'))
+                {
+                    int multiplier = 1;
+                    var subStrings = paststr.Split(new char[] { '@' });
+
+                    var res0 = TryParse(subStrings[0]);
+                    // A count that cannot be parsed leaves 1. A fractional count is rounded to an
+                    // integer.
+                    if (res0.HasValue) multiplier = Convert.ToInt32(res0);
+
+                    var res1 = TryParse(subStrings[1]);
+                    if (res1.HasValue) for (int i = 0; i < multiplier; i++) yield return res1.Value;
+
+                }
+                else
+                {
+                    var res = TryParse(paststr);
+                    if (res.HasValue) yield return res.Value;
+                }
+            }
+        }
+
+
+    }
+}

@@ -1,0 +1,4 @@
+namespace BIT.Core.App.UndoRedo
+{
+    public delegate void MementorChanged(Mementor sender, MementorChangedEventArgs args);
+}

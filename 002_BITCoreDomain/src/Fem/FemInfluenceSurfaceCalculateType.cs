@@ -1,0 +1,11 @@
+namespace BIT.Core.Domain.Fem
+{
+    /// <summary>
+    /// Selects how an influence surface is computed.
+    /// </summary>
+    public enum FemInfluenceSurfaceCalculateType
+    {
+        Direct,
+        Kinematic
+    }
+}
