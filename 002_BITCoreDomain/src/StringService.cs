@@ -41,7 +41,7 @@ public static class StringService {
     }
     
 
-    public static int? GetSuffixNumber(string source) {
+    public static int? GetSuffixNumber(this string source) {
         if (source == null) return null;
         var str = GetSuffixString(source);
         // Convert.ToInt32 throws on digit runs above int.MaxValue.

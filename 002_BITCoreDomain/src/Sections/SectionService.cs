@@ -35,7 +35,7 @@ public static class SectionService
     public static double GetSx(this ISectionContour source) => GeometryService.GetSx((IEnumerable<IPoint>)source) * source.K;
     public static double GetSy(this ISectionContour source) => GeometryService.GetSy((IEnumerable<IPoint>)source) * source.K;
     public static double GetSx(this ISectionContour source, double y) => GeometryService.GetSx((IEnumerable<IPoint>)source, y) * source.K;
-    public static double GetSy(this ISectionContour source, double x) => GeometryService.GetSx((IEnumerable<IPoint>)source, x) * source.K;
+    public static double GetSy(this ISectionContour source, double x) => GeometryService.GetSy((IEnumerable<IPoint>)source, x) * source.K;
     public static double GetIx0(this ISectionContour source) => GeometryService.GetIx0(source) * source.K;
     public static double GetIy0(this ISectionContour source) => GeometryService.GetIy0(source) * source.K;
     public static double GetIxy0(this ISectionContour source) => GeometryService.GetIxy0(source) * source.K;

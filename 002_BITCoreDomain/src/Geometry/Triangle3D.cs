@@ -1,4 +1,4 @@
-namespace SOLDEVO.Core.Domain.Geometry
+namespace BIT.Core.Domain.Geometry
 {
     using System.Collections.Generic;
 

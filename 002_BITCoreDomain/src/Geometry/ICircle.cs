@@ -1,0 +1,5 @@
+namespace BIT.Core.Domain.Geometry;
+
+public interface ICircle
+{
+}

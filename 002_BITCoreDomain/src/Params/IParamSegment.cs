@@ -1,0 +1,5 @@
+namespace BIT.Core.Domain.Params;
+
+public interface IParamSegment : IParamBase
+{
+}

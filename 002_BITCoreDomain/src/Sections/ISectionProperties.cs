@@ -1,0 +1,9 @@
+namespace BIT.Core.Domain.Sections;
+
+public interface ISectionProperties
+{
+    /// <summary>
+    /// Torsion constant.
+    /// </summary>
+    double j { get; }
+}

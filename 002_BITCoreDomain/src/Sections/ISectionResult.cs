@@ -1,0 +1,6 @@
+namespace BIT.Core.Domain.Sections;
+
+public interface ISectionResult
+{
+    ISectionProperties Properties { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace BIT.Core.Domain.Sections;
+
+/// <summary>
+/// Filled by name from the FE section analysis's results.
+/// </summary>
+public class SectionProperties : ISectionProperties
+{
+    public double j { get; set; }
+}
