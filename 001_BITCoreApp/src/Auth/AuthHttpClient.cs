@@ -110,7 +110,7 @@ namespace BIT.Core.App.Auth
                 }
                 if (roles.Count > 0)
                 {
-                    AuthService.AddUser(userData.login, roles.ToArray());
+                    AuthService.AddUser(userData.login, userData.blocked, roles.ToArray());
                     RegisterRoles(roles.ToArray());
                     return true;
                 }

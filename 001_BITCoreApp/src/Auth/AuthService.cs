@@ -31,15 +31,16 @@ namespace BIT.Core.App.Auth
             apps.RemoveAll(a => a.Id == appId);
         }
 
-        public static void AddUser(string login, params string[] userRoles)
+        public static void AddUser(string login, bool isBlocked, params string[] userRoles)
         {
             if (userRoles == null) throw new ArgumentNullException(nameof(userRoles));
             var user = users.Where(usr => usr.Login == login).FirstOrDefault();
             if (user == null)
             {
-                users.Add(new User { Login = login, Roles = userRoles.ToList() });
+                users.Add(user = new User { Login = login, Roles = userRoles.ToList() });
             }
             else user.Roles = userRoles.ToList();
+            user.IsBlocked = isBlocked;
         }
 
         public static void RemoveUser(string login)
