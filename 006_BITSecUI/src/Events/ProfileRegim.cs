@@ -34,64 +34,64 @@ namespace BIT.Sec.UI.Events
       /// it.
       /// </summary>
       [Description("Добавить сопряжение")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Point, EntityType.Parameter)]
       AddConjunction,
       [Description("Добавить фаску")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_segment, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Point, EntityType.Parameter, EntityType.Parameter)]
       AddBevel,
 
 
       // Ограничения
       [Description("Совмещение двух точек")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point)]
+      [WhaitingFor(EntityType.Point, EntityType.Point)]
       AddPointsCoincidentConstraint,
       /// <summary>
-      /// Each dimension mode ends with a geom_segment after the entities it measures.
+      /// Each dimension mode ends with a Parameter (the user parameter) after the entities it measures.
       /// </summary>
       [Description("Проекция по горизонтали между точками")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Point, EntityType.Point, EntityType.Parameter)]
       AddHorizontalDimentionConstraint,
       [Description("Проекция по вертикали между точками")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Point, EntityType.Point, EntityType.Parameter)]
       AddVerticalDimentionConstraint,
       [Description("Расстояние между точками")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Point, EntityType.Point, EntityType.Parameter)]
       AddRotatedDimentinConstraint,
       /// <summary>
-      /// The angle and right-angle modes take geom_path, not geom_point, for their lines.
+      /// The angle and right-angle modes take Segment, not Point, for their lines.
       /// </summary>
       [Description("Угол")]
-      [WhaitingFor(EntityType.geom_path, EntityType.geom_path, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Segment, EntityType.Segment, EntityType.Parameter)]
       AddAngleDimentionConstraint,
       [Description("Прямой угол")]
-      [WhaitingFor(EntityType.geom_path, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Segment, EntityType.Segment)]
       AddStraightAngleConstraint,
       [Description("Совпадение точки с серединой отрезка")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Point, EntityType.Segment)]
       AddConstraintMidPoint,
       [Description("Симметрия точек относительно линии")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Point, EntityType.Point, EntityType.Segment)]
       AddSymmetricLineConstraint,
       /// <summary>
-      /// Diameter takes a single geom_circle, unlike the two-point dimensions.
+      /// Diameter takes a single Circle, unlike the two-point dimensions.
       /// </summary>
       [Description("Диаметр окружности")]
-      [WhaitingFor(EntityType.geom_circle, EntityType.geom_segment)]
+      [WhaitingFor(EntityType.Circle, EntityType.Parameter)]
       AddDiameterDimentionConstraint,
       [Description("Горизонтальность прямой")]
-      [WhaitingFor(EntityType.geom_path)]
+      [WhaitingFor(EntityType.Segment)]
       AddHorizontalLineConstraint,
       [Description("Вертикальность прямой")]
-      [WhaitingFor(EntityType.geom_path)]
+      [WhaitingFor(EntityType.Segment)]
       AddVerticalLineConstraint,
       [Description("Параллельность прямых")]
-      [WhaitingFor(EntityType.geom_path, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Segment, EntityType.Segment)]
       AddParallelLineConstraint,
       [Description("Выравнивание точек по горизонтали")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point)]
+      [WhaitingFor(EntityType.Point, EntityType.Point)]
       AddHorizontalPointsConstraint,
       [Description("Выравнивание точек по вертикали")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_point)]
+      [WhaitingFor(EntityType.Point, EntityType.Point)]
       AddVerticalPointsConstraint,
       /// <summary>
       /// AddTangentConstraint is the only constraint mode with no WhaitingFor list.
@@ -99,13 +99,15 @@ namespace BIT.Sec.UI.Events
       [Description("Касание")]
       AddTangentConstraint,
       [Description("Равенство длин")]
-      [WhaitingFor(EntityType.geom_path, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Segment, EntityType.Segment)]
       AddEqualConstraint,
       [Description("Совмещение точки и линии")]
-      [WhaitingFor(EntityType.geom_point, EntityType.geom_path)]
+      [WhaitingFor(EntityType.Point, EntityType.Segment)]
       AddPointOnLineConstraint,
       [Description("Фиксация точки")]
-      [WhaitingFor(EntityType.geom_point)]
+      [WhaitingFor(EntityType.Point)]
       AddLockPoint,
+      [Description("Сечение")]
+      Section,
    }
 }

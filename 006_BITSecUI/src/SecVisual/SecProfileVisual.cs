@@ -281,15 +281,15 @@ namespace BIT.Sec.UI.SecVisual
                     // System entities are never drawn. Segments come first, then circles, then
                     // points, because the children are added in that order.
                     var entities = Profile.Entities.Where(e => !e.IsSystem);
-                    foreach (var entitys in entities.Where(e => e.EType == SecEntityWr.SecEntityType.Segment))
+                    foreach (var entitys in entities.Where(e => e.EType == EntityType.Segment))
                     {
                         AddSegment(entitys);
                     }
-                    foreach (var entitys in entities.Where(e => e.EType == SecEntityWr.SecEntityType.Circle))
+                    foreach (var entitys in entities.Where(e => e.EType == EntityType.Circle))
                     {
                         AddCircle(entitys);
                     }
-                    foreach (var entitys in entities.Where(e => e.EType == SecEntityWr.SecEntityType.Point))
+                    foreach (var entitys in entities.Where(e => e.EType == EntityType.Point))
                     {
                         AddPoint(entitys);
                     }
@@ -411,7 +411,7 @@ namespace BIT.Sec.UI.SecVisual
             // No labels are drawn during a drag.
             if (DraggedEntity != null) return;
 
-            if (entity.EType == SecEntityWr.SecEntityType.Point)
+            if (entity.EType == EntityType.Point)
             {
                 var point = entity;
                 var sv = point.Name;
@@ -449,7 +449,7 @@ namespace BIT.Sec.UI.SecVisual
                 }
             }
 
-            if (entity.EType == SecEntityWr.SecEntityType.Segment)
+            if (entity.EType == EntityType.Segment)
             {
                 var line = entity;
                 var sv = line.Name;
@@ -483,7 +483,7 @@ namespace BIT.Sec.UI.SecVisual
                 }
             }
 
-            if (entity.EType == SecEntityWr.SecEntityType.Circle)
+            if (entity.EType == EntityType.Circle)
             {
                 var circle = entity;
                 var sv = circle.Name;
@@ -530,66 +530,46 @@ namespace BIT.Sec.UI.SecVisual
         {
             switch (type)
             {
-                // Some types share a symbol: EqualAngle and DistanceHoriz both show "⊶", and
-                // SymmetricPointInLine and SymmetricPoint both show "⦼". Unlisted types show "?".
-                case ConstraintType.PointsCoincident:
+                // Some types share a symbol: Eq_Angle and XProj_Pt_Distance both show "⊶".
+                // Unlisted types show "?".
+                case ConstraintType.Points_Coincident:
                     return "⨀";
-                case ConstraintType.Distance:
+                case ConstraintType.Pt_Pt_Distance:
                     return "⧟";
-                case ConstraintType.PointInLine:
+                case ConstraintType.Pt_On_Line:
                     return "∙-";
                 case ConstraintType.Perpendicular:
                     return "⊥";
-                case ConstraintType.EqualLength:
+                case ConstraintType.Eq_Length_Lines:
                     return "=";
-                case ConstraintType.EqualLengthPointLineDistance:
+                case ConstraintType.Eq_Length_Pt_Line_Distance:
                     return "⊜";
-                case ConstraintType.EqualPointLineDistance:
+                case ConstraintType.Eq_Pt_Line_Distances:
                     return "⊛";
-                case ConstraintType.EqualAngle:
+                case ConstraintType.Eq_Angle:
                     return "⊶";
                 case ConstraintType.Symmetric:
                     return "⦥";
-                case ConstraintType.SymmetricHoriz:
+                case ConstraintType.Symmetric_Horizontal:
                     return "⧃";
-                case ConstraintType.SymmetricPointInLine:
-                    return "⦼";
-                case ConstraintType.SymmetricVert:
+                case ConstraintType.Symmetric_Vertical:
                     return "⦵";
-                case ConstraintType.SymmetricLine:
+                case ConstraintType.Symmetric_Line:
                     return "⌽";
-                case ConstraintType.SymmetricPoint:
-                    return "⦼";
-                case ConstraintType.SymmetricPoints:
-                    return "⦹";
                 case ConstraintType.Horizontal:
                     return "H";
                 case ConstraintType.Vertical:
                     return "V";
-                case ConstraintType.Radius:
+                case ConstraintType.Diameter:
                     return "∅";
                 case ConstraintType.Parallel:
                     return "⧂";
-                case ConstraintType.DiameterRadius:
-                    return "≫";
                 case ConstraintType.Angle:
                     return "∠";
-                case ConstraintType.Parallelogramm:
-                    return "//";
-                case ConstraintType.Lenght:
-                    return "L";
-                case ConstraintType.PointPointDistance:
-                    return "≏";
-                case ConstraintType.LineRotating:
-                    return "⎌";
-                case ConstraintType.DistanceHoriz:
+                case ConstraintType.XProj_Pt_Distance:
                     return "⊶";
-                case ConstraintType.EqualRadius:
+                case ConstraintType.Eq_Radius:
                     return "⩍";
-                case ConstraintType.PointError:
-                    return "⦿";
-                case ConstraintType.LengthError:
-                    return "≠";
                 default:
                     return "?";
             }
@@ -716,9 +696,9 @@ namespace BIT.Sec.UI.SecVisual
             if (DraggedEntity != null && constr.Other != DraggedEntity.Id) return;
 
 
-            if (constr.CType == ConstraintType.Distance 
-                || constr.CType == ConstraintType.DistanceHoriz
-                || constr.CType == ConstraintType.DistanceVert)
+            if (constr.CType == ConstraintType.Pt_Pt_Distance 
+                || constr.CType == ConstraintType.XProj_Pt_Distance
+                || constr.CType == ConstraintType.YProj_Pt_Distance)
             {
                 var pointA = constr.PointA;
                 var pointB = constr.PointB;
@@ -740,7 +720,7 @@ namespace BIT.Sec.UI.SecVisual
                 // because only Distance, DistanceHoriz and DistanceVert reach this block.
                 Point3D dima = default, dimb = default;
 
-                if (constr.CType == ConstraintType.Distance)
+                if (constr.CType == ConstraintType.Pt_Pt_Distance)
                 {
                     GetDimPoints(pointa, pointb, pointc, out dima, out dimb);
                 }
@@ -750,7 +730,7 @@ namespace BIT.Sec.UI.SecVisual
 
                 // DistanceHoriz puts the dimension line at the label's height, pointc.Y, between
                 // the x values of both points. The text is aligned to the bottom.
-                if (constr.CType == ConstraintType.DistanceHoriz)
+                if (constr.CType == ConstraintType.XProj_Pt_Distance)
                 {
                     dima = new Point3D(pointa.X, pointc.Y, 0);
                     dimb = new Point3D(pointb.X, pointc.Y, 0);
@@ -759,7 +739,7 @@ namespace BIT.Sec.UI.SecVisual
 
                 // DistanceVert puts the dimension line at the label's x, pointc.X, between the y
                 // values of both points.
-                if (constr.CType == ConstraintType.DistanceVert)
+                if (constr.CType == ConstraintType.YProj_Pt_Distance)
                 {
                     dima = new Point3D(pointc.X, pointa.Y, 0);
                     dimb = new Point3D(pointc.X, pointb.Y, 0);
@@ -819,7 +799,7 @@ namespace BIT.Sec.UI.SecVisual
 
             }
 
-            if (constr.CType == ConstraintType.Radius)
+            if (constr.CType == ConstraintType.Diameter)
             {
                 var entityA = constr.EntityA;
                 var entityOther = constr.Other;

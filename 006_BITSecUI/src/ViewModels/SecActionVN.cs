@@ -5,7 +5,6 @@ using BIT.Core.UI.Interfaces;
 using BIT.Sec.App.Wrapper;
 using BIT.Sec.Domain.Models;
 using BIT.Sec.UI.Commands;
-using Prism.Regions;
 using Prism.Services.Dialogs;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -310,7 +310,7 @@ namespace BIT.Sec.UI.ViewModels
 		{
 			var profile = new SecProfileWr(1, 1, "Профиль 1");
 			profile.UserParams.ReCalculated += UserParams_ReCalculated;
-			profile.__AddMaterial(name: "Материал", e: 1.0, nu: 0.2, t: 1.0);
+			profile.__AddMaterial(name: "Материал", E: 1.0, nu: 0.2, Ry: 1.0);
 			Model.Profiles.Add(profile);
 		}
 
@@ -509,7 +509,7 @@ namespace BIT.Sec.UI.ViewModels
 					if (Math.Abs(oldX - p.X) < 0.0001 && Math.Abs(oldY - p.Y) < 0.0001) return;
 
 					// These become the solver drag parameters. For a point they are its X and Y
-					// parameter ids, and for an arc the radius parameter. A line leaves them all
+					// parameter ids, and for a circle the radius parameter. A line leaves them all
 					// 0, so the solve runs without drag parameters.
 					uint x = 0, y = 0, r = 0, i = 0;
 					if (draggedEntity.EType == EntityType.Point)
@@ -519,7 +519,7 @@ namespace BIT.Sec.UI.ViewModels
 						x = draggedEntity.X;
 						y = draggedEntity.Y;
 					}
-					if (draggedEntity.EType == EntityType.Arc)
+					if (draggedEntity.EType == EntityType.Circle)
 					{
 						var xOld = CurrentProfile.GetX(draggedEntity.Center);
 						var yOld = CurrentProfile.GetY(draggedEntity.Center);
@@ -531,7 +531,7 @@ namespace BIT.Sec.UI.ViewModels
 						x = rad.Param0;
 					}
 
-					if (draggedEntity.EType == EntityType.Line)
+					if (draggedEntity.EType == EntityType.Segment)
 					{
 						var x0 = CurrentProfile.GetX(draggedEntity.Point0);
 						var y0 = CurrentProfile.GetY(draggedEntity.Point0);
@@ -687,11 +687,11 @@ namespace BIT.Sec.UI.ViewModels
 			{
 				if (ProfileRegim == ProfileRegim.Selection)
 				{
-					// In Selection mode the first hit point, arc or line becomes the dragged
+					// In Selection mode the first hit point, circle or line becomes the dragged
 					// entity, until the button is released.
 					draggedEntity = _assemblyVisual.GetEntities(visuals.ToArray())
 						.ToList()
-						.Where(s => s.EType == EntityType.Point || s.EType == EntityType.Arc || s.EType == EntityType.Line)
+						.Where(s => s.EType == EntityType.Point || s.EType == EntityType.Circle || s.EType == EntityType.Segment)
 						.FirstOrDefault();
 				}
 
@@ -732,7 +732,7 @@ namespace BIT.Sec.UI.ViewModels
 			{
 				if (draggedEntity is null)
 				{
-					var name = $"{CurrentProfile.Entities.Where(en => en.EType == EntityType.Line).Count() + 1}";
+					var name = $"{CurrentProfile.Entities.Where(en => en.EType == EntityType.Segment).Count() + 1}";
 					var newGroup = CurrentProfile.Entities.Count > 0 ? CurrentProfile.Entities.Max(en => en.Group) + 1 : 1;
 					// The second end starts 0.1 away in each axis so the two points of the new
 					// segment never coincide.
@@ -801,7 +801,7 @@ namespace BIT.Sec.UI.ViewModels
 						_creatingContour.Material = CurrentMaterial.Id;
 
 						// The contour's first entity becomes the dragged one, so pointer moves
-						// resize the new circle through the arc branch of OnMouseMove.
+						// resize the new circle through the circle branch of OnMouseMove.
 						draggedEntity = CurrentProfile.Entities.Where(en => en.Id == _creatingContour.Entities.FirstOrDefault()).Single();
 						OnMouseMove(new Point(CurrentPosition.X + 0.01, CurrentPosition.Y + 0.01), null, null);
 
@@ -967,12 +967,12 @@ namespace BIT.Sec.UI.ViewModels
 			else
 			{
 				var pts = transferParams.GetElements(EntityType.Point).Select(p => p.Id).ToArray();
-				var segs = transferParams.GetElements(EntityType.Line).ToList();
-				// Arcs are appended after lines, so in segs all lines come before all arcs.
-				segs.AddRange(transferParams.GetElements(EntityType.Arc));
+				var segs = transferParams.GetElements(EntityType.Segment).ToList();
+				// Circles are appended after lines, so in segs all lines come before all circles.
+				segs.AddRange(transferParams.GetElements(EntityType.Circle));
 				var sgs = segs.Select(c => c.Id).ToArray();
 
-				var pars = transferParams.GetElements(EntityType.UParam).Select(p => p.Id).ToArray();
+				var pars = transferParams.GetElements(EntityType.Parameter).Select(p => p.Id).ToArray();
 				_transferParams = transferParams;
 				RaisePropertyChanged("WaitedElements");
 				if (transferParams.GetIsFinished())
@@ -1012,19 +1012,19 @@ namespace BIT.Sec.UI.ViewModels
 					break;
 				case ProfileRegim.AddPointsCoincidentConstraint:
 					cc = CurrentProfile.AddConstraint(
-						ConstraintType.PointsCoincident,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: pts[1],
+						ConstraintType.Points_Coincident,
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: pts[1],
 						entityA: 0,
 						entityB: 0);
 					break;
 				case ProfileRegim.AddPointOnLineConstraint:
 					cc = CurrentProfile.AddConstraint(
-						type: ConstraintType.PointOnLine,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: 0,
+						type: ConstraintType.Pt_On_Line,
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: 0,
 						entityA: segs[0],
 						entityB: 0);
 					break;
@@ -1037,7 +1037,7 @@ namespace BIT.Sec.UI.ViewModels
 					// starts out matching the current geometry. A formula the user already set is
 					// kept.
 					if (string.IsNullOrWhiteSpace(upar.Formula)) upar.Formula = hDist.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.ProjectedDistance, upar.Id, pts[1], pts[0], 0, 0);
+					cc = CurrentProfile.AddConstraint(ConstraintType.XProj_Pt_Distance, upar.Id, pts[1], pts[0], 0, 0);
 					break;
 				case ProfileRegim.AddVerticalDimentionConstraint:
 					var y0 = CurrentProfile.GetY(pts[0]);
@@ -1045,7 +1045,7 @@ namespace BIT.Sec.UI.ViewModels
 					var vDist = Math.Abs(y1 - y0);
 					var upar1 = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upar1.Formula)) upar1.Formula = vDist.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.ProjectedDistanceVertical, upar1.Id, pts[1], pts[0], 0, 0);
+					cc = CurrentProfile.AddConstraint(ConstraintType.YProj_Pt_Distance, upar1.Id, pts[1], pts[0], 0, 0);
 					break;
 				case ProfileRegim.AddRotatedDimentinConstraint:
 					var x00 = CurrentProfile.GetX(pts[0]);
@@ -1057,7 +1057,7 @@ namespace BIT.Sec.UI.ViewModels
 					var angleDist = Math.Sqrt(Math.Pow(x11 - x00, 2) + Math.Pow(y11 - y00, 2));
 					var upar2 = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upar2.Formula)) upar2.Formula = angleDist.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.PointsDistance, upar2.Id, pts[0], pts[1], 0, 0);
+					cc = CurrentProfile.AddConstraint(ConstraintType.Pt_Pt_Distance, upar2.Id, pts[0], pts[1], 0, 0);
 					break;
 				case ProfileRegim.AddAngleDimentionConstraint:
 					var entA0 = CurrentProfile.GetEntity(segs[0]);
@@ -1081,36 +1081,36 @@ namespace BIT.Sec.UI.ViewModels
 					if (string.IsNullOrWhiteSpace(upar3.Formula)) upar3.Formula = ang.ToString();
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Angle,
-						aParamId: upar3.Id,
-						ptA: 0,
-						ptB: 0,
+						userValueId: upar3.Id,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs[0],
 						entityB: segs[1]);
 					break;
 				case ProfileRegim.AddStraightAngleConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Perpendicular,
-						aParamId: 0,
-						ptA: 0,
-						ptB: 0,
+						userValueId: 0,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs[0],
 						entityB: segs[1]);
 					break;
 				case ProfileRegim.AddConstraintMidPoint:
 					cc = CurrentProfile.AddConstraint(
-						type: ConstraintType.AtMidPoint,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: 0,
+						type: ConstraintType.At_Midpoint,
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: 0,
 						entityA: segs[0],
 						entityB: 0);
 					break;
 				case ProfileRegim.AddSymmetricLineConstraint:
 					cc = CurrentProfile.AddConstraint(
-						type: ConstraintType.SymmetricLine,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: pts[1],
+						type: ConstraintType.Symmetric_Line,
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: pts[1],
 						entityA: segs[0],
 						entityB: 0);
 					break;
@@ -1122,51 +1122,51 @@ namespace BIT.Sec.UI.ViewModels
 
 					var upart = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upart.Formula)) upart.Formula = ddd.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.DiameterValue, upart.Id, 0, 0, segs[0], 0);
+					cc = CurrentProfile.AddConstraint(ConstraintType.Diameter, upart.Id, 0, 0, segs[0], 0);
 					break;
 
 				case ProfileRegim.AddHorizontalLineConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Horizontal,
-						aParamId: 0,
-						ptA: 0,
-						ptB: 0,
+						userValueId: 0,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs.Single(),
 						entityB: 0);
 					break;
 				case ProfileRegim.AddVerticalLineConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Vertical,
-						aParamId: 0,
-						ptA: 0,
-						ptB: 0,
+						userValueId: 0,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs.Single(),
 						entityB: 0);
 					break;
 				case ProfileRegim.AddParallelLineConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Parallel,
-						aParamId: 0,
-						ptA: 0,
-						ptB: 0,
+						userValueId: 0,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs[0],
 						entityB: segs[1]);
 					break;
 				case ProfileRegim.AddHorizontalPointsConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Horizontal,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: pts[1],
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: pts[1],
 						entityA: 0,
 						entityB: 0);
 					break;
 				case ProfileRegim.AddVerticalPointsConstraint:
 					cc = CurrentProfile.AddConstraint(
 						type: ConstraintType.Vertical,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: pts[1],
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: pts[1],
 						entityA: 0,
 						entityB: 0);
 					break;
@@ -1181,19 +1181,19 @@ namespace BIT.Sec.UI.ViewModels
 
 				case ProfileRegim.AddEqualConstraint:
 					cc = CurrentProfile.AddConstraint(
-						type: ConstraintType.EqualLength,
-						aParamId: 0,
-						ptA: 0,
-						ptB: 0,
+						type: ConstraintType.Eq_Length_Lines,
+						userValueId: 0,
+						pointA: 0,
+						pointB: 0,
 						entityA: segs[0],
 						entityB: segs[1]);
 					break;
 				case ProfileRegim.AddLockPoint:
 					cc = CurrentProfile.AddConstraint(
-						ConstraintType.LockPoint,
-						aParamId: 0,
-						ptA: pts[0],
-						ptB: 0,
+						ConstraintType.Fixed,
+						userValueId: 0,
+						pointA: pts[0],
+						pointB: 0,
 						entityA: 0,
 						entityB: 0);
 					break;
@@ -1306,10 +1306,10 @@ namespace BIT.Sec.UI.ViewModels
 			{
 				if (draggedEntity != null)
 				{
-					// This relies on the circle being the newest entity. It removes the arc and
+					// This relies on the circle being the newest entity. It removes the circle and
 					// then its centre point.
 					var lastCir = CurrentProfile.Entities.LastOrDefault();
-					if (lastCir.EType == EntityType.Arc)
+					if (lastCir.EType == EntityType.Circle)
 					{
 						var ptt = CurrentProfile.Entities
 							.Where(e => e.EType == EntityType.Point && e.Id == lastCir.Center)
@@ -1330,7 +1330,7 @@ namespace BIT.Sec.UI.ViewModels
 				if (draggedEntity != null)
 				{
 					var lastSeg = CurrentProfile.Entities.LastOrDefault();
-					if (lastSeg.EType == EntityType.Line)
+					if (lastSeg.EType == EntityType.Segment)
 					{
 						CurrentProfile.DeleteSegment(lastSeg.Id);
 					}
@@ -1362,7 +1362,7 @@ namespace BIT.Sec.UI.ViewModels
 					.Where(e => e.EType == EntityType.Point && e.Id == lastPt)
 					.FirstOrDefault();
 				var sgg = CurrentProfile.Entities
-					.Where(e => e.EType == EntityType.Line && e.Id == lastSg)
+					.Where(e => e.EType == EntityType.Segment && e.Id == lastSg)
 					.FirstOrDefault();
 				if (ptt != null)
 				{
@@ -1377,7 +1377,7 @@ namespace BIT.Sec.UI.ViewModels
 				{
 					lastSg = _creatingContour.Entities[_creatingContour.Entities.Count - 1];
 					sgg = CurrentProfile.Entities
-					.Where(e => e.EType == EntityType.Line && e.Id == lastSg)
+					.Where(e => e.EType == EntityType.Segment && e.Id == lastSg)
 					.FirstOrDefault();
 					if (sgg != null)
 					{

@@ -22,6 +22,7 @@ namespace BIT.Sec.UI.ViewModels
 
         protected override void UpdateChildren()
         {
+            this.Children.Clear();
             // Adds one SecBevelVN per bevel, in collection order.
             foreach (var model in this.GetCollection())
             {
@@ -77,13 +78,13 @@ namespace BIT.Sec.UI.ViewModels
         [DisplayName("Длина до")]
         [Description("Длина фаскуи до точки")]
         [ReadOnly(true)]
-        public uint Length1 => Get<uint>();
+        public uint Length1 => Get<uint>(nameof(SecBevelWr.Lenght1));
 
         [Category("Фаска")]
         [DisplayName("Длина после")]
         [Description("Длина фаски после точки")]
         [ReadOnly(true)]
-        public uint Length2 => Get<uint>();
+        public uint Length2 => Get<uint>(nameof(SecBevelWr.Lenght2));
 
     }
 }

@@ -23,6 +23,7 @@ namespace BIT.Sec.UI.ViewModels
 
         protected override void UpdateChildren()
         {
+            this.Children.Clear();
             // Adds one SecConjVN per conjunction, in collection order.
             foreach (var model in this.GetCollection())
             {

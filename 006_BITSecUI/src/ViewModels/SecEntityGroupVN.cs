@@ -81,15 +81,15 @@ namespace BIT.Sec.UI.ViewModels
         [DisplayName("X")]
         [Description("Координата X")]
         [ReadOnly(true)]
-        public string X =>  this.Model.EType == EntityType.SLVS_E_POINT_IN_2D && Model.Param0 != 0 ? _profile.GetSlvsParamValue(Model.Param0).ToString() : 
-                           (this.Model.EType == EntityType.SLVS_E_CIRCLE && Model.Point0 != 0 ? _profile.GetX(Model.Point0).ToString() : "-");
+        public string X =>  this.Model.EType == EntityType.Point && Model.Param0 != 0 ? _profile.GetSlvsParamValue(Model.Param0).ToString() : 
+                           (this.Model.EType == EntityType.Circle && Model.Point0 != 0 ? _profile.GetX(Model.Point0).ToString() : "-");
 
         [Category("Геометрия")]
         [DisplayName("Y")]
         [Description("Координата Y")]
         [ReadOnly(true)]
-        public string Y => this.Model.EType == EntityType.SLVS_E_POINT_IN_2D && Model.Param1 != 0 ? _profile.GetSlvsParamValue(Model.Param1).ToString() :
-                          (this.Model.EType == EntityType.SLVS_E_CIRCLE && Model.Point0 != 0 ? _profile.GetY(Model.Point0).ToString() : "-");
+        public string Y => this.Model.EType == EntityType.Point && Model.Param1 != 0 ? _profile.GetSlvsParamValue(Model.Param1).ToString() :
+                          (this.Model.EType == EntityType.Circle && Model.Point0 != 0 ? _profile.GetY(Model.Point0).ToString() : "-");
 
         /// <summary>
         /// X1, Y1, X2 and Y2 apply only to line segments: Point0 gives the start and Point1 the
@@ -99,25 +99,25 @@ namespace BIT.Sec.UI.ViewModels
         [DisplayName("Xн")]
         [Description("Координата X (нач.)")]
         [ReadOnly(true)]
-        public string X1 => this.Model.EType == EntityType.SLVS_E_LINE_SEGMENT && Model.Point0 != 0 ? _profile.GetX(Model.Point0).ToString() : "-";
+        public string X1 => this.Model.EType == EntityType.Segment && Model.Point0 != 0 ? _profile.GetX(Model.Point0).ToString() : "-";
 
         [Category("Геометрия")]
         [DisplayName("Yн")]
         [Description("Координата Y (нач.)")]
         [ReadOnly(true)]
-        public string Y1 => this.Model.EType == EntityType.SLVS_E_LINE_SEGMENT && Model.Point0 != 0 ? _profile.GetY(Model.Point0).ToString() : "-";
+        public string Y1 => this.Model.EType == EntityType.Segment && Model.Point0 != 0 ? _profile.GetY(Model.Point0).ToString() : "-";
 
         [Category("Геометрия")]
         [DisplayName("Xк")]
         [Description("Координата X (кон.)")]
         [ReadOnly(true)]
-        public string X2 => this.Model.EType == EntityType.SLVS_E_LINE_SEGMENT && Model.Point1 != 0 ? _profile.GetX(Model.Point1).ToString() : "-";
+        public string X2 => this.Model.EType == EntityType.Segment && Model.Point1 != 0 ? _profile.GetX(Model.Point1).ToString() : "-";
 
         [Category("Геометрия")]
         [DisplayName("Yк")]
         [Description("Координата Y (кон.)")]
         [ReadOnly(true)]
-        public string Y2 => this.Model.EType == EntityType.SLVS_E_LINE_SEGMENT && Model.Point1 != 0 ? _profile.GetY(Model.Point1).ToString() : "-";
+        public string Y2 => this.Model.EType == EntityType.Segment && Model.Point1 != 0 ? _profile.GetY(Model.Point1).ToString() : "-";
 
         [Category("Геометрия")]
         [DisplayName("L")]
@@ -128,7 +128,7 @@ namespace BIT.Sec.UI.ViewModels
             get
             {
                 // The length needs both endpoints. A zero id on either one gives "-".
-                if (this.Model.EType == EntityType.SLVS_E_LINE_SEGMENT && Model.Point0 != 0 && Model.Point1 != 0)
+                if (this.Model.EType == EntityType.Segment && Model.Point0 != 0 && Model.Point1 != 0)
                 {
                     var x0 = _profile.GetX(Model.Point0); 
                     var x1 = _profile.GetX(Model.Point1); 

@@ -5,15 +5,19 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using SOLDEVO.Core.Domain.Params;
-using SOLDEVO.Sec.App.Wrapper;
-using SOLDEVO.Sec.Domain.Models;
-using SOLDEVO.Sec.UI.Events;
+using BIT.Core.Domain.Params;
+using BIT.Sec.App.Wrapper;
+using BIT.Sec.Domain.Models;
+using BIT.Sec.UI.Events;
 using Prism.Events;
 using Prism.Services.Dialogs;
 using PropertyTools.DataAnnotations;
+using BrowsableAttribute = System.ComponentModel.BrowsableAttribute;
+using CategoryAttribute = PropertyTools.DataAnnotations.CategoryAttribute;
+using DescriptionAttribute = PropertyTools.DataAnnotations.DescriptionAttribute;
+using DisplayNameAttribute = PropertyTools.DataAnnotations.DisplayNameAttribute;
 
-namespace SOLDEVO.Sec.UI.ViewModels;
+namespace BIT.Sec.UI.ViewModels;
 
 public abstract class BaseActionProp : SecViewNodeBase<SecActionWr>, INotifyDataErrorInfo
 {
@@ -62,7 +66,7 @@ public abstract class BaseActionProp : SecViewNodeBase<SecActionWr>, INotifyData
 		get
 		{
 			return new List<SecEntityWr>(from ent in base._profile.Entities
-				where ent.EType == SecEntityTypes.Point
+				where ent.EType == EntityType.Point
 				select ent);
 		}
 	}
@@ -74,7 +78,7 @@ public abstract class BaseActionProp : SecViewNodeBase<SecActionWr>, INotifyData
 		get
 		{
 			return new List<SecEntityWr>(from ent in base._profile.Entities
-				where ent.EType == SecEntityTypes.Segment
+				where ent.EType == EntityType.Segment
 				select ent);
 		}
 	}
