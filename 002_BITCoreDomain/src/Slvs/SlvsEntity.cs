@@ -90,3 +90,74 @@ namespace BIT.Core.Domain.Slvs
         }
     }
 }
+
+namespace BIT.Core.Domain.Slvs
+{
+    public class SlvsParam
+    {
+        public uint H;
+
+        public SlvsParam(Slvs s, uint group, double val)
+        {
+            H = (uint)(s.Params.Count + 1);
+            s.AddParam(H, group, val);
+        }
+    }
+
+    public class SlvsPoint2d : SlvsPoint
+    {
+        public SlvsPoint2d(Slvs s, uint group, SlvsWorkplane wrkpl, double u, double v)
+            : this(s, group, wrkpl, new SlvsParam(s, group, u), new SlvsParam(s, group, v)) { }
+
+        public SlvsPoint2d(Slvs s, uint group, SlvsWorkplane wrkpl, SlvsParam u, SlvsParam v) : base(s)
+        {
+            Slv.AddPoint2d(H, group, wrkpl.H, u.H, v.H);
+        }
+    }
+
+    public class SlvsPoint3d : SlvsPoint
+    {
+        public SlvsPoint3d(Slvs s, uint group, double x, double y, double z)
+            : this(s, group, new SlvsParam(s, group, x), new SlvsParam(s, group, y), new SlvsParam(s, group, z)) { }
+
+        public SlvsPoint3d(Slvs s, uint group, SlvsParam x, SlvsParam y, SlvsParam z) : base(s)
+        {
+            Slv.AddPoint3d(H, group, x.H, y.H, z.H);
+        }
+    }
+
+    public class SlvsDistance : SlvsEntity
+    {
+        public SlvsDistance(Slvs s, uint group, SlvsWorkplane wrkpl, double d)
+            : this(s, group, wrkpl, new SlvsParam(s, group, d)) { }
+
+        public SlvsDistance(Slvs s, uint group, SlvsWorkplane wrkpl, SlvsParam d) : base(s)
+        {
+            Slv.AddDistance(H, group, wrkpl.H, d.H);
+        }
+    }
+
+    public class SlvsSegment : SlvsEntity
+    {
+        public SlvsSegment(Slvs s, uint group, SlvsWorkplane wrkpl, SlvsPoint ptA, SlvsPoint ptB) : base(s)
+        {
+            Slv.AddLineSegment(H, group, wrkpl.H, ptA.H, ptB.H);
+        }
+    }
+
+    public class SlvsArc : SlvsEntity
+    {
+        public SlvsArc(Slvs s, uint group, SlvsWorkplane wrkpl, SlvsNormal normal, SlvsPoint center, SlvsPoint start, SlvsPoint end) : base(s)
+        {
+            Slv.AddArcOfCircle(H, group, wrkpl.H, normal.H, center.H, start.H, end.H);
+        }
+    }
+
+    public class SlvsCircle : SlvsEntity
+    {
+        public SlvsCircle(Slvs s, uint group, SlvsWorkplane wrkpl, SlvsPoint center, SlvsNormal normal, SlvsDistance radius) : base(s)
+        {
+            Slv.AddCircle(H, group, wrkpl.H, center.H, normal.H, radius.H);
+        }
+    }
+}
