@@ -6,7 +6,7 @@ namespace BIT.Tests.Slvs
 {
     public class SlvsSolverTests
     {
-        const int PtPtDistance = 100001, Horizontal = 100019, Vertical = 100020;
+        const int PtPtDistance = 100001, Horizontal = 100019, Vertical = 100020, PtOnCircle = 100022;
 
         /// <summary>
         /// A workplane and a fixed start point in group 1; in group 2 a segment to an end point
@@ -39,6 +39,41 @@ namespace BIT.Tests.Slvs
             }
 
             public double Value(SlvsParam p) => Params.Single(x => x.h == p.H).val;
+        }
+
+        /// <summary>
+        /// Handles as a profile gives them: workplane 0 and circle normal 0 stand for the XY plane.
+        /// </summary>
+        class PlaneSketch : SlvsBaseDefinition
+        {
+            public override void GenerateSlvsDefinition(uint group)
+            {
+                var s = new BIT.Core.Domain.Slvs.Slvs(this);
+                s.AddParam(1, 1, 0); s.AddParam(2, 1, 0); s.AddParam(3, 2, 4); s.AddParam(4, 2, 1); s.AddParam(5, 1, 5);
+                s.AddPoint2d(1, 1, 0, 1, 2);
+                s.AddPoint2d(2, 2, 0, 3, 4);
+                s.AddLineSegment(3, 2, 0, 1, 2);
+                s.AddDistance(4, 2, 0, 5);
+                s.AddCircle(5, 2, 0, 1, 0, 4);
+                s.AddConstraint(1, 2, PtOnCircle, 0, 0, 2, 0, 5, 0);
+                s.AddConstraint(2, 2, Horizontal, 0, 0, 0, 0, 3, 0);
+                s.GetData();
+            }
+        }
+
+        [Fact]
+        public void Solve_SketchWithWorkplaneZero_IsSolvedInPlaneXY()
+        {
+            var sketch = new PlaneSketch();
+            sketch.GenerateSlvsDefinition(1);
+            var solver = new SlvsSolver();
+            solver.AddDefinition(sketch);
+            solver.Solve(null);
+
+            Assert.Equal(SlvsResultType.Ok, solver.GetResult());
+            Assert.Equal(5, sketch.Params[2].val, 6);
+            Assert.Equal(0, sketch.Params[3].val, 6);
+            Assert.Equal(5, sketch.Params.Count);
         }
 
         static (SlvsSolver, SegmentSketch) Solve(SegmentSketch sketch, bool drag = false)

@@ -9,15 +9,15 @@ namespace BIT.Core.Domain.Slvs
     /// </summary>
     public class Slvs
     {
-        private const int SLVS_E_POINT_IN_3D = 50000;
-        private const int SLVS_E_POINT_IN_2D = 50001;
-        private const int SLVS_E_NORMAL_IN_3D = 60000;
+        internal const int SLVS_E_POINT_IN_3D = 50000;
+        internal const int SLVS_E_POINT_IN_2D = 50001;
+        internal const int SLVS_E_NORMAL_IN_3D = 60000;
         private const int SLVS_E_NORMAL_IN_2D = 60001;
         private const int SLVS_E_DISTANCE = 70000;
-        private const int SLVS_E_WORKPLANE = 80000;
+        internal const int SLVS_E_WORKPLANE = 80000;
         private const int SLVS_E_LINE_SEGMENT = 80001;
-        private const int SLVS_E_CIRCLE = 80003;
-        private const int SLVS_E_ARC_OF_CIRCLE = 80004;
+        internal const int SLVS_E_CIRCLE = 80003;
+        internal const int SLVS_E_ARC_OF_CIRCLE = 80004;
 
         private readonly ISlvsDefinition _definition;
 
