@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 namespace BIT.Core.Domain.Geometry
 {
+    [System.Serializable]
     public class Contour : IContour
     {
         private IList<IPoint> __points;

@@ -1,6 +1,5 @@
 using BIT.Core.Domain.Geometry;
 using System;
-using System.Runtime.Serialization;
 
 namespace BIT.Core.Domain.Sections;
 
@@ -8,7 +7,7 @@ namespace BIT.Core.Domain.Sections;
 /// A circle's outline as stored points: smoothness vertices counter-clockwise from angle 0, none
 /// when smoothness is 0 or less.
 /// </summary>
-[DataContract]
+[Serializable]
 public class CircleSectionContour : SectionContour
 {
     public CircleSectionContour(ISectionMaterial material, double centerX, double centerY, double radius, int smoothness = 32) : base(material)

@@ -1,18 +1,16 @@
 using BIT.Core.Domain.Geometry;
+using System;
 using System.Collections.Generic;
-using System.Runtime.Serialization;
 
 namespace BIT.Core.Domain.Sections;
 
 /// <summary>
 /// A rectangle around its center, corners counter-clockwise from bottom-left, as stored points.
 /// </summary>
-[DataContract]
+[Serializable]
 public class RectSectionContour : SectionContour
 {
-    [DataMember]
     private double _width;
-    [DataMember]
     private double _height;
 
     public RectSectionContour(ISectionMaterial material, double centerX, double centerY, double width, double height)

@@ -6,21 +6,18 @@ using System.Runtime.Serialization;
 namespace BIT.Core.Domain.Sections;
 
 /// <summary>
-/// A contour that stores its points, so transforms in place last.
+/// A contour that stores its points, so transforms in place last. It is [Serializable] rather than
+/// a [DataContract]: DataContractSerializer takes an enumerable type with all its fields only so.
 /// </summary>
-[DataContract]
+[Serializable]
 [KnownType(typeof(Point))]
 [KnownType(typeof(SectionMaterial))]
 public class SectionContour : Contour, ISectionContour
 {
-    [DataMember]
     public bool IsHole { get; set; }
-    [DataMember]
     public ISectionMaterial Material { get; set; }
-    [DataMember]
     public double K { get; set; } = 1;
 
-    [DataMember]
     public List<IPoint> Points
     {
         get => (List<IPoint>)_points;

@@ -1,0 +1,44 @@
+using System.Linq;
+using BIT.Core.App.Params;
+using BIT.Sec.Domain.Models;
+using Xunit;
+
+namespace BIT.Tests.Core
+{
+    public class ParamTests
+    {
+        private static SecParamContainer Container(params (string name, string formula)[] ps)
+        {
+            var c = new SecParamContainer();
+            foreach (var p in ps) c.Add(new SecParam { Name = p.name, Formula = p.formula });
+            return c;
+        }
+
+        [Fact]
+        public void FormulasAreSolvedInDependencyOrder()
+        {
+            var c = Container(("c", "b + a"), ("b", "a * 3"), ("a", "2"), ("e", ""));
+            Assert.True(new ParamSolver(c).Solve());
+            Assert.Equal(new[] { 8.0, 6, 2, 0 }, c.Params.Select(p => p.Value));
+        }
+
+        [Fact]
+        public void CircularOrUnknownReferenceIsNotSolved()
+        {
+            Assert.False(new ParamSolver(Container(("x", "y + 1"), ("y", "x + 1"))).Solve());
+            var c = Container(("a", "1"), ("z", "q * 2"));
+            Assert.False(new ParamSolver(c).Solve());
+            Assert.Equal(1, c.Params[0].Value);
+        }
+
+        [Fact]
+        public void ParameterListsAreParsedWithAndWithoutSolver()
+        {
+            var solver = new ParamSolver(Container(("a", "5")));
+            solver.Solve();
+            Assert.Equal(new[] { 100.0, 100, 100, 50, 10 }, new ParamParser(solver).ParseParameters("3@100; 50; a*2"));
+            Assert.Equal(new[] { 100.0, 100, 100, 50 }, new ParamParser().ParseParameters("3@100; 50; a*2"));
+            Assert.Equal(new[] { 1.5, 1.5 }, new ParamParser().ParseParameters("2@1,5"));
+        }
+    }
+}
