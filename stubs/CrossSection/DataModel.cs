@@ -72,22 +72,16 @@ namespace CrossSection.DataModel
 
     /// <summary>
     /// Properties weighted by each material's elastic modulus (with E = 1 they are the geometric
-    /// ones): A = ∫E dA, the centroid (Cx, Cy), the moments Ix = ∫E(y−Cy)² dA, Iy, Ixy about it
-    /// and the torsion constant j from the warping function.
+    /// ones): A = ∫E dA, the moments Ix = ∫E(y−Cy)² dA and Iy about the centroid (Cx, Cy), and
+    /// the torsion constant j from the warping function.
     /// </summary>
     public class SectionProperties
     {
         public double A { get; set; }
 
-        public double Cx { get; set; }
-
-        public double Cy { get; set; }
-
         public double Ix { get; set; }
 
         public double Iy { get; set; }
-
-        public double Ixy { get; set; }
 
         public double j { get; set; }
     }

@@ -5,5 +5,8 @@ namespace BIT.Core.Domain.Sections;
 /// </summary>
 public class SectionProperties : ISectionProperties
 {
+    public double A { get; set; }
+    public double Ix { get; set; }
+    public double Iy { get; set; }
     public double j { get; set; }
 }

@@ -24,7 +24,7 @@ namespace CrossSection.Analysis
                 Y: new[] { t.GetVertex(0).Y, t.GetVertex(1).Y, t.GetVertex(2).Y })).ToList();
             if (elements.Count == 0) return;
 
-            double a = 0, qx = 0, qy = 0, ixx = 0, iyy = 0, ixy = 0;
+            double a = 0, qx = 0, qy = 0, ixx = 0, iyy = 0;
             foreach (var (_, e, x, y) in elements)
             {
                 double area = e * ((x[1] - x[0]) * (y[2] - y[0]) - (x[2] - x[0]) * (y[1] - y[0])) / 2;
@@ -33,18 +33,13 @@ namespace CrossSection.Analysis
                 qy += area * (x[0] + x[1] + x[2]) / 3;
                 ixx += area / 6 * (y[0] * y[0] + y[1] * y[1] + y[2] * y[2] + y[0] * y[1] + y[1] * y[2] + y[2] * y[0]);
                 iyy += area / 6 * (x[0] * x[0] + x[1] * x[1] + x[2] * x[2] + x[0] * x[1] + x[1] * x[2] + x[2] * x[0]);
-                ixy += area / 12 * (2 * (x[0] * y[0] + x[1] * y[1] + x[2] * y[2])
-                    + x[0] * y[1] + x[1] * y[0] + x[1] * y[2] + x[2] * y[1] + x[2] * y[0] + x[0] * y[2]);
             }
             double cx = qy / a, cy = qx / a;
             var properties = new SectionProperties
             {
                 A = a,
-                Cx = cx,
-                Cy = cy,
                 Ix = ixx - a * cy * cy,
                 Iy = iyy - a * cx * cx,
-                Ixy = ixy - a * cx * cy,
             };
             if (definition.SolutionSettings.RunWarpingAnalysis)
                 properties.j = properties.Ix + properties.Iy - WarpingEnergy(elements.Select(el => (el.Triangle, el.E)), cx, cy);

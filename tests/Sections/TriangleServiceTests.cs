@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BIT.Core.App.Sections;
+using BIT.Core.Domain;
+using BIT.Core.Domain.Geometry;
+using BIT.Core.Domain.Sections;
+using Xunit;
+
+namespace BIT.Tests.Sections
+{
+    public class TriangleServiceTests
+    {
+        internal static double Area(TriangleNet.Topology.Triangle t) =>
+            ((t.GetVertex(1).X - t.GetVertex(0).X) * (t.GetVertex(2).Y - t.GetVertex(0).Y) - (t.GetVertex(2).X - t.GetVertex(0).X) * (t.GetVertex(1).Y - t.GetVertex(0).Y)) / 2;
+
+        [Fact]
+        public void SectionMeshCoversTheAreaSkipsTheHoleAndKeepsTheSizeBound()
+        {
+            var section = SectionSolverTests.Tube(new SectionMaterial());
+            var mesh = TriangleService.ToMesh(section, 200);
+            Assert.Equal(section.GetA(), mesh.Triangles.Sum(Area), 6);
+            Assert.All(mesh.Triangles, t => Assert.InRange(Area(t), 1e-9, 100.0 * 100 / 200 * 100 / 200));
+            Assert.DoesNotContain(mesh.Triangles, t => Math.Abs(t.GetVertex(0).X + t.GetVertex(1).X + t.GetVertex(2).X) / 3 < 30
+                && Math.Abs(t.GetVertex(0).Y + t.GetVertex(1).Y + t.GetVertex(2).Y) / 3 < 30);
+            Assert.Equal(mesh.Triangles.Count, mesh.Triangles.Select(t => t.ID).Distinct().Count());
+
+            Assert.Null(TriangleService.ToMesh(new SectionDefinition()));
+        }
+
+        [Fact]
+        public void ContourMeshCoversTheContour()
+        {
+            var contour = new RectSectionContour(new SectionMaterial(), 0, 0, 4, 2);
+            Assert.Equal(8, TriangleService.ToMesh(contour).Triangles.Sum(Area), 9);
+        }
+
+        [Fact]
+        public void PointsMeshKeepsHeightsAsLabels()
+        {
+            var points = new List<IPoint3D> { new Point3D(0, 0, 0.25), new Point3D(2, 0, 0), new Point3D(2, 2, -1), new Point3D(0, 2, 0), new Point3D(1, 1, 0.5) };
+            var mesh = TriangleService.ToMesh(points);
+            Assert.Equal(4, mesh.Triangles.Count);
+            Assert.Equal(4, mesh.Triangles.Sum(Area), 9);
+            var labels = mesh.Triangles.SelectMany(t => new[] { t.GetVertex(0), t.GetVertex(1), t.GetVertex(2) }).GroupBy(v => (v.X, v.Y)).ToDictionary(g => g.Key, g => g.First().Label);
+            Assert.Equal(2500, labels[(0, 0)]);
+            Assert.Equal(-10000, labels[(2, 2)]);
+            Assert.Null(TriangleService.ToMesh(points.Take(2)));
+        }
+    }
+}
