@@ -14,11 +14,12 @@ namespace BIT.Core.App.DefModel
     /// One mesh element of the deformation model; its stress comes only from its current strain ε
     /// and ElementType.
     /// </summary>
+    [Serializable]
     public class DefModelSmallest : SectionContour
     {
         public DefModelSmallest(ISectionMaterial material) : base(material) { }
 
-        public DefModelSmallest(ISectionMaterial material, ISectionContour points) : base(material, points) { }
+        public DefModelSmallest(ISectionMaterial material, ISectionContour points) : base(material, points) { K = points.K; }
 
         public DefModelElementType ElementType { get; set; }
 

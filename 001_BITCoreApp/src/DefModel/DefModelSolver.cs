@@ -73,7 +73,7 @@ namespace BIT.Core.App.DefModel
                     DefModelElementType modelElementType = DefModelElementType.Concrete;
                     if (_contourTypes.ContainsKey(current.Id))
                         modelElementType = _contourTypes[current.Id];
-                    src.Add(new DefModelSmallest(material) { Id = current.Id, ElementType = modelElementType, Points = points });
+                    src.Add(new DefModelSmallest(material) { Id = current.Id, K = current.K, ElementType = modelElementType, Points = points });
                 }
             }
             foreach (ISectionContour sectionContour in sectionContours2)
