@@ -369,11 +369,7 @@ namespace BIT.Core.Domain.Fem
 						{
 							FemStrengthVector Strength =
 								GetBeamStrength(bm, strOrder.RelativePosition, i + 1);
-							int index = (int)(this.DriveWay[i].Direction);
-							// Positions past the middle of the beam read the node-2 end
-							// components.
-							if (strOrder.RelativePosition > 0.5)
-								index += 6;
+							int index = (int)strOrder.StrengthType;
 
 							double width = bm.Section.Width;
 							value += Strength[index] / width;
@@ -542,6 +538,7 @@ namespace BIT.Core.Domain.Fem
 							FemVector rr = new FemVector(12);
 							rr.FromArray(r);
 							FemVector res = new FemVector(12);
+							convertion.Transposition();
 							res = FemMatrix.MatrixVectorProduct(convertion, rr);
 							FemStrengthVector res1 = new FemStrengthVector();
 							FemStrengthVector res2 = new FemStrengthVector();

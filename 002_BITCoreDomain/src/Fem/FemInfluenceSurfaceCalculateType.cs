@@ -6,6 +6,7 @@ namespace BIT.Core.Domain.Fem
     public enum FemInfluenceSurfaceCalculateType
     {
         Direct,
-        Kinematic
+        Kinematic,
+        Static = Direct
     }
 }

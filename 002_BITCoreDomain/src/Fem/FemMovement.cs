@@ -1,0 +1,21 @@
+namespace BIT.Core.Domain.Fem
+{
+    public class FemMovement : IFemMovement
+    {
+        public FemMovement(IFemNode node, FemDirectionType direction, double value, int loadCase)
+        {
+            Node = node;
+            Direction = direction;
+            Value = value;
+            LoadCase = loadCase;
+        }
+
+        public IFemNode Node { get; }
+
+        public FemDirectionType Direction { get; }
+
+        public double Value { get; }
+
+        public int LoadCase { get; }
+    }
+}

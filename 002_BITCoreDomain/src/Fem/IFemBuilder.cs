@@ -1,0 +1,6 @@
+namespace BIT.Core.Domain.Fem
+{
+    public interface IFemBuilder
+    {
+    }
+}
