@@ -3,6 +3,7 @@ using Xunit;
 
 namespace BIT.Tests.Fem
 {
+    [Collection("Fem")]
     public class FemMatrixTests
     {
         private static FemSMatrix Tridiagonal(int n)

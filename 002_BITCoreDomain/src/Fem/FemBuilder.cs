@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SOLDEVO.Core.Domain.Geometry;
-using SOLDEVO.Core.Domain.Sections;
+using BIT.Core.Domain.Geometry;
+using BIT.Core.Domain.Sections;
 
 // Основная логика формирования нагрузок и заданий на работу в методе конечных элементов (МКЭ)
 
-namespace SOLDEVO.Core.Domain.Fem
+namespace BIT.Core.Domain.Fem
 {
-    using Models;
-
     /// <summary>
     /// Collects nodes, beams, sections, impacts, rolling paths and surface orders, and hands them
     /// to a model definition on Build.
