@@ -26,6 +26,7 @@ namespace BIT.Tests.Sections
             new SectionContour(section[1]).WriteSectionContour(Path.Combine(dir, "contour.xml"));
             var contour = Debug.ReadSectionContour(Path.Combine(dir, "contour.xml"));
             Assert.Equal(2, contour.Id);
+            Assert.Equal(2, BIT.Core.UI.DataAccess.ModelFileAccess<SectionContour>.ReadDataContractModel(Path.Combine(dir, "contour.xml")).Id);
             Assert.Equal(section[1].GetA(), contour.GetA(), 9);
 
             var mesh = TriangleService.ToMesh(section, 20);

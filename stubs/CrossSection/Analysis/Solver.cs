@@ -53,7 +53,7 @@ namespace CrossSection.Analysis
         /// </summary>
         private static double WarpingEnergy(IEnumerable<(TriangleNet.Topology.Triangle Triangle, double E)> elements, double cx, double cy)
         {
-            // Nodes: the mesh vertices, then one node in the middle of each edge.
+            // Nodes: the corners of the triangles and the middle of each edge.
             var cornerIndex = new Dictionary<TriangleNet.Geometry.Vertex, int>();
             var edgeIndex = new Dictionary<(int, int), int>();
             var rows = new List<Dictionary<int, double>>();
