@@ -223,7 +223,7 @@ namespace BIT.Sec.Domain.Services
                                 }
                                 else // act.AType == Models.ActionType.MirrorByPointAndAngle
                                 {
-                                    var angl = ProfileHelper.GetUserParamValue(_profile, act.UserParam1);
+                                    var angl = ProfileHelper.GetUserParamValue(_profile, act.UserParam1) * Math.PI / 180;
                                     // The second point is a unit step from the first along the
                                     // given angle, which is enough to define the line.
                                     x1 = x0 + Math.Cos(angl);

@@ -36,17 +36,15 @@ namespace BIT.Sec.App.SlvsSolver
       //Добавление геометрии
       foreach (var e in _profile.Entities)
       {
-        // Entities flagged as other, and Cross entities, are never passed to the solver.
+        // Entities flagged as other are never passed to the solver.
         if (e.IsOther)
           continue;
         switch (e.EType)
         {
-          case EntityType.Cross:
-            continue;
-          case EntityType.Point2D:
+          case EntityType.Point:
             slvs.AddPoint2d(e.Id, e.Group, 0, e.Param0, e.Param1);
             break;
-          case EntityType.Normal2D:
+          case EntityType.Normal:
             slvs.AddNormal2d(e.Id, e.Group, 0);
             break;
           case EntityType.Distance:
@@ -58,7 +56,7 @@ namespace BIT.Sec.App.SlvsSolver
           case EntityType.Circle:
             slvs.AddCircle(e.Id, e.Group, 0, e.Point0, 0, e.Distance);
             break;
-          case EntityType.ArcOfCircle:
+          case EntityType.Arc:
             slvs.AddArcOfCircle(e.Id, e.Group, 0, 0, e.Point0, e.Point1, e.Point2);
             break;
         }

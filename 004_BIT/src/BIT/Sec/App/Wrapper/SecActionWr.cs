@@ -85,7 +85,7 @@ namespace BIT.Sec.App.Wrapper
             switch (AType)
             {
                 // A line array needs an angle parameter and a non-empty distance list in Param.
-                case ActionType.ArrayLine:
+                case ActionType.Copy:
 
                     if (UserParam1 == 0)
                         yield return new ValidationResult(
@@ -107,14 +107,14 @@ namespace BIT.Sec.App.Wrapper
                             "Необходимо указать точку поворота",
                             new[] { "Point1" });
                     break;
-                case ActionType.LengthChange:
+                case ActionType.MirrorBySegment:
 
                     if (Entity1 == 0)
                         yield return new ValidationResult(
                             "Необходимо указать отрезок",
                             new[] { "Entity1" });
                     break;
-                case ActionType.VerticalCut:
+                case ActionType.MirrorByTwoPoints:
 
                     if (Point1 == 0)
                         yield return new ValidationResult(
@@ -126,7 +126,7 @@ namespace BIT.Sec.App.Wrapper
                             new[] { "Point2" });
                     break;
                 // A point array needs a start point and an angle parameter.
-                case ActionType.RectPointArray:
+                case ActionType.MirrorByPointAndAngle:
 
                     if (Point1 == 0)
                         yield return new ValidationResult(
@@ -139,7 +139,7 @@ namespace BIT.Sec.App.Wrapper
                     break;
                 // The four parameters hold, in order, the step along X, the step along Y, the
                 // count along X and the count along Y.
-                case ActionType.RectParamArray:
+                case ActionType.RectangleArrayByDelta:
 
                     if (UserParam1 == 0)
                         yield return new ValidationResult(
@@ -160,7 +160,7 @@ namespace BIT.Sec.App.Wrapper
                     break;
                 // Same order as RectParamArray, but the first two parameters hold the total length
                 // along X and Y instead of the step.
-                case ActionType.RectLengthArray:
+                case ActionType.RectangleArrayByLength:
 
                     if (UserParam1 == 0)
                         yield return new ValidationResult(
@@ -180,7 +180,7 @@ namespace BIT.Sec.App.Wrapper
                             new[] { "UserParam4" });
                     break;
                 // Needs a centre point, start and end angle parameters and an element count.
-                case ActionType.RadialArray:
+                case ActionType.RoundArray:
 
                     if (Point1 == 0)
                         yield return new ValidationResult(

@@ -13,6 +13,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using SlvsParam = BIT.Sec.Domain.Models.SlvsParam;
 
 
 namespace BIT.Sec.App.Wrapper
@@ -42,33 +43,38 @@ namespace BIT.Sec.App.Wrapper
         /// </summary>
         private SecEntityWr _YAxis;
 
+        public SecProfileWr(SecProfile model)
+            : base(model)
+        {
+        }
+
+        public SecProfileWr(uint id, uint group, string name)
+            : base(new SecProfile() { Id = id, Group = group, Name = name })
+        {
+        }
+
         /// <summary>
         /// Размерные ограничения
         /// </summary>
         public readonly ConstraintType[] DimentionConstraints = new ConstraintType[]
         {
-            ConstraintType.PT_PT_DISTANCE,
-            ConstraintType.PT_LINE_DISTANCE,
-            ConstraintType.PT_FACE_DISTANCE,
-            ConstraintType.PT_IN_PLANE,
-            ConstraintType.PT_ON_LINE,
-            ConstraintType.PT_ON_FACE,
-            ConstraintType.EQUAL_LENGTH_LINES,
-            ConstraintType.LENGTH_RATIO,
-            ConstraintType.LENGTH_DIFFERENCE,
-            ConstraintType.EQUAL_ANGLE,
-            ConstraintType.EQUAL_LINE_ARC_LEN,
-            ConstraintType.LENGTH_RATIO,
-            ConstraintType.ARC_LINE_DIFFERENCE,
-            ConstraintType.SYMMETRIC,
-            ConstraintType.SYMMETRIC_LINE,
-            ConstraintType.AT_MIDPOINT,
-            ConstraintType.DIAMETER,
-            ConstraintType.PT_LINE_DISTANCE,
-            ConstraintType.ARC_ARC_LEN_RATIO,
-            ConstraintType.ARC_LINE_LEN_RATIO,
-            ConstraintType.EQ_RADIUS,
-            ConstraintType.EQ_RADIUS_WITH_POINT
+            ConstraintType.Pt_Pt_Distance,
+            ConstraintType.Pt_Line_Distance,
+            ConstraintType.Pt_On_Line,
+            ConstraintType.Eq_Length_Lines,
+            ConstraintType.Length_Ratio,
+            ConstraintType.Length_Difference,
+            ConstraintType.Eq_Angle,
+            ConstraintType.Eq_Line_Arc_Length,
+            ConstraintType.Length_Ratio,
+            ConstraintType.Symmetric,
+            ConstraintType.Symmetric_Line,
+            ConstraintType.At_Midpoint,
+            ConstraintType.Diameter,
+            ConstraintType.Pt_Line_Distance,
+            ConstraintType.Eq_Radius,
+            ConstraintType.XProj_Pt_Distance,
+            ConstraintType.YProj_Pt_Distance
         };
 
         /// <summary>
@@ -119,14 +125,14 @@ namespace BIT.Sec.App.Wrapper
             var entity = GetEntity(entityId);
             switch (entity.EType)
             {
-                case EntityType.POINT_2D:
+                case EntityType.Point:
                     foreach (var ent in Entities)
                     {
                         if (ent.Point0 == entityId || ent.Point1 == entityId || ent.Point2 == entityId || ent.Point3 == entityId)
                             yield return ent;
                     }
                     break;
-                case EntityType.DISTANCE:
+                case EntityType.Distance:
                     var rel = Entities.Where(e => e.Distance == entityId);
                     foreach (var ent in rel)
                     {
@@ -253,7 +259,7 @@ namespace BIT.Sec.App.Wrapper
         {
             var point = GetEntity(pointId);
             // Non-points are refused here rather than removed, leaving that to DeleteEntity.
-            if (point.EType != EntityType.POINT_2D)
+            if (point.EType != EntityType.Point)
                 return false;
 
             // A point is removed only if nothing refers to it: no entity, conjunction, constraint,
@@ -308,14 +314,13 @@ namespace BIT.Sec.App.Wrapper
             var entity = GetEntity(entityId);
             switch (entity.EType)
             {
-                case EntityType.POINT_2D: return DeletePoint(entityId);
-                case EntityType.LINE_SEGMENT: return DeleteSegment(entityId);
-                case EntityType.CIRCLE: return DeleteCircle(entityId);
+                case EntityType.Point: return DeletePoint(entityId);
+                case EntityType.Segment: return DeleteSegment(entityId);
+                case EntityType.Circle: return DeleteCircle(entityId);
                 // Arcs are not supported yet and throw.
-                case EntityType.ARC_OF_CIRCLE: throw new NotImplementedException("DeleteEntity (Arc)");
-                case EntityType.CONTOUR: return DeleteContour(entityId);
-                case EntityType.POINT_IN_2D:
-                case EntityType.DISTANCE: return DeleteEntityInternal(entityId);
+                case EntityType.Arc: throw new NotImplementedException("DeleteEntity (Arc)");
+                case EntityType.Contour: return DeleteContour(entityId);
+                case EntityType.Distance: return DeleteEntityInternal(entityId);
                 default:
                     throw new NotImplementedException("DeleteEntity");
             }
@@ -338,8 +343,8 @@ namespace BIT.Sec.App.Wrapper
             // Dependent entities are removed before what they reference. DISTANCE and CIRCLE come
             // before segments, and segments before points, so a point's users are already gone
             // when it is checked.
-            EntityType[] deleteOrder = new EntityType[] { EntityType.DISTANCE, EntityType.CIRCLE, EntityType.ARC_OF_CIRCLE,
-                EntityType.LINE_SEGMENT, EntityType.POINT_IN_2D, EntityType.POINT_2D };
+            EntityType[] deleteOrder = new EntityType[] { EntityType.Distance, EntityType.Circle, EntityType.Arc,
+                EntityType.Segment, EntityType.Point };
             foreach(var tp in deleteOrder)
             {
                 List<SecEntityWr> ents = Entities.Where(e => e.Group == groupId && e.EType == tp).ToList();
@@ -380,7 +385,7 @@ namespace BIT.Sec.App.Wrapper
                 {
                     // Existing slots are reused by re-pointing their segment at the current
                     // points. An id that is not a LINE_SEGMENT, such as a circle, is left alone.
-                    SecEntityWr seg = Entities.Where(e => e.EType == EntityType.LINE_SEGMENT && e.Id == cnt.Entities[i]).FirstOrDefault();
+                    SecEntityWr seg = Entities.Where(e => e.EType == EntityType.Segment && e.Id == cnt.Entities[i]).FirstOrDefault();
                     if (seg != null)
                     {
                         seg.Point0 = points[i];
@@ -437,18 +442,17 @@ namespace BIT.Sec.App.Wrapper
             var pAxX = GetXAxis();
             var pAxY = GetYAxis();
 
-            // Fixes the frame: X horizontal, Y vertical and perpendicular, origin pinned. The axis
+            // Fixes the frame: X horizontal, Y vertical (so perpendicular), origin pinned. The axis
             // length is then tied to the "AxesLength" user parameter, 1.0, through the distance
             // from the origin to the X axis end point.
-            AddConstraint(ConstraintType.HORIZONTAL, 0, 0, 0, pAxX.Id, 0).IsSystem = true;
-            AddConstraint(ConstraintType.VERTICAL, 0, 0, 0, pAxY.Id, 0).IsSystem = true;
-            AddConstraint(ConstraintType.PERPENDICULAR, 0, 0, 0, pAxX.Id, pAxY.Id).IsSystem = true;
-            AddConstraint(ConstraintType.POINTS_COINCIDENT, 0, pOrigin.Id, 0, 0, 0).IsSystem = true;
+            AddConstraint(ConstraintType.Horizontal, 0, 0, 0, pAxX.Id, 0).IsSystem = true;
+            AddConstraint(ConstraintType.Vertical, 0, 0, 0, pAxY.Id, 0).IsSystem = true;
+            AddConstraint(ConstraintType.Fixed, 0, pOrigin.Id, 0, 0, 0).IsSystem = true;
             var paramAx = __AddUserParam("AxesLength", "Длина осей", "1.0", false);
             paramAx.IsSystem = true;
 
             var pParam = pAxX.Point1;
-            AddConstraint(ConstraintType.PT_PT_DISTANCE, paramAx.Id, pOrigin.Id, pParam, 0, 0).IsSystem = true;
+            AddConstraint(ConstraintType.Pt_Pt_Distance, paramAx.Id, pOrigin.Id, pParam, 0, 0).IsSystem = true;
             UserParams.ReCalculate();
         }
 
@@ -462,7 +466,7 @@ namespace BIT.Sec.App.Wrapper
             // repeats on every call. Only AddPSK fills the field.
             if (_OriginPoint == null)
             {
-                if (Entities.Count > 0 && Entities[0].EType == EntityType.POINT_2D && Entities[0].Name == "x0y")
+                if (Entities.Count > 0 && Entities[0].EType == EntityType.Point && Entities[0].Name == "x0y")
                 {
                     return Entities[0];
                 }
@@ -484,7 +488,7 @@ namespace BIT.Sec.App.Wrapper
             {
                 // Index 3 is where AddPSK puts the X axis. A profile whose entities were laid out
                 // differently falls through to AddPSK and gets a second frame.
-                if (Entities.Count > 3 && Entities[3].EType == EntityType.LINE_SEGMENT && Entities[3].Name == "X")
+                if (Entities.Count > 3 && Entities[3].EType == EntityType.Segment && Entities[3].Name == "X")
                 {
                     return Entities[3];
                 }
@@ -501,7 +505,7 @@ namespace BIT.Sec.App.Wrapper
         {
             if (_YAxis == null)
             {
-                if (Entities.Count > 4 && Entities[4].EType == EntityType.LINE_SEGMENT && Entities[4].Name == "Y")
+                if (Entities.Count > 4 && Entities[4].EType == EntityType.Segment && Entities[4].Name == "Y")
                 {
                     return Entities[4];
                 }
@@ -621,12 +625,12 @@ namespace BIT.Sec.App.Wrapper
             // A null result means no method matched the expression, and it is reported as
             // MissingMethodException.
             object result = FuncExecuter.ExecuteMethod(this, expression);
+            if (!UndoRedoIsInBatch1)
+                UndoRedoEndBatch();
             if (result == null)
             {
                 throw new MissingMethodException(expression);
             }
-            if (!UndoRedoIsInBatch1)
-                UndoRedoEndBatch();
             return result;
         }
 
@@ -669,7 +673,7 @@ namespace BIT.Sec.App.Wrapper
             {
                 // Dedup here is by parameter ids, not coordinates. A second point sharing the same
                 // x/y parameters returns the first.
-                var ent = Entities.Where(e => e.EType == EntityType.POINT_2D && e.Param0 == x && e.Param1 == y).FirstOrDefault();
+                var ent = Entities.Where(e => e.EType == EntityType.Point && e.Param0 == x && e.Param1 == y).FirstOrDefault();
                 if (ent != null) return ent;
             }
             uint newID = (uint)(Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1);
@@ -680,7 +684,7 @@ namespace BIT.Sec.App.Wrapper
                 Param0 = x,
                 Param1 = y,
                 Id = newID,
-                EType = EntityType.POINT_2D,
+                EType = EntityType.Point,
                 Group = grPoint,
             });
             // Only points made here are subscribed. A point's Group change is then copied to its x
@@ -694,7 +698,7 @@ namespace BIT.Sec.App.Wrapper
         {
             var ent = sender as SecEntityWr;
             if (ent != null 
-                && ent.EType == EntityType.POINT_2D
+                && ent.EType == EntityType.Point
                 && evArg.PropertyName == "Group")
             {
                 SetSlvsParamGroup(ent.Param0, ent.Group);
@@ -708,7 +712,7 @@ namespace BIT.Sec.App.Wrapper
             {
                 // A segment counts as existing in either direction, so (p1,p2) and (p2,p1) give
                 // the same entity when dedup is on.
-                var ent = Entities.Where(e => e.EType == EntityType.LINE_SEGMENT && (e.Point0 == p1 && e.Point1 == p2 || e.Point0 == p2 && e.Point1 == p1)).FirstOrDefault();
+                var ent = Entities.Where(e => e.EType == EntityType.Segment && (e.Point0 == p1 && e.Point1 == p2 || e.Point0 == p2 && e.Point1 == p1)).FirstOrDefault();
                 if (ent != null) return ent;
             }
             uint newID = (uint)(Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1);
@@ -720,7 +724,7 @@ namespace BIT.Sec.App.Wrapper
                 Point0 = p1,
                 Point1 = p2,
                 Id = newID,
-                EType = EntityType.LINE_SEGMENT,
+                EType = EntityType.Segment,
                 Group = grPoint,
             });
             Entities.Add(nEnt);
@@ -730,7 +734,7 @@ namespace BIT.Sec.App.Wrapper
         [Obsolete]
         public SecEntityWr CopyPoint(uint point, uint dX, uint dY)
         {
-            var pt0 = Entities.Where(e => e.Id == point && e.EType == EntityType.POINT_2D).Single();
+            var pt0 = Entities.Where(e => e.Id == point && e.EType == EntityType.Point).Single();
             var px0 = SlvsParams.Where(p => p.Id == pt0.Param0).Single();
             var py0 = SlvsParams.Where(p => p.Id == pt0.Param1).Single();
 
@@ -744,8 +748,8 @@ namespace BIT.Sec.App.Wrapper
             string name = pt0.Name + "_copy";
             var pt1 = AddPointEntity(pt0.Group, name, nx, ny, false);
 
-            AddConstraint(ConstraintType.PT_PT_DISTANCE_X, dX, pt0.Id, pt1.Id, GetXAxis().Id, 0);
-            AddConstraint(ConstraintType.PT_PT_DISTANCE_X, dY, pt0.Id, pt1.Id, GetYAxis().Id, 0);
+            AddConstraint(ConstraintType.XProj_Pt_Distance, dX, pt0.Id, pt1.Id, GetXAxis().Id, 0);
+            AddConstraint(ConstraintType.XProj_Pt_Distance, dY, pt0.Id, pt1.Id, GetYAxis().Id, 0);
 
             return pt1;
         }
@@ -753,7 +757,7 @@ namespace BIT.Sec.App.Wrapper
         [Obsolete]
         public SecEntityWr CopySegment(uint segment, uint dX, uint dY)
         {
-            var sgm0 = Entities.Where(e => e.Id == segment && e.EType == EntityType.LINE_SEGMENT).Single();
+            var sgm0 = Entities.Where(e => e.Id == segment && e.EType == EntityType.Segment).Single();
 
             var pt0 = CopyPoint(sgm0.Point0, dX, dY);
             var pt1 = CopyPoint(sgm0.Point1, dX, dY);
@@ -795,9 +799,9 @@ namespace BIT.Sec.App.Wrapper
             
             // For the X/Y distance types, entityA names the axis along which the distance is
             // measured. 0 means the profile's own axis.
-            if (type == ConstraintType.PT_PT_DISTANCE_X && entityA == 0)
+            if (type == ConstraintType.XProj_Pt_Distance && entityA == 0)
                 entityA = GetXAxis().Id;
-            if (type == ConstraintType.PT_PT_DISTANCE_Y && entityA == 0)
+            if (type == ConstraintType.YProj_Pt_Distance && entityA == 0)
                 entityA = GetYAxis().Id;
 
             var ent = Constraints.AddConstraint(type, userValueId, pointA, pointB, entityA, entityB);
@@ -819,8 +823,8 @@ namespace BIT.Sec.App.Wrapper
             // linked through Other, where the dimension is placed. Types not listed here get none.
             if (DimentionConstraints.Contains(type))
             {
-                if (type == ConstraintType.PT_PT_DISTANCE || type == ConstraintType.PT_PT_DISTANCE_X
-                    || type == ConstraintType.PT_PT_DISTANCE_Y)
+                if (type == ConstraintType.Pt_Pt_Distance || type == ConstraintType.XProj_Pt_Distance
+                    || type == ConstraintType.YProj_Pt_Distance)
                 {
                     if (pointA > 0 && pointB > 0)
                     {
@@ -841,7 +845,7 @@ namespace BIT.Sec.App.Wrapper
                         ent.Other = ppt.Id;
                     }
                 }
-                if (type == ConstraintType.DIAMETER)
+                if (type == ConstraintType.Diameter)
                 {
                     if (entityA > 0)
                     {
@@ -864,7 +868,7 @@ namespace BIT.Sec.App.Wrapper
                         ent.Other = ppt.Id;
                     }
                 }
-                if (type == ConstraintType.PROJ_PT_DISTANCE)
+                if (type == ConstraintType.XProj_Pt_Distance)
                 {
                     if (entityA > 0 && entityB > 0)
                     {
@@ -918,18 +922,18 @@ namespace BIT.Sec.App.Wrapper
         [System.ComponentModel.Description("Cоздать и добавить новую точку по координатам")]
         public SecEntityWr __AddPoint(uint group, string name, double x, double y, bool addIfExist = false)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
-                UndoRedoBeginBatch();
-
             if (!addIfExist)
             {
                 // A new point snaps to an existing POINT_2D within 0.001 in both x and y,
                 // returning it unchanged. Its name and group are then those of the existing point,
                 // not the arguments.
-                var ent = Entities.Where(e => e.EType == EntityType.POINT_2D && x.IsEqual(GetX(e.Id), 0.001) && y.IsEqual(GetY(e.Id), 0.001)).FirstOrDefault();
+                var ent = Entities.Where(e => e.EType == EntityType.Point && x.IsEqual(GetX(e.Id), 0.001) && y.IsEqual(GetY(e.Id), 0.001)).FirstOrDefault();
                 if (ent != null) return ent;
             }
+            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
+            if (!UndoRedoIsInBatch1)
+                UndoRedoBeginBatch();
+
             // Every point owns two new solver parameters, x then y, in the point's group. They are
             // created before the point so their ids can be stored in Param0 and Param1.
             uint newParamID1 = AddSlvsParam(group, x);
@@ -1136,10 +1140,10 @@ namespace BIT.Sec.App.Wrapper
             uint l3 = contour.Entities[2];
             uint l4 = contour.Entities[3];
 
-            AddConstraint(ConstraintType.HORIZONTAL, 0, 0, 0, l1, 0);
-            AddConstraint(ConstraintType.VERTICAL, 0, 0, 0, l2, 0);
-            AddConstraint(ConstraintType.HORIZONTAL, 0, 0, 0, l3, 0);
-            AddConstraint(ConstraintType.VERTICAL, 0, 0, 0, l4, 0);
+            AddConstraint(ConstraintType.Horizontal, 0, 0, 0, l1, 0);
+            AddConstraint(ConstraintType.Vertical, 0, 0, 0, l2, 0);
+            AddConstraint(ConstraintType.Horizontal, 0, 0, 0, l3, 0);
+            AddConstraint(ConstraintType.Vertical, 0, 0, 0, l4, 0);
 
             if (!UndoRedoIsInBatch1)
                 UndoRedoEndBatch();
@@ -1254,7 +1258,7 @@ namespace BIT.Sec.App.Wrapper
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
 
-            var crncv = Entities.Where(e => e.EType == EntityType.CIRCLE);
+            var crncv = Entities.Where(e => e.EType == EntityType.Circle);
             // The centre point's name is the circle count plus one, e.g. "3" when two circles
             // exist. Deleting circles can make these names repeat.
             uint crn = (uint)(crncv != null && crncv.Count() > 0 ? crncv.Count()+1 : 1);
@@ -1286,7 +1290,7 @@ namespace BIT.Sec.App.Wrapper
                 Name = $"@radius{newID}",
                 Id = newID,
                 Param0 = radius,
-                EType = EntityType.DISTANCE,
+                EType = EntityType.Distance,
                 IsSystem = true,
                 Group = grPoint,
             });
@@ -1298,7 +1302,7 @@ namespace BIT.Sec.App.Wrapper
                 Point0 = center,
                 Distance = nEntRad.Id,
                 Id = newID + 1u,
-                EType = EntityType.CIRCLE,
+                EType = EntityType.Circle,
                 Group = grPoint,
             });
             Entities.Add(nEnt);
@@ -1412,12 +1416,12 @@ namespace BIT.Sec.App.Wrapper
         {
             // Throws unless the id names a POINT_2D. The value is read from the point's x solver
             // parameter.
-            return GetSlvsParamValue(Entities.Where(p => p.Id == point && p.EType == EntityType.POINT_2D).Single().X);
+            return GetSlvsParamValue(Entities.Where(p => p.Id == point && p.EType == EntityType.Point).Single().X);
         }
 
         public double GetY(uint point)
         {
-            return GetSlvsParamValue(Entities.Where(p => p.Id == point && p.EType == EntityType.POINT_2D).Single().Y);
+            return GetSlvsParamValue(Entities.Where(p => p.Id == point && p.EType == EntityType.Point).Single().Y);
         }
 
         public SecEntityWr GetEntity(uint Id)

@@ -1,16 +1,13 @@
-using SOLDEVO.Core.App.Params;
-using SOLDEVO.Core.Domain;
-using SOLDEVO.Core.Domain.Params;
-using SOLDEVO.Core.App.Wrapper;
-using SOLDEVO.Sec.Domain.Models;
-using SOLDEVO.Sec.Domain.Params;
-using SOLDEVO.Sec.Domain.Rights;
-using SOLDEVO.Sec.Domain.System;
+using BIT.Core.App.Params;
+using BIT.Core.Domain;
+using BIT.Core.Domain.Params;
+using BIT.Core.App.Wrapper;
+using BIT.Sec.Domain.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDEVO.Sec.App.Wrapper
+namespace BIT.Sec.App.Wrapper
 {
     /// <summary>
     /// Change-tracked container of formula parameters. It recalculates all values whenever a

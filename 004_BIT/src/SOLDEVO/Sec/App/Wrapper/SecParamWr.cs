@@ -1,11 +1,8 @@
-using SOLDEVO.Core.App.Wrapper;
-using SOLDEVO.Core.Domain.Params;
-using SOLDEVO.Sec.Domain.Models;
-using SOLDEVO.Sec.Domain.Params;
-using SOLDEVO.Sec.Domain.Rights;
-using SOLDEVO.Sec.Domain.System;
+using BIT.Core.App.Wrapper;
+using BIT.Core.Domain.Params;
+using BIT.Sec.Domain.Models;
 
-namespace SOLDEVO.Sec.App.Wrapper
+namespace BIT.Sec.App.Wrapper
 {
     /// <summary>
     /// Change-tracked wrapper for a single formula parameter. Value is expected to be filled in by
