@@ -4,6 +4,7 @@ using System.Linq;
 using BIT.Core.Domain.Geometry;
 using BIT.Core.Domain.Sections;
 using BIT.Core.Domain.Slvs;
+using BIT.Sec.App.Services;
 using BIT.Sec.App.Wrapper;
 using BIT.Sec.Domain.Models;
 using Xunit;
@@ -148,6 +149,21 @@ namespace BIT.Tests.Sec
 
             Assert.Throws<MissingMethodException>(() => profile.Execute("Unknown(1)"));
             Assert.False(profile.UndoRedoIsInBatch);
+        }
+    
+        [Fact]
+        public void GeometryProperties_IncludeTorsionThroughSectionSolver()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            var steel = profile.__AddMaterial("Сталь", 2e5, 0.3, 240);
+            profile.AddCircleContour(2, "Circle1", steel.Id, false, 2, 3, 1);
+
+            var properties = profile.GetGeometryProperties().Params.ToDictionary(p => p.Name, p => p.Value);
+            Assert.Equal(Math.PI, properties["A"], 2);
+            Assert.Equal((2, 3), (Math.Round(properties["Cx"], 6), Math.Round(properties["Cy"], 6)));
+            Assert.Equal(Math.PI / 4, properties["Ix"], 2);
+            Assert.InRange(properties["It"], 0.95 * Math.PI / 2, 1.05 * Math.PI / 2);
+            Assert.Equal(2e5, steel.Elastic_modulus);
         }
     }
 }

@@ -371,7 +371,7 @@ namespace BIT.Sec.App.Services
                                               convert_smooth_proxy_contours: true,
                                               maximumError: 0.00001,
                                               maximum_nodes_number: 1000);
-      var secDef = profile.GetSectionDefinition();
+      var secDef = profile.GetSectionDefinition().Copy();
 
       // The smallest side over all section parts sets the mesh scale.
       double min = secDef.Min(s => Math.Min(s.GetFullWidth(), s.GetFullHeight()));
@@ -394,7 +394,7 @@ namespace BIT.Sec.App.Services
         try
         {
           // The elastic modulus of the first part is set to 1 so that j comes back as a purely
-          // geometric value. This writes to the section definition.
+          // geometric value. This writes to the copy of the section definition.
           secDef[0].Material.Elastic_modulus = 1;
           var res = new Core.App.Sections.SectionSolver(secDef, sLSettings);
           var cR = res.Properties.j;
