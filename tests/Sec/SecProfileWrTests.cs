@@ -129,6 +129,11 @@ namespace BIT.Tests.Sec
             Assert.True(profile.DeleteContour(rect.Id));
             Assert.Empty(profile.Model.Contours);
 
+            var circle = profile.AddCircleContour(5, "Circle2", profile.Materials[0].Id, false, 8, 8, 1);
+            Assert.False(profile.DeleteEntity(circle.Entities[0]));
+            Assert.False(profile.DeleteGroup(5));
+            Assert.Single(profile.GetSectionDefinition());
+
             Assert.False(profile.DeleteGroup(1));
             profile.__AddSegment(4, "2", 5, 5, 6, 6);
             Assert.True(profile.DeleteGroup(4));

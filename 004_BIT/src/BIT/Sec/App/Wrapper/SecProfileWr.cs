@@ -303,10 +303,9 @@ namespace BIT.Sec.App.Wrapper
         public bool DeleteCircle(uint circleId)
         {
             var circle = GetEntity(circleId);
-            // The radius DISTANCE entity is removed first, and the circle is tried only if that
-            // succeeds. Each step applies the unused-by-constraints/actions/contours test to its
-            // own id.
-            return DeleteEntityInternal(circle.Distance) && DeleteEntityInternal(circleId);
+            // The circle is removed first, and its radius DISTANCE entity only if that succeeds.
+            // Each step applies the unused-by-constraints/actions/contours test to its own id.
+            return DeleteEntityInternal(circleId) && DeleteEntityInternal(circle.Distance);
         }
 
         public bool DeleteEntity(uint entityId)
@@ -340,10 +339,10 @@ namespace BIT.Sec.App.Wrapper
         }
         public bool DeleteGroup(uint groupId)
         {
-            // Dependent entities are removed before what they reference. DISTANCE and CIRCLE come
+            // Dependent entities are removed before what they reference. CIRCLE and DISTANCE come
             // before segments, and segments before points, so a point's users are already gone
             // when it is checked.
-            EntityType[] deleteOrder = new EntityType[] { EntityType.Distance, EntityType.Circle, EntityType.Arc,
+            EntityType[] deleteOrder = new EntityType[] { EntityType.Circle, EntityType.Distance, EntityType.Arc,
                 EntityType.Segment, EntityType.Point };
             foreach(var tp in deleteOrder)
             {
