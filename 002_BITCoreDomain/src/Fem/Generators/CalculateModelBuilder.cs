@@ -226,10 +226,9 @@ namespace BIT.Core.Domain.Fem.Generators
         protected void PlateWidthCorrection(string plateTag)
         {
             var correctBeams = Beams.Where(b => b.Tag.Contains("CrossBeamOfPlate") || b.Tag.Contains("MainPlate"));
-            // Distinct Y positions of plate strips, compared with a tolerance; the widths below
-            // assume this list is in ascending Y order, which relies on the beams being stored in
-            // that order.
-            var yCoords = correctBeams.Select(b => b.Node1.Y).Distinct(new DoubleEqualityComparer()).ToList();
+            // Distinct Y positions of plate strips, compared with a tolerance, in ascending order
+            // for the widths below.
+            var yCoords = correctBeams.Select(b => b.Node1.Y).Distinct(new DoubleEqualityComparer()).OrderBy(y => y).ToList();
 
             for (var i = 0; i < yCoords.Count(); i++)
             {

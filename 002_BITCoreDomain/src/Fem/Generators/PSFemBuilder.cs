@@ -45,7 +45,7 @@ namespace BIT.Core.Domain.Fem.Generators
 
         protected void BuildCrossPlates()
         {
-            FemOptions.BeamSet.CrossBeams = false;
+            FemOptions.BeamSet.CrossBeams = true;
             for (var i = 0; i < _beams.Count; i++)
             {
                 var beam = _beams[i];
@@ -123,7 +123,7 @@ namespace BIT.Core.Domain.Fem.Generators
                 var mainPlate = Beams.Where(b => b.Tag.Contains("MainPlate")).ToList();
                 double dx = l / 10;
                 // The span is split at the check point so that a node falls exactly on it.
-                GenerateLongDirection(mainPlate, 0, cm, dx);
+                GenerateLongDirection(mainPlate, 0, cm, dx, false, true);
                 GenerateLongDirection(mainPlate, cm, l, dx);
             }
             finally

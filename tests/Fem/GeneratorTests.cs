@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using BIT.Core.Domain.Fem;
+using BIT.Core.Domain.Fem.Generators;
+using BIT.Core.Domain.Sections;
+using Xunit;
+
+namespace BIT.Tests.Fem
+{
+    [Collection("Fem")]
+    public class GeneratorTests
+    {
+        private class Girder : IGbBeamDto
+        {
+            public ISectionDefinition Section { get; set; }
+            public double XPosition { get; set; }
+            public double b { get; set; } = 0.3;
+            public double hf { get; set; } = 0.15;
+            public int TypeNumber { get; set; } = 1;
+            public SectionType SectionType { get; set; }
+        }
+
+        private class Span : IGbPsDto
+        {
+            public List<IGbBeamDto> Beams { get; set; }
+            public double Obliquity { get; set; }
+            public double Lp { get; set; } = 12;
+        }
+
+        /// <summary>Three girders, T-shaped 1.5 m wide or channels 3 m wide, 0.8 m high; options reset.</summary>
+        private static Span Girders(SectionType type, double skew = 0)
+        {
+            FemTestModel.Defaults();
+            var m = new SectionMaterial { Elastic_modulus = FemTestModel.E, Poissons_ratio = 0.2 };
+            double w = type == SectionType.CType ? 3 : 1.5;
+            Func<ISectionDefinition> section = () => new SectionDefinition(type == SectionType.CType
+                ? new List<ISectionContour> { new RectSectionContour(m, 0, 0.725, w, 0.15), new RectSectionContour(m, -1.35, 0.325, 0.3, 0.65), new RectSectionContour(m, 1.35, 0.325, 0.3, 0.65) }
+                : new List<ISectionContour> { new RectSectionContour(m, 0, 0.725, w, 0.15), new RectSectionContour(m, 0, 0.325, 0.3, 0.65) }) { Name = "Girder", It = 0.01 };
+            return new Span { Obliquity = skew, Beams = Enumerable.Range(0, 3).Select(i => (IGbBeamDto)new Girder { Section = section(), XPosition = i * w, SectionType = type }).ToList() };
+        }
+
+        private static IFemDefinition Construct(CalculateModelBuilder builder)
+        {
+            new CalculateModelConstructor(builder).Construct();
+            return builder.BuildResult().Item1;
+        }
+
+        /// <summary>The surface of the single order, checked for its negative peak near (x, y).</summary>
+        private static void AssertSurfacePeak(IFemDefinition definition, double x, double y)
+        {
+            Assert.Equal(definition.Nodes.Count(), definition.DriveWay.Count());
+            var calc = new FemCalculator(definition);
+            calc.Calculate();
+            Assert.True(calc.IsCalculated());
+            var surface = calc.GetSurface(definition.SurfaceOrders.Single());
+            var peak = surface.OrderBy(p => p.Z).First();
+            Assert.True(-peak.Z > 2 * surface.Max(p => p.Z));
+            Assert.Equal(x, peak.X, 6);
+            Assert.Equal(y, peak.Y, 0.5);
+        }
+
+        [Theory]
+        [InlineData(0)]
+        [InlineData(0.2)]
+        public void PSFemBuilder_OrdinaryGirdersGiveSurfaceAtCheckPoint(double skew)
+        {
+            var definition = Construct(new PSFemBuilder(Girders(SectionType.TType, skew), new CheckPointOrder(StrengthType.M) { GirderNumber = 2 }));
+            Assert.Equal(3, definition.Beams.Where(b => b.Tag.Contains("MainBeam")).Select(b => b.Node1.X).Distinct().Count());
+            Assert.Equal(60, definition.Beams.Count(b => b.Tag.Contains("MainPlate")));
+            Assert.Equal(FemStrengthType.My, ((FemSurfaceOrderOfStrength)definition.SurfaceOrders.Single()).StrengthType);
+            AssertSurfacePeak(definition, 1.5, 1.5 * Math.Tan(skew) + 6);
+        }
+
+        [Theory]
+        [InlineData(false, 2)]
+        [InlineData(true, 1)]
+        public void CTypePSPlateFemBuilder_ChannelGirdersGiveSurfaceAtCheckGirder(bool hinges, int girderNumber)
+        {
+            var builder = new CTypePSPlateFemBuilder(Girders(SectionType.CType), new CheckPointOrder(StrengthType.M) { GirderNumber = girderNumber });
+            var definition = Construct(hinges ? builder.UseHinges() : builder);
+            Assert.Equal(hinges, definition.Beams.Any(b => b.Hinge2.Contains(FemDirectionType.YAxis)));
+            Assert.Contains(definition.Beams, b => b.Tag.Contains($"GirderNumber={girderNumber};LongRibOfBeam_Left;"));
+            Assert.Equal(girderNumber == 1, definition.Beams.Any(b => b.Tag.Contains("MainBeam")));
+            AssertSurfacePeak(definition, 3 * (girderNumber - 1), 6);
+        }
+
+        [Fact]
+        public void Generators_GirderNumberOutOfRangeGivesNoSurfaceOrder()
+        {
+            Assert.Empty(Construct(new PSFemBuilder(Girders(SectionType.TType), new CheckPointOrder(StrengthType.M) { GirderNumber = 4 })).SurfaceOrders);
+            Assert.Empty(Construct(new CTypePSPlateFemBuilder(Girders(SectionType.CType), new CheckPointOrder(StrengthType.Q) { GirderNumber = 0 })).SurfaceOrders);
+        }
+    }
+}
