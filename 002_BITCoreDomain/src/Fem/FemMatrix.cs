@@ -42,10 +42,6 @@ namespace BIT.Core.Domain.Fem
             SetLength(rows, cols);
         }
 
-        public int Rows => rows;
-
-        public int Cols => cols;
-
         public double this[int i, int j]
         {
             get { return values[Index(i, j)]; }
