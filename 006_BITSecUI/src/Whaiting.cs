@@ -58,6 +58,8 @@ namespace BIT.Sec.UI
                 (_current.AssignedElements ??= new List<IParamBase>()).Add(element);
             }
             if (_current.AssignedElements == null) return;
+            // A new list, so that a view bound to the slots shows what has been picked so far.
+            _current.TransferElements = _current.TransferElements.ToList();
             _ea.GetEvent<TransferSelectedEntitiesFromWhaitingEvent>().Publish(_current);
             if (_current.GetIsFinished()) Start();
         }
