@@ -20,7 +20,7 @@ namespace BIT.Sec.UI.Commands
         public override void Execute(object parameter)
         {
             DialogParameters parameters = new();
-            parameters.Add("InputObject", new Параметр { Name = $"P{_profile.UserParams.Params.Count + 1}" });
+            parameters.Add("InputObject", new Параметр { Name = $"P{_profile.UserParams.Params.Count + 1}", Formula = "" });
             _dialogService.Show("ParamDialogView", parameters, r =>
             {
                 if (r.Result == ButtonResult.OK && r.Parameters.GetValue<object>("OutputObject") is Параметр p)

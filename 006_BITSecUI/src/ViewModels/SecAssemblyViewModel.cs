@@ -323,16 +323,24 @@ namespace BIT.Sec.UI.ViewModels
 			if (Model.Profiles.Count > 0) _CurrentProfile = Model.Profiles.FirstOrDefault();
 			if (_CurrentProfile != null)
 			{
+				// The material list of the main window is told of the new profile first, so that the
+				// material chosen after it is not cleared when the list changes.
+				RaisePropertyChanged(nameof(CurrentProfile));
 				if (_CurrentProfile.Materials.Count > 0)
-					_CurrentMaterial = _CurrentProfile.Materials.FirstOrDefault();
+					CurrentMaterial = _CurrentProfile.Materials.FirstOrDefault();
 
 				Model.SlvsRecalculated += (s, e) => UpdateView();
 				// Recalculating user parameters re-runs the solver, and each solver pass triggers
 				// a redraw.
 				_CurrentProfile.UserParams.ReCalculated += (s, e) => SlvsCalculate();
 
+				// Adding or deleting a parameter (also by undo) raises this; the grid is rebuilt only
+				// when its rows no longer match the profile's parameters, not on a formula edit.
 				_CurrentProfile.UserParams.PropertyChanged += (s, e) =>
 				{
+					if (UserParamData.SequenceEqual(_CurrentProfile.UserParams.Params)) return;
+					UserParamData.Clear();
+					UserParamData.AddRange(_CurrentProfile.UserParams.Params);
 				};
 			}
 
@@ -1037,7 +1045,10 @@ namespace BIT.Sec.UI.ViewModels
 					// starts out matching the current geometry. A formula the user already set is
 					// kept.
 					if (string.IsNullOrWhiteSpace(upar.Formula)) upar.Formula = hDist.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.XProj_Pt_Distance, upar.Id, pts[1], pts[0], 0, 0);
+					// The solver takes the distance as x(first point) - x(second point), so the right
+					// point (for the vertical dimension the upper one) goes first, whichever was picked
+					// first.
+					cc = CurrentProfile.AddConstraint(ConstraintType.XProj_Pt_Distance, upar.Id, x1 < x0 ? pts[0] : pts[1], x1 < x0 ? pts[1] : pts[0], 0, 0);
 					break;
 				case ProfileRegim.AddVerticalDimentionConstraint:
 					var y0 = CurrentProfile.GetY(pts[0]);
@@ -1045,7 +1056,7 @@ namespace BIT.Sec.UI.ViewModels
 					var vDist = Math.Abs(y1 - y0);
 					var upar1 = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upar1.Formula)) upar1.Formula = vDist.ToString();
-					cc = CurrentProfile.AddConstraint(ConstraintType.YProj_Pt_Distance, upar1.Id, pts[1], pts[0], 0, 0);
+					cc = CurrentProfile.AddConstraint(ConstraintType.YProj_Pt_Distance, upar1.Id, y1 < y0 ? pts[0] : pts[1], y1 < y0 ? pts[1] : pts[0], 0, 0);
 					break;
 				case ProfileRegim.AddRotatedDimentinConstraint:
 					var x00 = CurrentProfile.GetX(pts[0]);
@@ -1258,10 +1269,12 @@ namespace BIT.Sec.UI.ViewModels
 					if (ProfileRegim == ProfileRegim.AddSegmentByPoints)
 					{
 						RemoveLastSegment();
+						draggedEntity = null;
 					}
 					if (ProfileRegim == ProfileRegim.AddRectangle)
 					{
 						RemoveLastRectangleContour();
+						draggedEntity = null;
 					}
 					// Escape while building a contour of two or more points stays in the mode and
 					// redraws the preview. In every other case it returns to Selection.
@@ -1341,7 +1354,22 @@ namespace BIT.Sec.UI.ViewModels
 		{
 			if (ProfileRegim == ProfileRegim.AddRectangle)
 			{
-				var newRect = CurrentProfile.Contours.LastOrDefault();
+				if (draggedEntity != null)
+				{
+					// The rectangle being drawn is the newest contour. Its side constraints, the
+					// contour, its sides and then its corners go; a corner shared with other
+					// geometry is refused by DeletePoint and stays. The batch makes it one undo step.
+					Model.UndoRedoBeginBatch();
+					var newRect = CurrentProfile.Contours.LastOrDefault();
+					var sides = newRect.Entities.ToArray();
+					var corners = newRect.Points.ToArray();
+					foreach (var c in sides.SelectMany(s => CurrentProfile.GetConstraintsForEntity(s)).ToList())
+						CurrentProfile.DeleteConstraint(c.Id);
+					CurrentProfile.DeleteContour(newRect.Id);
+					foreach (var s in sides) CurrentProfile.DeleteSegment(s);
+					foreach (var p in corners) CurrentProfile.DeletePoint(p);
+					Model.UndoRedoEndBatch();
+				}
 			}
 		}
 
