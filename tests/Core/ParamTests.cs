@@ -1,5 +1,6 @@
 using System.Linq;
 using BIT.Core.App.Params;
+using BIT.Sec.App.Wrapper;
 using BIT.Sec.Domain.Models;
 using Xunit;
 
@@ -29,6 +30,20 @@ namespace BIT.Tests.Core
             var c = Container(("a", "1"), ("z", "q * 2"));
             Assert.False(new ParamSolver(c).Solve());
             Assert.Equal(1, c.Params[0].Value);
+        }
+
+        [Fact]
+        public void ContainerSolverSeesOnlyTheCurrentParameters()
+        {
+            var container = new SecParamContainerWr(Container(("h", "30"), ("bf", "h/3"), ("k", "2"), ("w", "5")));
+            var solver = container.GetParamSolver();
+            Assert.True(solver.Solve());
+            container.Params[0].Formula = "bf*3";
+            Assert.False(solver.Solve());
+            container.Params[0].Formula = "30";
+            container.Params.RemoveAt(2);
+            container.Params[2].Formula = "k*4";
+            Assert.False(solver.Solve());
         }
 
         [Fact]

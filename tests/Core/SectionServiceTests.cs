@@ -50,6 +50,12 @@ namespace BIT.Tests.Core
         }
 
         [Fact]
+        public void PrincipalAxisOfAWidePlateIsVertical()
+        {
+            Assert.Equal(Math.PI / 2, new SectionDefinition { Rect(new SectionMaterial(), 0, 0, 300, 100) }.GetAlfa_v(), 9);
+        }
+
+        [Fact]
         public void StaticMomentsAboutALine()
         {
             var r = Rect(new SectionMaterial(), 0, 0, 4, 2);

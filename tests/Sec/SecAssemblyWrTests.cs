@@ -148,7 +148,7 @@ namespace BIT.Tests.Sec
             Assert.Equal("R", profile.Contours.Single().Name);
             Assert.True(profile.Contours.Single().IsHole);
             Assert.Equal(8, profile.Constraints.Constraints.Count);
-            Assert.Equal(2, profile.GetSectionDefinition().Single().GetA(), 6);
+            Assert.Equal(-2, profile.GetSectionDefinition().Single().GetA(), 6);
         }
 
         [Fact]

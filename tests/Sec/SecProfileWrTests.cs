@@ -49,6 +49,25 @@ namespace BIT.Tests.Sec
         }
     
         [Fact]
+        public void Holes_CountNegative_AndAClockwiseContourPositive()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            uint mat = profile.Materials[0].Id;
+            profile.AddOrthogonalRectangleContourByTwoPoints(NextGroup(profile), "Plate", mat, false, 0, 0, 6, 4);
+            profile.AddOrthogonalRectangleContourByTwoPoints(NextGroup(profile), "Hole", mat, true, 1, 1, 3, 3);
+            profile.AddCircleContour(NextGroup(profile), "Circle", mat, false, 10, 2, 2);
+            profile.AddCircleContour(NextGroup(profile), "CircleHole", mat, true, 10, 2, 1);
+            // An L of area 7, clicked clockwise.
+            var l = profile.AddContour("L", mat, false, "1", 20, 0);
+            foreach (var (x, y) in new[] { (20, 4), (21, 4), (21, 1), (24, 1), (24, 0) })
+                profile.AddPointToContour(l.Id, $"{x}.{y}", x, y);
+
+            var properties = profile.GetGeometryProperties().Params.ToDictionary(p => p.Name, p => p.Value);
+            Assert.Equal(20 + 3 * 128 * Math.Sin(Math.PI / 128) + 7, properties["A"], 6);
+            Assert.True(properties["It"] > 0);
+        }
+
+        [Fact]
         public void Materials_AddModify_DeleteRefusedWhileUsedOrLast()
         {
             SecAssemblyWrTests.NewAssembly(out var profile);

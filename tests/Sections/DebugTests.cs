@@ -47,5 +47,24 @@ namespace BIT.Tests.Sections
             Assert.Equal(3.64e6, solverRead.Solve().BearingCapacity[0].First().X, 3.64e6 * 0.01);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void SectionNameItAndRectAndCircleContoursRoundTrip()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            var m = new SectionMaterial();
+            var section = new SectionDefinition(new ISectionContour[] { new RectSectionContour(m, 0, 0, 4, 2), new CircleSectionContour(m, 5, 0, 1, 8) }) { Name = "Girder", It = 0.25 };
+            section.WriteSectionDefinition(Path.Combine(dir, "section.xml"));
+            var read = Debug.ReadSectionDefinition(Path.Combine(dir, "section.xml"));
+            Assert.Equal(("Girder", 0.25), (read.Name, read.It));
+            Assert.Equal(section.GetA(), read.GetA(), 9);
+            Assert.Equal(8, ((SectionContour)read[1]).Points.Count);
+
+            ((SectionContour)section[0]).WriteSectionContour(Path.Combine(dir, "rect.xml"));
+            var rect = BIT.Core.UI.DataAccess.ModelFileAccess<SectionContour>.ReadDataContractModel(Path.Combine(dir, "rect.xml"));
+            rect.Bevel(rect.Points[0], 1, 1);
+            Assert.Equal(7.5, rect.GetA(), 9);
+            Directory.Delete(dir, true);
+        }
     }
 }

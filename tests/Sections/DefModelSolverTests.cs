@@ -48,6 +48,16 @@ namespace BIT.Tests.Sections
         }
 
         [Fact]
+        public void SolvingLeavesTheSectionAsItWas()
+        {
+            var section = Reinforced();
+            section.Translate(0, 100);
+            var points = section.SelectMany(c => c).Select(p => (p.X, p.Y)).ToList();
+            Solver(section, All(5e6)).Solve();
+            Assert.Equal(points, section.SelectMany(c => c).Select(p => (p.X, p.Y)));
+        }
+
+        [Fact]
         public void ElementTypesAndKFactorsOfTheContoursAreCarriedIntoTheModel()
         {
             var section = Reinforced();

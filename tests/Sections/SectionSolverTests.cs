@@ -16,9 +16,7 @@ namespace BIT.Tests.Sections
         /// </summary>
         internal static SectionDefinition Tube(ISectionMaterial m)
         {
-            var hole = new CircleSectionContour(m, 0, 0, 40, 64) { IsHole = true };
-            hole.Points.Reverse();
-            return new SectionDefinition { new CircleSectionContour(m, 0, 0, 50, 64), hole };
+            return new SectionDefinition { new CircleSectionContour(m, 0, 0, 50, 64), new CircleSectionContour(m, 0, 0, 40, 64) { IsHole = true } };
         }
 
         [Fact]

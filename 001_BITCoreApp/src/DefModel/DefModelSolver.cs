@@ -81,7 +81,8 @@ namespace BIT.Core.App.DefModel
                 DefModelElementType modelElementType = DefModelElementType.ReinforcementYieldLine;
                 if (_contourTypes.ContainsKey(sectionContour.Id))
                     modelElementType = _contourTypes[sectionContour.Id];
-                src.Add(new DefModelSmallest(sectionContour.Material, sectionContour) { Id = sectionContour.Id, IsHole = sectionContour.IsHole, ElementType = modelElementType });
+                // On a copy, so moving the elements leaves the caller's points where they are.
+                src.Add(new DefModelSmallest(sectionContour.Material, sectionContour.Copy()) { Id = sectionContour.Id, IsHole = sectionContour.IsHole, ElementType = modelElementType });
             }
             return src;
         }

@@ -33,6 +33,8 @@ namespace BIT.Core.App.Params
         /// </summary>
         public bool Solve()
         {
+            target = new Interpreter();
+            _solved = new List<IParamValue>();
             _unSolved = new List<IParamValue>(this._input.GetParams());
 
             CalculateConstants();

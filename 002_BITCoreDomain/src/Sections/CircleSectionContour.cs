@@ -4,8 +4,8 @@ using System;
 namespace BIT.Core.Domain.Sections;
 
 /// <summary>
-/// A circle's outline as stored points: smoothness vertices counter-clockwise from angle 0, none
-/// when smoothness is 0 or less.
+/// A circle's outline as stored points: smoothness vertices counter-clockwise from angle 0 (their
+/// order reversed once it is a hole), none when smoothness is 0 or less.
 /// </summary>
 [Serializable]
 public class CircleSectionContour : SectionContour

@@ -5,7 +5,8 @@ using System.Collections.Generic;
 namespace BIT.Core.Domain.Sections;
 
 /// <summary>
-/// A rectangle around its center, corners counter-clockwise from bottom-left, as stored points.
+/// A rectangle around its center, corners counter-clockwise from bottom-left (their order reversed
+/// once it is a hole), as stored points.
 /// </summary>
 [Serializable]
 public class RectSectionContour : SectionContour

@@ -12,16 +12,35 @@ namespace BIT.Core.Domain.Sections;
 [Serializable]
 [KnownType(typeof(Point))]
 [KnownType(typeof(SectionMaterial))]
+[KnownType(typeof(RectSectionContour))]
+[KnownType(typeof(CircleSectionContour))]
 public class SectionContour : Contour, ISectionContour
 {
-    public bool IsHole { get; set; }
+    private bool _isHole;
+
+    /// <summary>
+    /// Setting it orients the points: clockwise for a hole, counter-clockwise otherwise.
+    /// </summary>
+    public bool IsHole
+    {
+        get => _isHole;
+        set
+        {
+            _isHole = value;
+            Orient();
+        }
+    }
     public ISectionMaterial Material { get; set; }
     public double K { get; set; } = 1;
 
     public List<IPoint> Points
     {
         get => (List<IPoint>)_points;
-        set => _points = value;
+        set
+        {
+            _points = value;
+            Orient();
+        }
     }
 
     public SectionContour(ISectionMaterial material) : this(material, new List<IPoint>())
@@ -29,11 +48,12 @@ public class SectionContour : Contour, ISectionContour
     }
 
     /// <summary>
-    /// The list is new, the points are the given instances.
+    /// The list is new, the points are the given instances, reversed if they run clockwise.
     /// </summary>
     public SectionContour(ISectionMaterial material, IEnumerable<IPoint> points) : base(new List<IPoint>(points))
     {
         Material = material;
+        Orient();
     }
 
     public SectionContour(ISectionContour source) : this(source.Material, source)
@@ -41,6 +61,21 @@ public class SectionContour : Contour, ISectionContour
         Id = source.Id;
         IsHole = source.IsHole;
         K = source.K;
+    }
+
+    /// <summary>
+    /// A file gives the points back as an array; they are made a list again.
+    /// </summary>
+    [OnDeserialized]
+    private void OnDeserialized(StreamingContext context) => _points = new List<IPoint>(_points);
+
+    /// <summary>
+    /// Reverses the points when their winding does not match IsHole.
+    /// </summary>
+    private void Orient()
+    {
+        var a = GeometryService.GetA(Points);
+        if (IsHole ? a > 0 : a < 0) Points.Reverse();
     }
 
     /// <summary>

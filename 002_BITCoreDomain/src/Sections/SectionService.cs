@@ -70,9 +70,10 @@ public static class SectionService
     public static double GetIv(this ISectionDefinition section) => (section.GetIx() + section.GetIy()) / 2 + Math.Sqrt(Math.Pow((section.GetIx() - section.GetIy()) / 2, 2) + Math.Pow(section.GetIxy(), 2));
     public static double GetIu(this ISectionDefinition section) => (section.GetIx() + section.GetIy()) / 2 - Math.Sqrt(Math.Pow((section.GetIx() - section.GetIy()) / 2, 2) + Math.Pow(section.GetIxy(), 2));
     /// <summary>
-    /// The angle of the v axis is in radians, in the Atan2 range (-π, π].
+    /// The angle of the v axis is in radians, in (-π/2, π/2]: half the angle of (Ix - Iy, -2·Ixy),
+    /// defined also when Ixy = 0 and Iy > Ix (a vertical v axis, π/2; "0.0 -" turns -0 into +0).
     /// </summary>
-    public static double GetAlfa_v(this ISectionDefinition section) => Math.Atan2(-section.GetIxy(), section.GetIv() - section.GetIy());
+    public static double GetAlfa_v(this ISectionDefinition section) => Math.Atan2(0.0 - 2 * section.GetIxy(), section.GetIx() - section.GetIy()) / 2;
     /// <summary>
     /// Abs keeps the square root real even if the summed moment comes out negative. Zero area gives
     /// 0 instead of dividing.
@@ -125,12 +126,13 @@ public static class SectionService
     public static double GetSy(this ISectionDefinition section, double x) => section.Any() ? section.Sum(shape => shape.GetSy(x)) : 0;
 
     /// <summary>
-    /// The cut keeps the source contour's material and K, so its properties scale the same way.
+    /// The cut keeps the source contour's material, K and IsHole, so its properties scale and sign
+    /// the same way.
     /// </summary>
-    public static SectionContour GetCutUpper(this ISectionContour contour, double y) => new SectionContour(contour.Material, GeometryService.GetCutUpper(contour, y)) { K = contour.K };
-    public static SectionContour GetCutLeft(this ISectionContour contour, double x) => new SectionContour(contour.Material, GeometryService.GetCutLeft(contour, x)) { K = contour.K };
-    public static SectionContour GetCutRight(this ISectionContour contour, double x) => new SectionContour(contour.Material, GeometryService.GetCutRight(contour, x)) { K = contour.K };
-    public static SectionContour GetCutLower(this ISectionContour contour, double y) => new SectionContour(contour.Material, GeometryService.GetCutLower(contour, y)) { K = contour.K };
+    public static SectionContour GetCutUpper(this ISectionContour contour, double y) => new SectionContour(contour.Material, GeometryService.GetCutUpper(contour, y)) { K = contour.K, IsHole = contour.IsHole };
+    public static SectionContour GetCutLeft(this ISectionContour contour, double x) => new SectionContour(contour.Material, GeometryService.GetCutLeft(contour, x)) { K = contour.K, IsHole = contour.IsHole };
+    public static SectionContour GetCutRight(this ISectionContour contour, double x) => new SectionContour(contour.Material, GeometryService.GetCutRight(contour, x)) { K = contour.K, IsHole = contour.IsHole };
+    public static SectionContour GetCutLower(this ISectionContour contour, double y) => new SectionContour(contour.Material, GeometryService.GetCutLower(contour, y)) { K = contour.K, IsHole = contour.IsHole };
 
     public static SectionDefinition GetCutUpper(this ISectionDefinition section, double y)
     {

@@ -238,10 +238,8 @@ namespace BIT.Sec.Domain.Services
                                 resCnt = source.Copy();
                             }
                             GeometryService.Mirror(resCnt, A, B, C);
+                            // Mirroring flips the winding; the new contour restores it.
                             var res = new SectionContour(resCnt);
-                            // Mirroring flips the winding, so the point order is reversed to
-                            // restore it.
-                            res.Points.Reverse();
                             resCnt = res;
                             yield return resCnt;
                         }
