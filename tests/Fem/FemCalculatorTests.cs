@@ -102,42 +102,118 @@ namespace BIT.Tests.Fem
         }
 
         [Fact]
-        public void GetSurface_StaticAndKinematicAgreeOnGrid()
+        public void Calculate_SettlementOfSupportBendsTheBeam()
         {
-            // Two girders along Y (x = 0 and 2, L = 8, simply supported) joined by cross beams every
-            // 2 m; mid-span moment of girder 1. Unit loads at both mid nodes give each girder PL/4 = 2.
+            // Cantilever L = 4 with a propped tip, the prop settling 10 mm and nothing else: tip
+            // reaction 3EIδ/L³ downward, root reaction the same upward.
+            FemTestModel.Defaults();
+            var b = new FemBuilder();
+            var s = b.GetFemSection(FemTestModel.Rect(W, H));
+            var root = b.AddNode(0, 0, 0, FemTestModel.Fixed);
+            var tip = b.AddNode(4, 0, 0, new FemSupport { FemDirectionType.Z });
+            b.AddBeam(root, tip, s);
+            b.AddMovement(tip, FemDirectionType.Z, -0.01);
+            var calc = Calculate(b);
+            Assert.True(calc.IsCalculated());
+            Assert.Equal(-0.01, calc.GetNodeDisplacements(tip, 1)[2], 12);
+            double r = 3 * FemTestModel.E * Iy * 0.01 / 64;
+            Assert.Equal(-r, calc.GetNodeReactions((FemNode)tip, 1)[(int)FemReactionType.RZ], 6);
+            Assert.Equal(r, calc.GetNodeReactions((FemNode)root, 1)[(int)FemReactionType.RZ], 6);
+        }
+
+        /// <summary>
+        /// Two girders along Y (x = 0 and 2, L = 8, simply supported, 0.4 wide) joined by cross beams
+        /// every 2 m, a driveway node on every node; mid[k] is girder k's beam ending at mid-span.
+        /// </summary>
+        private static FemBuilder Grid(out IFemBeam[] mid)
+        {
             FemTestModel.Defaults(FemFreedom.XYFlatCase);
             var b = new FemBuilder();
             var girder = b.GetFemSection(FemTestModel.Rect(0.4, 0.8));
             var cross = b.AddSection(FemTestModel.E, 0.2, 0.06, 1e-4, 5e-4, 5e-4);
-            IFemBeam check = null;
+            mid = new IFemBeam[2];
             for (int x = 0; x <= 2; x += 2)
                 for (int y = 0; y < 8; y += 2)
                 {
                     var bm = b.AddBeam(b.AddNode(x, y, 0, y == 0 ? new FemSupport { FemDirectionType.Z } : null), b.AddNode(x, y + 2, 0, y == 6 ? new FemSupport { FemDirectionType.Z } : null), girder);
-                    if (x == 0 && y == 2)
-                        check = bm;
+                    if (y == 2)
+                        mid[x / 2] = bm;
                 }
             for (int y = 0; y <= 8; y += 2)
                 b.AddBeam(b.AddNode(0, y, 0), b.AddNode(2, y, 0), cross);
-            var definition = b.Build();
-            foreach (var node in definition.Nodes)
+            foreach (var node in b.Build().Nodes)
                 b.AddDriveWayNode(node);
-            b.AddSurfaceOrderStrength(new[] { check }, 1, FemStrengthType.My);
-            var order = definition.SurfaceOrders.Single();
+            return b;
+        }
 
-            var surfaces = new[] { FemInfluenceSurfaceCalculateType.Static, FemInfluenceSurfaceCalculateType.Kinematic }.Select(method =>
-            {
-                FemOptions.SurfaceCalculateMethod = method;
-                return Calculate(b).GetSurface(order);
-            }).ToList();
-            // The static surface is per section width (0.4), the kinematic one is not.
-            foreach (var (surface, width) in surfaces.Zip(new[] { 0.4, 1 }))
-            {
-                var peak = surface.OrderBy(p => p.Z).First();
-                Assert.Equal((0.0, 4.0), (peak.X, peak.Y));
-                Assert.Equal(-2 / width, surface.Where(p => p.Y == 4).Sum(p => p.Z), 6);
-            }
+        private static FemPoint[] Surface(FemBuilder b, FemInfluenceSurfaceCalculateType method, int order = 0)
+        {
+            FemOptions.SurfaceCalculateMethod = method;
+            var calc = Calculate(b);
+            return calc.GetSurface(b.Build().SurfaceOrders.ElementAt(order));
+        }
+
+        private static void AssertSameSurface(FemPoint[] expected, FemPoint[] actual)
+        {
+            foreach (var (e, a) in expected.Zip(actual))
+                Assert.Equal(e.Z, a.Z, 6);
+        }
+
+        [Fact]
+        public void GetSurface_StaticReadsDriveWayCasesBesideOrdinaryLoad()
+        {
+            var b = Grid(out var mid);
+            b.AddForce(mid[0].Node2, FemDirectionType.Z, -50);
+            b.AddSurfaceOrderStrength(new[] { mid[0] }, 1, FemStrengthType.My);
+            var calc = Calculate(b);
+            var definition = b.Build();
+            var surface = calc.GetSurface(definition.SurfaceOrders.Single());
+            foreach (var (p, node) in surface.Zip(definition.DriveWay.Select(d => d.Node)))
+                Assert.Equal(calc.GetDriveWayBeamStrength(mid[0], 1, node)[(int)FemStrengthType.My] / 0.4, p.Z, 9);
+        }
+
+        [Fact]
+        public void GetSurface_StaticAndKinematicAgreeOnGrid()
+        {
+            // Mid-span moment averaged over both girders. Unit loads at both mid nodes give each
+            // girder PL/4 = 2, per section width 0.4.
+            var b = Grid(out var mid);
+            b.AddSurfaceOrderStrength(mid, 1, FemStrengthType.My);
+            var surface = Surface(b, FemInfluenceSurfaceCalculateType.Static);
+            Assert.Equal(-2 / 0.4, surface.Where(p => p.Y == 4).Sum(p => p.Z), 6);
+            AssertSameSurface(surface, Surface(b, FemInfluenceSurfaceCalculateType.Kinematic));
+        }
+
+        [Fact]
+        public void GetSurface_KinematicCasesFollowOrdinaryLoadCases()
+        {
+            // An ordinary load in LC1 and two orders, the first with two beams.
+            var b = Grid(out var mid);
+            b.AddForce(mid[0].Node2, FemDirectionType.Z, -50);
+            b.AddSurfaceOrderStrength(mid, 1, FemStrengthType.My);
+            b.AddSurfaceOrderStrength(new[] { mid[1] }, 1, FemStrengthType.My);
+            var expected = Surface(b, FemInfluenceSurfaceCalculateType.Static, 1);
+            double dz = Calculate(b).GetNodeDisplacements(mid[0].Node2, 1)[2];
+            AssertSameSurface(expected, Surface(b, FemInfluenceSurfaceCalculateType.Kinematic, 1));
+            Assert.Equal(dz, Calculate(b).GetNodeDisplacements(mid[0].Node2, 1)[2], 12);
+        }
+
+        [Fact]
+        public void GetSurface_KinematicSignFollowsStrengthType()
+        {
+            // Simple beam along X loaded sideways along Y; Mz at the start of the beam from mid-span.
+            FemTestModel.Defaults();
+            var b = new FemBuilder();
+            var s = b.GetFemSection(FemTestModel.Rect(W, H));
+            var nodes = Enumerable.Range(0, 5).Select(i => b.AddNode(i, 0, 0)).ToList();
+            nodes[0].Support = new FemSupport { FemDirectionType.X, FemDirectionType.Y, FemDirectionType.Z, FemDirectionType.XAxis };
+            nodes[4].Support = new FemSupport { FemDirectionType.Y, FemDirectionType.Z };
+            var beams = Enumerable.Range(0, 4).Select(i => b.AddBeam(nodes[i], nodes[i + 1], s)).ToList();
+            nodes.ForEach(n => b.AddDriveWayNode(n, FemDirectionType.Y));
+            b.AddSurfaceOrderStrength(new[] { beams[2] }, 0, FemStrengthType.Mz);
+            var surface = Surface(b, FemInfluenceSurfaceCalculateType.Static);
+            Assert.Equal(1 / W, Math.Abs(surface[2].Z), 6);
+            AssertSameSurface(surface, Surface(b, FemInfluenceSurfaceCalculateType.Kinematic));
         }
     }
 }

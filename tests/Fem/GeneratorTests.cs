@@ -28,8 +28,8 @@ namespace BIT.Tests.Fem
             public double Lp { get; set; } = 12;
         }
 
-        /// <summary>Three girders, T-shaped 1.5 m wide or channels 3 m wide, 0.8 m high; options reset.</summary>
-        private static Span Girders(SectionType type, double skew = 0)
+        /// <summary>Three girders from x0, T-shaped 1.5 m wide or channels 3 m wide, 0.8 m high; options reset.</summary>
+        private static Span Girders(SectionType type, double skew = 0, double x0 = 0)
         {
             FemTestModel.Defaults();
             var m = new SectionMaterial { Elastic_modulus = FemTestModel.E, Poissons_ratio = 0.2 };
@@ -37,7 +37,7 @@ namespace BIT.Tests.Fem
             Func<ISectionDefinition> section = () => new SectionDefinition(type == SectionType.CType
                 ? new List<ISectionContour> { new RectSectionContour(m, 0, 0.725, w, 0.15), new RectSectionContour(m, -1.35, 0.325, 0.3, 0.65), new RectSectionContour(m, 1.35, 0.325, 0.3, 0.65) }
                 : new List<ISectionContour> { new RectSectionContour(m, 0, 0.725, w, 0.15), new RectSectionContour(m, 0, 0.325, 0.3, 0.65) }) { Name = "Girder", It = 0.01 };
-            return new Span { Obliquity = skew, Beams = Enumerable.Range(0, 3).Select(i => (IGbBeamDto)new Girder { Section = section(), XPosition = i * w, SectionType = type }).ToList() };
+            return new Span { Obliquity = skew, Beams = Enumerable.Range(0, 3).Select(i => (IGbBeamDto)new Girder { Section = section(), XPosition = x0 + i * w, SectionType = type }).ToList() };
         }
 
         private static IFemDefinition Construct(CalculateModelBuilder builder)
@@ -69,20 +69,23 @@ namespace BIT.Tests.Fem
             Assert.Equal(3, definition.Beams.Where(b => b.Tag.Contains("MainBeam")).Select(b => b.Node1.X).Distinct().Count());
             Assert.Equal(60, definition.Beams.Count(b => b.Tag.Contains("MainPlate")));
             Assert.Equal(FemStrengthType.My, ((FemSurfaceOrderOfStrength)definition.SurfaceOrders.Single()).StrengthType);
+            // Strips 1.2 apart along the span, half as wide at its ends, skewed or not.
+            Assert.Equal(new[] { 0.6, 1.2 }, definition.Beams.Where(b => b.Tag.Contains("MainPlate")).Select(b => Math.Round(b.Section.Width, 9)).Distinct().OrderBy(w => w));
             AssertSurfacePeak(definition, 1.5, 1.5 * Math.Tan(skew) + 6);
         }
 
         [Theory]
-        [InlineData(false, 2)]
-        [InlineData(true, 1)]
-        public void CTypePSPlateFemBuilder_ChannelGirdersGiveSurfaceAtCheckGirder(bool hinges, int girderNumber)
+        [InlineData(false, 2, -4)]
+        [InlineData(true, 1, 0)]
+        public void CTypePSPlateFemBuilder_ChannelGirdersGiveSurfaceAtCheckGirder(bool hinges, int girderNumber, double x0)
         {
-            var builder = new CTypePSPlateFemBuilder(Girders(SectionType.CType), new CheckPointOrder(StrengthType.M) { GirderNumber = girderNumber });
+            // With x0 = -4 the checked girder's axis is at x = -1, the mirror plane x = -1.
+            var builder = new CTypePSPlateFemBuilder(Girders(SectionType.CType, 0, x0), new CheckPointOrder(StrengthType.M) { GirderNumber = girderNumber });
             var definition = Construct(hinges ? builder.UseHinges() : builder);
             Assert.Equal(hinges, definition.Beams.Any(b => b.Hinge2.Contains(FemDirectionType.YAxis)));
             Assert.Contains(definition.Beams, b => b.Tag.Contains($"GirderNumber={girderNumber};LongRibOfBeam_Left;"));
             Assert.Equal(girderNumber == 1, definition.Beams.Any(b => b.Tag.Contains("MainBeam")));
-            AssertSurfacePeak(definition, 3 * (girderNumber - 1), 6);
+            AssertSurfacePeak(definition, x0 + 3 * (girderNumber - 1), 6);
         }
 
         [Fact]

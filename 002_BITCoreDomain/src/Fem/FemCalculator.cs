@@ -170,15 +170,17 @@ namespace BIT.Core.Domain.Fem
 			Report.Add(0, FemMessageType.Information, "Формирование матрицы жесткости конструкции...");
 			FemSMatrix StiffnessMatrix = GetStiffnessMatrix();
 
-			Report.Add(0, FemMessageType.Information, "Учет граничных условий...");
-			// Supports must be applied after assembly. Assembly adds into cells that Deletion
-			// would otherwise overwrite.
-			SupportConsidering(StiffnessMatrix);
-
 			Report.Add(0, FemMessageType.Information, "Формирование вектара нагрузок...");
 			// This call also rebuilds AppForces and sets driveWayStartLoadCase. GetLoadCaseCount
 			// therefore depends on it running first.
 			FemMatrix ForceVector = this.ImpactVector();
+			// Imposed movements read the stiffness columns before the supports clear them.
+			ApplyMovements(StiffnessMatrix, ForceVector);
+
+			Report.Add(0, FemMessageType.Information, "Учет граничных условий...");
+			// Supports must be applied after assembly. Assembly adds into cells that Deletion
+			// would otherwise overwrite.
+			SupportConsidering(StiffnessMatrix);
 			int rows = Nodes.EquationCount();
 			int cols = GetLoadCaseCount();
 			int driveWayLoadCaseCount = DriveWay.Count;
@@ -368,7 +370,7 @@ namespace BIT.Core.Domain.Fem
 						foreach (var bm in strOrder.Beams)
 						{
 							FemStrengthVector Strength =
-								GetBeamStrength(bm, strOrder.RelativePosition, i + 1);
+								GetBeamStrength(bm, strOrder.RelativePosition, driveWayStartLoadCase + i);
 							int index = (int)strOrder.StrengthType;
 
 							double width = bm.Section.Width;
@@ -392,9 +394,9 @@ namespace BIT.Core.Domain.Fem
 						cntbm = (surfOrder as FemSurfaceOrderOfDisplacement).Nodes.Count();
 					for (int j = 0; j < cntbm; j++)
 					{
-						// Each pass overwrites value, so only the last j contributes before the
-						// division by cntbm.
-						value =
+						// Each beam or node has its own dislocation case; the values are summed and
+						// then averaged over cntbm.
+						double v =
 							GetNodeDisplacements(this.DriveWay[i].Node, surfOrder.LoadCase + j)[(int)this.DriveWay[i].Direction];
 						//changin values signs for choosen idx's
 						var strOrder = order as FemSurfaceOrderOfStrength;
@@ -404,9 +406,13 @@ namespace BIT.Core.Domain.Fem
 
 							int idx = 0;
 							if (strOrder.RelativePosition > 0.5) idx = 6;
-							if (FemConstants.StroiMechStrengthIndexChange.Contains((int)(this.DriveWay[i].Direction) + idx))
-								value *= -1;
+							// The sign follows the order's force component and end, as GetBeamStrength reports it.
+							if (FemConstants.StroiMechStrengthIndexChange.Contains((int)strOrder.StrengthType + idx))
+								v *= -1;
+							// Per section width, as in the static branch.
+							v /= strOrder.Beams.ElementAt(j).Section.Width;
 						}
+						value += v;
 					}
 					value = value / cntbm;
 
@@ -500,12 +506,32 @@ namespace BIT.Core.Domain.Fem
 		{
 			AppForces.Clear();
 
-			// Kinematic surface-order forces are created first. They take load-case numbers above
-			// the existing maximum, read from the other forces in AppForces.
-			CreateForcesFromSurfaceOrders();
 			ApplyForces();
 			ApplyForcesOnBeam();
 			ApplyLoads();
+			// Kinematic surface-order forces are created last. They take load-case numbers above
+			// the existing maximum, read from the other forces in AppForces and the movements.
+			CreateForcesFromSurfaceOrders();
+		}
+
+		/// <summary>
+		/// A movement of a supported freedom degree moves its stiffness column, times the value, to
+		/// the right-hand side; its own row gets 1e30 times the value, so that the 1e30 support
+		/// diagonal returns the value.
+		/// </summary>
+		protected void ApplyMovements(FemSMatrix StiffnessMatrix, FemMatrix ForceVector)
+		{
+			foreach (FemMovement mv in this.Impacts.OfType<FemMovement>().Where(m => m.Node.Support.Contains(m.Direction)))
+			{
+				int j = FemOptions.FreedomDegrees.FindIndex(dir => dir == mv.Direction);
+				if (j >= 0)
+				{
+					int k = Nodes.EquationIndex(mv.Node) + j;
+					for (int r = 0; r < StiffnessMatrix.Size; r++)
+						ForceVector[r, mv.LoadCase - 1] -= StiffnessMatrix[r, k] * mv.Value;
+					ForceVector[k, mv.LoadCase - 1] = 1e30 * mv.Value;
+				}
+			}
 		}
 
 		private void CreateForcesFromSurfaceOrders()
@@ -515,10 +541,9 @@ namespace BIT.Core.Domain.Fem
 				const int i0 = 1;
 				// Kinematic orders are numbered from max+1. Each beam or node of an order takes
 				// its own consecutive case, starting at the number stored in LoadCase.
-				int lcase = this.GetLoadCaseCount() + i0;
+				int lc = this.GetLoadCaseCount() + i0;
 				for (int i = 0; i < this.SurfaceOrders.Count; i++)
 				{
-					int lc = lcase + i;
 					this.SurfaceOrders[i].LoadCase = lc;
 					var strOrd = this.SurfaceOrders[i] as FemSurfaceOrderOfStrength;
 					FemSurfaceOrderOfDisplacement dispOrder;
@@ -757,10 +782,11 @@ namespace BIT.Core.Domain.Fem
 
 		public int GetLoadCaseCount()
 		{
-			// With no forces the count is 0, and the matrices then contain only the driveway
-			// columns.
-			if (AppForces.Count < 1) return 0;
-			int count = AppForces.Max(imp => imp.LoadCase);
+			// With no forces or movements the count is 0, and the matrices then contain only the
+			// driveway columns.
+			var cases = AppForces.Select(imp => imp.LoadCase).Concat(this.Impacts.OfType<IFemMovement>().Select(mv => mv.LoadCase));
+			if (!cases.Any()) return 0;
+			int count = cases.Max();
 			return count;
 		}
 

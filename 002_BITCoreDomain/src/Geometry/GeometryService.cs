@@ -215,12 +215,14 @@ public static class GeometryService
     }
 
     /// <summary>
-    /// A new point: the reflection of point in the plane through origin with the given normal.
+    /// A new point: the reflection of point in the plane through origin whose normal runs from
+    /// origin to the point normal.
     /// </summary>
     public static IPoint3D Mirror3D(IPoint3D point, IPoint3D origin, IPoint3D normal)
     {
-        var d = ((point.X - origin.X) * normal.X + (point.Y - origin.Y) * normal.Y + (point.Z - origin.Z) * normal.Z) /
-                (normal.X * normal.X + normal.Y * normal.Y + normal.Z * normal.Z);
-        return new Point3D(point.X - 2 * d * normal.X, point.Y - 2 * d * normal.Y, point.Z - 2 * d * normal.Z);
+        double nx = normal.X - origin.X, ny = normal.Y - origin.Y, nz = normal.Z - origin.Z;
+        var d = ((point.X - origin.X) * nx + (point.Y - origin.Y) * ny + (point.Z - origin.Z) * nz) /
+                (nx * nx + ny * ny + nz * nz);
+        return new Point3D(point.X - 2 * d * nx, point.Y - 2 * d * ny, point.Z - 2 * d * nz);
     }
 }

@@ -226,9 +226,10 @@ namespace BIT.Core.Domain.Fem.Generators
         protected void PlateWidthCorrection(string plateTag)
         {
             var correctBeams = Beams.Where(b => b.Tag.Contains("CrossBeamOfPlate") || b.Tag.Contains("MainPlate"));
-            // Distinct Y positions of plate strips, compared with a tolerance, in ascending order
-            // for the widths below.
-            var yCoords = correctBeams.Select(b => b.Node1.Y).Distinct(new DoubleEqualityComparer()).OrderBy(y => y).ToList();
+            // Distinct positions of plate strips along the span, taken on the skew line through
+            // X = 0 (Y - X·tan(alfa)) and compared with a tolerance, in ascending order for the
+            // widths below.
+            var yCoords = correctBeams.Select(b => b.Node1.Y - b.Node1.X * Math.Tan(_alfa)).Distinct(new DoubleEqualityComparer()).OrderBy(y => y).ToList();
 
             for (var i = 0; i < yCoords.Count(); i++)
             {
@@ -244,7 +245,7 @@ namespace BIT.Core.Domain.Fem.Generators
                     realWidth += 0.5d * (yCoords[i + 1] - yCoords[i]);
                 }
                 var yByIndex = yCoords[i];
-                var toReplace = correctBeams.Where(b => DoubleService.IsEqual(b.Node1.Y, yByIndex, 1E-6));
+                var toReplace = correctBeams.Where(b => DoubleService.IsEqual(b.Node1.Y - b.Node1.X * Math.Tan(_alfa), yByIndex, 1E-6));
 
                 // A lone strip with no neighbours has zero width and keeps its original section.
                 if (!DoubleService.IsZero(realWidth, 1E-6))
