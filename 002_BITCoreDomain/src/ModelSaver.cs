@@ -14,12 +14,12 @@ namespace BIT.Core.Domain;
     public class ModelSaver<T> {
         public static XmlWriterSettings ModelSaverXmlOptions = new XmlWriterSettings { OmitXmlDeclaration = true, Indent = true };
         /// <summary>
-        /// Members holding their default value are omitted, so loading gives back 0, false or null
-        /// for them; Latin and Cyrillic text is written unescaped.
+        /// Only null members are omitted (loading leaves them as the model initializes them), so 0
+        /// and false come back as saved; Latin and Cyrillic text is written unescaped.
         /// </summary>
         public static JsonSerializerOptions ModelSavelJsonOptions = new JsonSerializerOptions {
             WriteIndented = true,
-            DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingDefault,
+            DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
             Encoder = JavaScriptEncoder.Create(UnicodeRanges.BasicLatin, UnicodeRanges.Cyrillic)
         };
 

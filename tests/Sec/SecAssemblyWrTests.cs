@@ -152,6 +152,48 @@ namespace BIT.Tests.Sec
         }
 
         [Fact]
+        public void UndoRedo_DragIsOneStep()
+        {
+            var assembly = NewAssembly(out var profile);
+            var a = profile.__AddSegment(2, "1", 1, 1, 3, 1);
+            profile.AddConstraint(ConstraintType.Horizontal, 0, 0, 0, a.Id, 0);
+            var end = profile.GetEntity(a.Point1);
+            // Two moves of the pointer, then the release, as the front end drags a point.
+            foreach (var x in new[] { 4.0, 5.0 })
+            {
+                profile.SetSlvsParamValue(end.X, x);
+                profile.SetSlvsParamValue(end.Y, 2);
+                Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _, end.X, end.Y, 0, 0, profile.Id));
+            }
+            Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _));
+            Assert.Equal(5, profile.GetX(a.Point1), 6);
+
+            assembly.Undo();
+            Assert.Equal((1, 1), XY(profile, a.Point0));
+            Assert.Equal((3, 1), XY(profile, a.Point1));
+            Assert.Equal(5, profile.Constraints.Constraints.Count);
+            assembly.Redo();
+            Assert.Equal(5, profile.GetX(a.Point1), 6);
+        }
+
+        [Fact]
+        public void UndoRedo_ParameterEditIsOneStep()
+        {
+            var assembly = NewAssembly(out var profile);
+            var k = profile.__AddUserParam("k", "", "2");
+            var axes = profile.UserParams.Params.Single(p => p.Name == "AxesLength");
+            axes.Formula = "k";
+            k.Formula = "3";
+            Assert.Equal(3, profile.GetX(profile.GetXAxis().Point1), 6);
+
+            assembly.Undo();
+            Assert.Equal(("2", 2.0, 2.0), (k.Formula, k.Value, axes.Value));
+            Assert.Equal(2, profile.GetX(profile.GetXAxis().Point1), 6);
+            assembly.Undo();
+            Assert.Equal(("1.0", 1.0), (axes.Formula, axes.Value));
+        }
+
+        [Fact]
         public async Task SaveAndOpen_RestoresTheAssembly()
         {
             var assembly = NewAssembly(out var profile);
@@ -174,6 +216,45 @@ namespace BIT.Tests.Sec
             var xml = Path.GetTempFileName();
             SecSaver.SaveToXml(assembly.Model, xml);
             Assert.Equal(2, new SecAssemblyWr(SecSaver.LoadFromXml(xml)).Profiles.Single().GetSectionDefinition().GetA(), 6);
+        }
+
+        [Fact]
+        public async Task SaveAndOpen_DisplayFlagsSavedFalseComeBackFalse()
+        {
+            var assembly = NewAssembly(out var profile);
+            assembly.IsConstraintsShow = assembly.IsAuxiliaryShow = false;
+            profile.IsConstraintsShow = profile.IsAuxiliaryShow = profile.IsAutoConstraints = false;
+            var service = new SecFileDataService(Path.GetTempFileName());
+            await service.WriteModelData(assembly.Model);
+
+            var opened = new SecAssemblyWr(service.ReadModel());
+            var loaded = opened.Profiles.Single();
+            Assert.Equal(new[] { false, false, false, false, false },
+                new[] { opened.IsConstraintsShow, opened.IsAuxiliaryShow, loaded.IsConstraintsShow, loaded.IsAuxiliaryShow, loaded.IsAutoConstraints });
+        }
+
+        [Fact]
+        public async Task SaveAndOpen_LoadedPointsAndContoursKeepTheirHandlers()
+        {
+            var assembly = NewAssembly(out var profile);
+            profile.AddOrthogonalRectangleContourByTwoPoints(2, "Rect1", profile.Materials[0].Id, false, 1, 1, 3, 2);
+            var service = new SecFileDataService(Path.GetTempFileName());
+            await service.WriteModelData(assembly.Model);
+            var opened = new SecAssemblyWr(new NewSecData().ReadModel());
+            opened.SetModel(service.ReadModel());
+            var loaded = opened.Profiles.Single();
+            var rect = loaded.Contours.Single();
+
+            // A new contour clicked through a loaded corner takes that corner into its group.
+            var contour = loaded.AddContour("Contour2", loaded.Materials[0].Id, false, "1", 6, 6);
+            loaded.AddPointToContour(contour.Id, "2", loaded.GetX(rect.Points[1]), loaded.GetY(rect.Points[1]));
+            var corner = loaded.GetEntity(rect.Points[1]);
+            Assert.Equal(contour.Group, corner.Group);
+            Assert.Equal(corner.Group, loaded.GetSlvsParamGroup(corner.X));
+
+            // A point added to the loaded rectangle gets its segments.
+            loaded.AddPointToContour(rect.Id, "5", 2, 0);
+            Assert.Equal(5, rect.Entities.Count);
         }
     }
 }

@@ -109,6 +109,57 @@ namespace BIT.Tests.Sec
                 .Select(c => $"{Math.Round(GeometryService.GetCx(c), 6)},{Math.Round(GeometryService.GetCy(c), 6)}");
             Assert.Equal(centres, string.Join(" ", produced));
         }
+
+        [Theory]
+        [InlineData(ActionType.Rotate, "-2,2.5")]
+        [InlineData(ActionType.MirrorByTwoPoints, "2.5,-2")]
+        public void Actions_RemovingTheSource_LeaveTheTransformedContourOnce(ActionType type, string centre)
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            var rect = profile.AddOrthogonalRectangleContourByTwoPoints(2, "Rect1", profile.Materials[0].Id, false, 1, 1, 4, 3);
+            var action = profile.AddAction(type, new List<uint> { rect.Id });
+            action.Point1 = profile.GetOriginPoint().Id;
+            action.Point2 = profile.GetXAxis().Point1;
+            action.UserParam1 = profile.__AddUserParam("a", "", "90").Id;
+            action.IsAnyParam = true;
+
+            var contour = profile.GetSectionDefinition().Single();
+            Assert.Equal(6, contour.GetA(), 6);
+            Assert.Equal(centre, $"{Math.Round(GeometryService.GetCx(contour), 6)},{Math.Round(GeometryService.GetCy(contour), 6)}");
+        }
+
+        [Fact]
+        public void RoundArray_CopiesKeepTheSourceOrientation()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            var rect = profile.AddOrthogonalRectangleContourByTwoPoints(2, "Rect1", profile.Materials[0].Id, false, 1, 1, 3, 2);
+            var action = profile.AddAction(ActionType.RoundArray, new List<uint> { rect.Id });
+            action.Point1 = profile.GetOriginPoint().Id;
+            action.UserParam1 = profile.__AddUserParam("a", "", "0").Id;
+            action.UserParam2 = profile.__AddUserParam("end", "", "360").Id;
+            action.UserParam3 = profile.__AddUserParam("n", "", "6").Id;
+
+            // The first vertex seen from the centre: the same for the source and its copies.
+            (double, double) Offset(ISectionContour c) => (Math.Round(c.First().X - GeometryService.GetCx(c), 6), Math.Round(c.First().Y - GeometryService.GetCy(c), 6));
+            var section = profile.GetSectionDefinition();
+            Assert.Equal(7, section.Count);
+            Assert.All(section, c => Assert.Equal(Offset(section[0]), Offset(c)));
+        }
+
+        [Fact]
+        public void Copy_OfACircleContour()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            var circle = profile.AddCircleContour(2, "Circle1", profile.Materials[0].Id, false, 1, 1, 0.5);
+            var copy = profile.AddAction(ActionType.Copy, new List<uint> { circle.Id });
+            copy.UserParam1 = profile.__AddUserParam("a", "", "0").Id;
+            copy.Param = "3";
+            profile.CurrentSmothness = 16;
+
+            var section = profile.GetSectionDefinition();
+            Assert.Equal(2, section.Count);
+            Assert.Equal(4, GeometryService.GetCx(section[1]), 6);
+        }
     
         [Fact]
         public void Delete_RefusedWhileInUse()
@@ -141,6 +192,19 @@ namespace BIT.Tests.Sec
         }
 
         [Fact]
+        public void DeleteGroup_RefusedWhilePointsInUse()
+        {
+            var assembly = SecAssemblyWrTests.NewAssembly(out var profile);
+            var segment = profile.__AddSegment(2, "1", 1, 1, 2, 1);
+            var distance = profile.AddConstraint(ConstraintType.Pt_Pt_Distance, profile.__AddUserParam("d", "", "2").Id, segment.Point0, segment.Point1, 0, 0);
+
+            Assert.False(profile.DeleteGroup(2));
+            Assert.Contains(profile.Entities, e => e.Id == distance.PointA);
+            Assert.Contains(profile.Entities, e => e.Id == distance.PointB);
+            Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _));
+        }
+
+        [Fact]
         public void Execute_RunsTextCommands_UnknownReported()
         {
             SecAssemblyWrTests.NewAssembly(out var profile);
@@ -153,6 +217,9 @@ namespace BIT.Tests.Sec
             Assert.Equal("k", ((SecParamWr)profile.Execute("AddUserParam(\"k\", \"\", \"2\", false)")).Name);
 
             Assert.Throws<MissingMethodException>(() => profile.Execute("Unknown(1)"));
+            Assert.False(profile.UndoRedoIsInBatch);
+            // The optional last argument left out.
+            Assert.ThrowsAny<Exception>(() => profile.Execute("AddPoint(5, \"s\", 4.5, 4.5)"));
             Assert.False(profile.UndoRedoIsInBatch);
         }
     

@@ -13,6 +13,8 @@ namespace BIT.Core.App.UndoRedo
         private readonly Stack<BaseEvent> _undoStack = new Stack<BaseEvent>();
         private readonly Stack<BaseEvent> _redoStack = new Stack<BaseEvent>();
         private BatchEvent _batch;
+        private BatchEvent _replacements;
+        private BaseEvent _added;
 
         public event MementorChanged Changed;
 
@@ -50,6 +52,36 @@ namespace BIT.Core.App.UndoRedo
                 Add(new ElementEvent(collection, index, false, element));
         }
 
+        /// <summary>
+        /// Call before the item at index is replaced. Outside a batch the replacement joins the step
+        /// on top while that step takes replacements, or when that step was the last one added and
+        /// already holds the same item (a shape being drawn, a drag resumed); otherwise it starts a
+        /// step that takes replacements. So a drag, with the solves it asks for, is one step.
+        /// </summary>
+        public void ElementReplace(IList collection, int index, object element)
+        {
+            if (!IsTrackingEnabled)
+                return;
+            var e = new ElementEvent(collection, index, false, element, true);
+            var top = _batch == null && CanUndo ? _undoStack.Peek() as BatchEvent : null;
+            if (top != null && (top == _replacements
+                || top == _added && top.Events.Exists(t => (t as ElementEvent)?.IsAt(collection, index) == true)))
+                top.Events.Add(e);
+            else if (_batch != null)
+                Add(e);
+            else
+                Add(top = new BatchEvent { Events = { e } });
+            _replacements = top;
+        }
+
+        /// <summary>
+        /// The step on top stops taking every replacement (the drag has ended).
+        /// </summary>
+        public void EndReplacements()
+        {
+            _replacements = null;
+        }
+
         public void BeginBatch()
         {
             _batch = new BatchEvent();
@@ -83,6 +115,8 @@ namespace BIT.Core.App.UndoRedo
             _undoStack.Clear();
             _redoStack.Clear();
             _batch = null;
+            _replacements = null;
+            _added = null;
             Changed?.Invoke(this, new MementorChangedEventArgs());
         }
 
@@ -95,12 +129,16 @@ namespace BIT.Core.App.UndoRedo
             }
             _undoStack.Push(e);
             _redoStack.Clear();
+            _replacements = null;
+            _added = e;
             Changed?.Invoke(this, new MementorChangedEventArgs { Event = e });
         }
 
         private void Rollback(Stack<BaseEvent> from, Stack<BaseEvent> to)
         {
             var e = from.Pop();
+            _replacements = null;
+            _added = null;
             bool isTrackingEnabled = IsTrackingEnabled;
             IsTrackingEnabled = false;
             try

@@ -9,7 +9,8 @@ namespace BIT.Core.App.Wrapper
 {
     /// <summary>
     /// Observable collection of plain values (ids, names, solver parameters) that knows whether it
-    /// differs from the values it started with. Additions and removals are recorded for undo.
+    /// differs from the values it started with. Additions, removals and replacements are recorded
+    /// for undo.
     /// </summary>
     public class ChangeValueCollection<T> : ObservableCollection<T>, IValidatableTrackingObject
     {
@@ -64,6 +65,16 @@ namespace BIT.Core.App.Wrapper
         {
             UndoService.Instance.Mementor.ElementRemove(this, index, this[index]);
             base.RemoveItem(index);
+        }
+
+        /// <summary>
+        /// A replacement by an equal item is not recorded.
+        /// </summary>
+        protected override void SetItem(int index, T item)
+        {
+            if (!Equals(this[index], item))
+                UndoService.Instance.Mementor.ElementReplace(this, index, this[index]);
+            base.SetItem(index, item);
         }
 
         /// <summary>

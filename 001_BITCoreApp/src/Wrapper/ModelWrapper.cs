@@ -66,6 +66,8 @@ namespace BIT.Core.App.Wrapper
 
         public void UndoRedoEndBatch() => Mementor.EndBatch();
 
+        public void UndoRedoEndReplacements() => Mementor.EndReplacements();
+
         public void ResetUndoRedo() => Mementor.Reset();
 
         public void Undo() => Mementor.Undo();
@@ -163,6 +165,11 @@ namespace BIT.Core.App.Wrapper
             var currentValue = propertyInfo.GetValue(Model);
             if (Equals(currentValue, newValue))
                 return;
+            // The change and what its listeners change in turn (a formula's recalculated values)
+            // are one undo step.
+            bool isInBatch = Mementor.IsInBatch;
+            if (!isInBatch)
+                Mementor.BeginBatch();
             // Recorded before the change, so the event holds the value being replaced.
             Mementor.PropertyChange(this, propertyName);
             if (!_originalValues.ContainsKey(propertyName))
@@ -170,10 +177,18 @@ namespace BIT.Core.App.Wrapper
             else if (Equals(_originalValues[propertyName], newValue))
                 _originalValues.Remove(propertyName);
             propertyInfo.SetValue(Model, newValue);
-            Validate();
-            OnPropertyChanged(propertyName);
-            OnPropertyChanged(propertyName + "IsChanged");
-            OnPropertyChanged(nameof(IsChanged));
+            try
+            {
+                Validate();
+                OnPropertyChanged(propertyName);
+                OnPropertyChanged(propertyName + "IsChanged");
+                OnPropertyChanged(nameof(IsChanged));
+            }
+            finally
+            {
+                if (!isInBatch)
+                    Mementor.EndBatch();
+            }
         }
 
         protected void RegisterComplex<TModel>(ModelWrapper<TModel> wrapper)

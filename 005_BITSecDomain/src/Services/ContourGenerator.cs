@@ -79,6 +79,7 @@ namespace BIT.Sec.Domain.Services
                 var dist = Entities.Where(e => e.EType == Models.EntityType.Distance && e.Id == cir.Radius).Single();
                 var r = SlvsParams.Where(p => p.Id == dist.Param0).Single().Value;
                 var cir2D = new CircleSectionContour(mat, ptx, pty, r, smoothness);
+                cir2D.Id = (int)contour.Id;
                 cir2D.IsHole = contour.IsHole;
                 yield return cir2D;
                 // Action results for a circle follow straight after that circle.
@@ -189,14 +190,16 @@ namespace BIT.Sec.Domain.Services
                             var cx = ProfileHelper.GetX(_profile, act.Point1);
                             var cy = ProfileHelper.GetY(_profile, act.Point1);
                             var angle = ProfileHelper.GetUserParamValue(_profile, act.UserParam1) * Math.PI / 180;
-                            // When IsAnyParam is set, the source itself is rotated and yielded, so
-                            // later actions on it see the rotated shape.
+                            // When IsAnyParam is set, the source itself, already yielded, is rotated
+                            // in place and not yielded again, so later actions on it see the rotated
+                            // shape.
                             if (!act.IsAnyParam)
                             {
                                 resCnt = source.Copy();
                             }
                             GeometryService.Rotate2D(resCnt, cx, cy, angle);
-                            yield return resCnt;
+                            if (!act.IsAnyParam)
+                                yield return resCnt;
                         }
                         break;
                     case Models.ActionType.MirrorBySegment:
@@ -238,12 +241,12 @@ namespace BIT.Sec.Domain.Services
                                 resCnt = source.Copy();
                             }
                             GeometryService.Mirror(resCnt, A, B, C);
-                            var res = new SectionContour(resCnt);
                             // Mirroring flips the winding, so the point order is reversed to
-                            // restore it.
-                            res.Points.Reverse();
-                            resCnt = res;
-                            yield return resCnt;
+                            // restore it. With IsAnyParam this is the source itself, already
+                            // yielded, so it is not yielded again.
+                            ((SectionContour)resCnt).Points.Reverse();
+                            if (!act.IsAnyParam)
+                                yield return resCnt;
                         }
                         break;
                     case Models.ActionType.RectangleArrayByDelta:
@@ -299,9 +302,9 @@ namespace BIT.Sec.Domain.Services
                                     GeometryService.Rotate2D(res, cx, cy, angle);
                                     if (!act.IsAnyParam)
                                     {
-                                        // Without IsAnyParam, each copy is also turned about its
-                                        // own centre by the same angle.
-                                        GeometryService.Rotate2D(res, GeometryService.GetCx(res), GeometryService.GetCy(res), angle);
+                                        // Without IsAnyParam, each copy is turned back about its
+                                        // own centre, so it keeps the source's orientation.
+                                        GeometryService.Rotate2D(res, GeometryService.GetCx(res), GeometryService.GetCy(res), -angle);
                                     }
                                     resCnt = res;
                                     yield return resCnt;

@@ -247,6 +247,8 @@ namespace BIT.Sec.UI.ViewModels
 						actService.SetFileName(dlg.FileName);
 						Model.SetModel(_dataService.ReadModel());
 						InitNewData();
+						// The history of the replaced assembly is dropped, as after New and Save.
+						Model.ResetUndoRedo();
 						RaisePropertyChanged("Model");
 						UpdateViewExecute();
 					}

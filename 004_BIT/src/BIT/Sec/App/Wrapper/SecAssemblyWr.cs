@@ -121,6 +121,14 @@ namespace BIT.Sec.App.Wrapper
             if (result != SlvsResultType.Ok)
                 return result;
             var all = slvsSolver.GetNewData();
+            // Only a drag's solved values are recorded for undo, in the drag's step. A solve without
+            // a drag follows from the edit before it, and it ends the drag's step.
+            bool isTrackingEnabled = UndoRedoTrackingEnabled;
+            if (dragProfilesId == 0)
+            {
+                UndoRedoTrackingEnabled = false;
+                UndoRedoEndReplacements();
+            }
             foreach (var definition in all)
             {
                 // Every definition the solver returns must be one added above, or the dictionary
@@ -141,6 +149,7 @@ namespace BIT.Sec.App.Wrapper
                     }
                 }
             }
+            UndoRedoTrackingEnabled = isTrackingEnabled;
             // Listeners are notified only after all values have been written back.
             SlvsRecalculated?.Invoke(this, new SlvsResultEventArgs { Result = result, Message = messages });
             return result;

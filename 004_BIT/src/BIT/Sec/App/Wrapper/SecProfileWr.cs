@@ -348,9 +348,10 @@ namespace BIT.Sec.App.Wrapper
             {
                 List<SecEntityWr> ents = Entities.Where(e => e.Group == groupId && e.EType == tp).ToList();
                 // Walks newest to oldest within each type. It stops at the first entity still in
-                // use and returns false, leaving whatever was already removed deleted.
+                // use and returns false, leaving whatever was already removed deleted. Points get
+                // the checks DeleteEntity makes for a point.
                 for (int i = ents.Count - 1; i >= 0; i--)
-                    if (!DeleteEntityInternal(ents[i].Id))
+                    if (!(tp == EntityType.Point ? DeletePoint(ents[i].Id) : DeleteEntityInternal(ents[i].Id)))
                         return false;
             }
 
@@ -622,10 +623,17 @@ namespace BIT.Sec.App.Wrapper
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
             // A null result means no method matched the expression, and it is reported as
-            // MissingMethodException.
-            object result = FuncExecuter.ExecuteMethod(this, expression);
-            if (!UndoRedoIsInBatch1)
-                UndoRedoEndBatch();
+            // MissingMethodException. The batch is closed even when the command throws.
+            object result;
+            try
+            {
+                result = FuncExecuter.ExecuteMethod(this, expression);
+            }
+            finally
+            {
+                if (!UndoRedoIsInBatch1)
+                    UndoRedoEndBatch();
+            }
             if (result == null)
             {
                 throw new MissingMethodException(expression);
@@ -1763,13 +1771,13 @@ namespace BIT.Sec.App.Wrapper
                     RegisterCollection(Actions, model.Actions);
           if (model.Entities == null)
             throw new ArgumentException("Коллекция 'Entities' должна быть инициализирована");
-          // Entities, contours and the other children are each wrapped once here. The handlers
-          // attached in AddPointEntity and __AddContour are not attached to items loaded this way.
-          Entities = new ChangeTrackingCollection<SecEntityWr>(model.Entities.Select(e => {return new SecEntityWr(e);}));
+          // Entities, contours and the other children are each wrapped once here. Loaded points
+          // and contours get the handlers that AddPointEntity and __AddContour attach.
+          Entities = new ChangeTrackingCollection<SecEntityWr>(model.Entities.Select(e => {var w = new SecEntityWr(e); if (w.EType == EntityType.Point) w.PropertyChanged += Ent_PropertyChanged; return w;}));
                     RegisterCollection(Entities, model.Entities);
           if (model.Contours == null)
             throw new ArgumentException("Коллекция 'Contours' должна быть инициализирована");
-          Contours = new ChangeTrackingCollection<SecContourWr>(model.Contours.Select(e => {return new SecContourWr(e);}));
+          Contours = new ChangeTrackingCollection<SecContourWr>(model.Contours.Select(e => {var w = new SecContourWr(e); w.Points.CollectionChanged += ContourPointsCollectionChanged; return w;}));
                     RegisterCollection(Contours, model.Contours);
           if (model.Conjunctions == null)
             throw new ArgumentException("Коллекция 'Conjunctions' должна быть инициализирована");
