@@ -33,6 +33,20 @@ namespace BIT.Tests.Sections
         }
 
         [Fact]
+        public void SlopingEdgesTwistLikeTheFormulaAtEveryMeshSize()
+        {
+            var m = new SectionMaterial { Elastic_modulus = 1 };
+            double r3 = Math.Sqrt(3), cos = Math.Cos(Math.PI / 6), sin = Math.Sin(Math.PI / 6);
+            var triangle = new SectionDefinition { new SectionContour(m, new IPoint[] { new Point(0, 0), new Point(60, 0), new Point(30, 30 * r3) }) };
+            var turned = new SectionDefinition { new SectionContour(m, new[] { (0, 0), (120, 0), (120, 40), (0, 40) }.Select(p => (IPoint)new Point(p.Item1 * cos - p.Item2 * sin, p.Item1 * sin + p.Item2 * cos))) };
+            foreach (var area in new double?[] { 200, 50, 10, null })
+            {
+                Assert.InRange(new SectionSolver(triangle, new SolutionSettings(max_tri_area: area)).Properties.j / (r3 * Math.Pow(60, 4) / 80), 0.99, 1.01);
+                Assert.InRange(new SectionSolver(turned, new SolutionSettings(max_tri_area: area)).Properties.j / SectionService.GetRectangleIkr(120, 40), 0.99, 1.01);
+            }
+        }
+
+        [Fact]
         public void TubeLeavesItsHoleOutAndTwistsLikeItsPolarMoment()
         {
             var section = Tube(new SectionMaterial { Elastic_modulus = 1 });

@@ -28,6 +28,26 @@ namespace BIT.Tests.Sections
             Assert.Null(TriangleService.ToMesh(new SectionDefinition()));
         }
 
+        /// <summary>
+        /// The smallest angle of the triangle, in degrees.
+        /// </summary>
+        private static double MinAngle(TriangleNet.Topology.Triangle t) => Enumerable.Range(0, 3).Min(i =>
+        {
+            TriangleNet.Geometry.Vertex a = t.GetVertex(i), b = t.GetVertex((i + 1) % 3), c = t.GetVertex((i + 2) % 3);
+            return Math.Acos(((b.X - a.X) * (c.X - a.X) + (b.Y - a.Y) * (c.Y - a.Y)) / Math.Sqrt(((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y)) * ((c.X - a.X) * (c.X - a.X) + (c.Y - a.Y) * (c.Y - a.Y)))) * 180 / Math.PI;
+        });
+
+        [Fact]
+        public void SlopingContourMeshesWithoutSliversAndKeepsTheMinimumAngle()
+        {
+            var pentagon = new SectionContour(new SectionMaterial(), new IPoint[] { new Point(0, 0), new Point(6, -1), new Point(9, 3), new Point(4, 7), new Point(-1, 4) });
+            foreach (var mesh in new[] { TriangleService.ToMesh(pentagon), TriangleService.ToMesh(new SectionDefinition { pentagon }, 100) })
+            {
+                Assert.Equal(pentagon.GetA(), mesh.Triangles.Sum(Area), 9);
+                Assert.All(mesh.Triangles, t => Assert.InRange(MinAngle(t), 20, 60));
+            }
+        }
+
         [Fact]
         public void ContourMeshCoversTheContour()
         {
