@@ -44,7 +44,7 @@ namespace BIT.Tests.Sections
             foreach (var mesh in new[] { TriangleService.ToMesh(pentagon), TriangleService.ToMesh(new SectionDefinition { pentagon }, 100) })
             {
                 Assert.Equal(pentagon.GetA(), mesh.Triangles.Sum(Area), 9);
-                Assert.All(mesh.Triangles, t => Assert.InRange(MinAngle(t), 20, 60));
+                Assert.All(mesh.Triangles, t => Assert.InRange(MinAngle(t), 30, 60));
             }
         }
 

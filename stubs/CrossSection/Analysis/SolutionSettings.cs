@@ -5,7 +5,7 @@ namespace CrossSection.Analysis
     public class SolutionSettings
     {
         /// <summary>
-        /// Only the mesh size and the warping switch steer this analysis; the angle, Delaunay and
+        /// Only the mesh size and angle and the warping switch steer this analysis; the Delaunay and
         /// plastic-axis arguments are taken and not used.
         /// </summary>
         public SolutionSettings(double roughness = 0.01, double maximumArea = 0, double minimumAngle = 30, double maximumAngle = 0,
@@ -13,6 +13,7 @@ namespace CrossSection.Analysis
         {
             Roughness = roughness;
             MaximumArea = maximumArea;
+            MinimumAngle = minimumAngle;
         }
 
         /// <summary>
@@ -21,6 +22,8 @@ namespace CrossSection.Analysis
         public double Roughness { get; set; }
 
         public double MaximumArea { get; set; }
+
+        public double MinimumAngle { get; set; }
 
         public bool RunWarpingAnalysis { get; set; } = true;
     }

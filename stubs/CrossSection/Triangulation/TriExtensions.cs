@@ -22,7 +22,7 @@ namespace CrossSection.Triangulation
             if (maxArea <= 0)
                 maxArea = definition.SolutionSettings.Roughness * definition.Contours.Where(c => !c.IsHole).Sum(c => Math.Abs(
                     c.Points.Select((p, i) => p.X * c.Points[(i + 1) % c.Points.Count].Y - c.Points[(i + 1) % c.Points.Count].X * p.Y).Sum() / 2));
-            return TriangleNet.Meshing.Mesher.Triangulate(new List<Vertex>(), contours, maxArea);
+            return TriangleNet.Meshing.Mesher.Triangulate(new List<Vertex>(), contours, maxArea, definition.SolutionSettings.MinimumAngle);
         }
     }
 }

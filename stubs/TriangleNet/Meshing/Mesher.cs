@@ -13,20 +13,15 @@ namespace TriangleNet.Meshing
     internal static class Mesher
     {
         /// <summary>
-        /// Smallest angle, in degrees, that the refinement of contours aims at.
-        /// </summary>
-        private const double MinimumAngle = 20;
-
-        /// <summary>
         /// Triangulates the points and the contours. Without contours every Delaunay triangle of
         /// the points is kept (region 0). With contours, their edges are kept as triangle edges, a
         /// triangle lies in the last solid contour that holds it (its region) and none lies in a
         /// hole or outside. The contours are refined Ruppert style: an edge piece whose diametral
         /// circle holds a vertex, or that the Delaunay triangulation misses, is halved; else a
-        /// triangle with an angle under MinimumAngle or, with maxArea > 0, a larger area gets its
+        /// triangle with an angle under minimumAngle (degrees) or, with maxArea > 0, a larger area gets its
         /// circumcentre, or halves the edge pieces that this point would encroach upon.
         /// </summary>
-        internal static Mesh Triangulate(IList<Vertex> points, IList<(IList<Vertex> Ring, bool IsHole)> contours, double maxArea)
+        internal static Mesh Triangulate(IList<Vertex> points, IList<(IList<Vertex> Ring, bool IsHole)> contours, double maxArea, double minimumAngle = 20)
         {
             // NetTopologySuite triangulates the sites on a grid of 2^21 steps over the extent, where its
             // orientation tests are exact: near collinear sites, as the split points of a sloping edge,
@@ -47,7 +42,7 @@ namespace TriangleNet.Meshing
             foreach (var p in points) AddSite(p);
 
             bool bounded = maxArea > 0 && !double.IsInfinity(maxArea);
-            double ratio = 1 / (2 * Math.Sin(MinimumAngle * Math.PI / 180));
+            double ratio = 1 / (2 * Math.Sin(minimumAngle * Math.PI / 180));
 
             // The contour edges, cut into pieces as the refinement goes on; each piece with the index of its edge.
             var segments = new Dictionary<(Vertex A, Vertex B), int>();
