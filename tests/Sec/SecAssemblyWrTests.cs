@@ -158,16 +158,22 @@ namespace BIT.Tests.Sec
             var a = profile.__AddSegment(2, "1", 1, 1, 3, 1);
             profile.AddConstraint(ConstraintType.Horizontal, 0, 0, 0, a.Id, 0);
             var end = profile.GetEntity(a.Point1);
-            // Two moves of the pointer, then the release, as the front end drags a point.
-            foreach (var x in new[] { 4.0, 5.0 })
+            // Moves of the pointer, then the release, as the front end drags a point; then a second drag.
+            foreach (var xs in new[] { new[] { 4.0, 5.0 }, new[] { 6.0 } })
             {
-                profile.SetSlvsParamValue(end.X, x);
-                profile.SetSlvsParamValue(end.Y, 2);
-                Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _, end.X, end.Y, 0, 0, profile.Id));
+                foreach (var x in xs)
+                {
+                    profile.SetSlvsParamValue(end.X, x);
+                    profile.SetSlvsParamValue(end.Y, 2);
+                    Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _, end.X, end.Y, 0, 0, profile.Id));
+                }
+                assembly.UndoRedoEndReplacements();
+                Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _));
             }
-            Assert.Equal(SlvsResultType.Ok, assembly.SlvsCalculate(out _));
-            Assert.Equal(5, profile.GetX(a.Point1), 6);
+            Assert.Equal(6, profile.GetX(a.Point1), 6);
 
+            assembly.Undo();
+            Assert.Equal(5, profile.GetX(a.Point1), 6);
             assembly.Undo();
             Assert.Equal((1, 1), XY(profile, a.Point0));
             Assert.Equal((3, 1), XY(profile, a.Point1));

@@ -75,11 +75,13 @@ namespace BIT.Core.App.UndoRedo
         }
 
         /// <summary>
-        /// The step on top stops taking every replacement (the drag has ended).
+        /// The step on top stops taking replacements (the drag has ended), so the next drag is a step
+        /// of its own.
         /// </summary>
         public void EndReplacements()
         {
             _replacements = null;
+            _added = null;
         }
 
         public void BeginBatch()

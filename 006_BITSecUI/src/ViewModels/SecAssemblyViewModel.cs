@@ -82,6 +82,8 @@ namespace BIT.Sec.UI.ViewModels
 				// The dragged entity is mirrored into the profile visual, which is assigned only
 				// when the value differs.
 				if (_assemblyVisual.DraggedEntity != value) _assemblyVisual.DraggedEntity = value;
+				// A drag ends with its release: the next one is an undo step of its own.
+				if (value == null) Model?.UndoRedoEndReplacements();
 			}
 		}
 

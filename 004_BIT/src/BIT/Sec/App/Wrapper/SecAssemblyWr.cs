@@ -122,13 +122,10 @@ namespace BIT.Sec.App.Wrapper
                 return result;
             var all = slvsSolver.GetNewData();
             // Only a drag's solved values are recorded for undo, in the drag's step. A solve without
-            // a drag follows from the edit before it, and it ends the drag's step.
+            // a drag follows from the edit before it.
             bool isTrackingEnabled = UndoRedoTrackingEnabled;
             if (dragProfilesId == 0)
-            {
                 UndoRedoTrackingEnabled = false;
-                UndoRedoEndReplacements();
-            }
             foreach (var definition in all)
             {
                 // Every definition the solver returns must be one added above, or the dictionary
