@@ -55,7 +55,7 @@ namespace BIT.Core.App.UndoRedo
         /// <summary>
         /// Call before the item at index is replaced. Outside a batch the replacement joins the step
         /// on top while that step takes replacements, or when that step was the last one added and
-        /// already holds the same item (a shape being drawn, a drag resumed); otherwise it starts a
+        /// already holds the same item (a shape being drawn); otherwise it starts a
         /// step that takes replacements. So a drag, with the solves it asks for, is one step.
         /// </summary>
         public void ElementReplace(IList collection, int index, object element)
