@@ -255,6 +255,13 @@ namespace BIT.Tests.Sec
             Assert.Equal(Math.PI / 4, properties["Ix"], 2);
             Assert.InRange(properties["It"], 0.95 * Math.PI / 2, 1.05 * Math.PI / 2);
             Assert.Equal(2e5, steel.Elastic_modulus);
+
+            // A thin L, legs 4 long and 1 thick: GetIt's coarse first mesh is refined until j settles (fine mesh: 2.197).
+            SecAssemblyWrTests.NewAssembly(out var lProfile);
+            var l = lProfile.AddContour("L", lProfile.Materials[0].Id, false, "1", 1, 1);
+            foreach (var (x, y) in new[] { (5, 1), (5, 2), (2, 2), (2, 5), (1, 5) })
+                lProfile.AddPointToContour(l.Id, $"{x}.{y}", x, y);
+            Assert.InRange(lProfile.It, 0.98 * 2.197, 1.02 * 2.197);
         }
     }
 }

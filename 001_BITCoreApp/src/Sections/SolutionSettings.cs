@@ -5,7 +5,7 @@ namespace BIT.Core.App.Sections
     /// <summary>
     /// Settings of the FE section analysis. They reach CrossSection by property name, so the names
     /// are the solver's. Both argument sets of the callers bind; of them the area and angle bounds
-    /// are kept.
+    /// and the refinement bounds are kept.
     /// </summary>
     public class SolutionSettings : ISolutionSettings
     {
@@ -14,6 +14,8 @@ namespace BIT.Core.App.Sections
         {
             MaximumArea = max_tri_area ?? maximumArea ?? 0;
             MinimumAngle = min_angle ?? minimumAngle ?? 30;
+            MaximumError = maximumError;
+            MaximumNodesNumber = maximum_nodes_number;
         }
 
         /// <summary>
@@ -22,6 +24,10 @@ namespace BIT.Core.App.Sections
         public double MaximumArea { get; set; }
 
         public double MinimumAngle { get; set; }
+
+        public double MaximumError { get; set; }
+
+        public int MaximumNodesNumber { get; set; }
 
         public bool ConformingDelaunay { get; set; } = true;
 

@@ -5,15 +5,17 @@ namespace CrossSection.Analysis
     public class SolutionSettings
     {
         /// <summary>
-        /// Only the mesh size and angle and the warping switch steer this analysis; the Delaunay and
-        /// plastic-axis arguments are taken and not used.
+        /// The mesh size and angle, the refinement bounds and the warping switch steer this analysis;
+        /// the maximum angle and Delaunay arguments are taken and not used.
         /// </summary>
         public SolutionSettings(double roughness = 0.01, double maximumArea = 0, double minimumAngle = 30, double maximumAngle = 0,
-            bool conformingDelaunay = true, double plasticAxisAccuracy = 1e-5, int plasticAxisMaxIterations = 500)
+            bool conformingDelaunay = true, double maximumError = 1e-5, int maximumNodesNumber = 500)
         {
             Roughness = roughness;
             MaximumArea = maximumArea;
             MinimumAngle = minimumAngle;
+            MaximumError = maximumError;
+            MaximumNodesNumber = maximumNodesNumber;
         }
 
         /// <summary>
@@ -24,6 +26,16 @@ namespace CrossSection.Analysis
         public double MaximumArea { get; set; }
 
         public double MinimumAngle { get; set; }
+
+        /// <summary>
+        /// The mesh refinement stops when j changes by no more than this share of itself.
+        /// </summary>
+        public double MaximumError { get; set; }
+
+        /// <summary>
+        /// The mesh refinement stops when the mesh has this many corners.
+        /// </summary>
+        public int MaximumNodesNumber { get; set; }
 
         public bool RunWarpingAnalysis { get; set; } = true;
     }

@@ -14,15 +14,34 @@ namespace CrossSection.Analysis
     {
         /// <summary>
         /// Meshes the section and fills Output.SectionProperties; a section that meshes to nothing
-        /// leaves it unset.
+        /// leaves it unset. With the warping analysis, the mesh is refined, each time to half its
+        /// largest triangle, until j changes by no more than MaximumError of itself or the mesh has
+        /// MaximumNodesNumber corners.
         /// </summary>
         public void Solve(SectionDefinition definition)
         {
+            var settings = definition.SolutionSettings;
             var mesh = definition.Triangulate();
+            var properties = Analyse(definition, mesh);
+            while (properties != null && settings.RunWarpingAnalysis
+                && mesh.Triangles.SelectMany(t => new[] { t.GetVertex(0), t.GetVertex(1), t.GetVertex(2) }).Distinct().Count() < settings.MaximumNodesNumber)
+            {
+                mesh = definition.Triangulate(mesh.Triangles.Max(t => Math.Abs((t.GetVertex(1).X - t.GetVertex(0).X) * (t.GetVertex(2).Y - t.GetVertex(0).Y)
+                    - (t.GetVertex(2).X - t.GetVertex(0).X) * (t.GetVertex(1).Y - t.GetVertex(0).Y))) / 4);
+                var refined = Analyse(definition, mesh);
+                bool settled = Math.Abs(refined.j - properties.j) <= settings.MaximumError * Math.Abs(refined.j);
+                properties = refined;
+                if (settled) break;
+            }
+            if (properties != null) definition.Output.SectionProperties = properties;
+        }
+
+        private static SectionProperties Analyse(SectionDefinition definition, TriangleNet.Mesh mesh)
+        {
             var elements = mesh.Triangles.Select(t => (Triangle: t, E: definition.Contours[t.Region].Material.ElasticModulus,
                 X: new[] { t.GetVertex(0).X, t.GetVertex(1).X, t.GetVertex(2).X },
                 Y: new[] { t.GetVertex(0).Y, t.GetVertex(1).Y, t.GetVertex(2).Y })).ToList();
-            if (elements.Count == 0) return;
+            if (elements.Count == 0) return null;
 
             double a = 0, qx = 0, qy = 0, ixx = 0, iyy = 0;
             foreach (var (_, e, x, y) in elements)
@@ -43,7 +62,7 @@ namespace CrossSection.Analysis
             };
             if (definition.SolutionSettings.RunWarpingAnalysis)
                 properties.j = properties.Ix + properties.Iy - WarpingEnergy(elements.Select(el => (el.Triangle, el.E)), cx, cy);
-            definition.Output.SectionProperties = properties;
+            return properties;
         }
 
         /// <summary>
