@@ -152,6 +152,25 @@ namespace BIT.Tests.Sec
         }
 
         [Fact]
+        public void UndoRedo_RefusedContourEditsCloseTheirBatch()
+        {
+            var assembly = NewAssembly(out var profile);
+            var rect = profile.AddOrthogonalRectangleContourByTwoPoints(2, "Rect1", profile.Materials[0].Id, false, 1, 1, 3, 2);
+            int entities = profile.Entities.Count;
+            Assert.False(profile.ModifyContour(999, "x", profile.Materials[0].Id, false));
+            Assert.False(profile.AddPointsToContour(999, new uint[0]));
+            Assert.False(profile.ModifyContour(rect.Id, "x", 999, false));
+            Assert.False(profile.UndoRedoIsInBatch);
+
+            profile.__AddPoint(3, "p", 7, 7);
+            assembly.Undo();
+            Assert.Equal(entities, profile.Entities.Count);
+            // The name set before the material was refused is a step of its own.
+            assembly.Undo();
+            Assert.Equal("Rect1", rect.Name);
+        }
+
+        [Fact]
         public void UndoRedo_DragIsOneStep()
         {
             var assembly = NewAssembly(out var profile);

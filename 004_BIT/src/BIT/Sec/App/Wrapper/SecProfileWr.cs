@@ -1185,12 +1185,20 @@ namespace BIT.Sec.App.Wrapper
 
             var contour = Contours.Where(c => c.Id == contourId);
             if (contour.Count() != 1)
+            {
+                if (!UndoRedoIsInBatch1)
+                    UndoRedoEndBatch();
                 return false;
+            }
 
             var cnt = contour.Single();
             cnt.Name = name;
             if (Materials.Where(m => m.Id == material).Count() != 1)
+            {
+                if (!UndoRedoIsInBatch1)
+                    UndoRedoEndBatch();
                 return false;
+            }
             cnt.Material = material;
             cnt.IsHole = isHole;
 
@@ -1208,7 +1216,11 @@ namespace BIT.Sec.App.Wrapper
 
             var contourColl = Contours.Where(c => c.Id == contourId);
             if (contourColl.Count() != 1)
+            {
+                if (!UndoRedoIsInBatch1)
+                    UndoRedoEndBatch();
                 return false;
+            }
 
             var cnt = contourColl.Single();
             uint grp = 0;
