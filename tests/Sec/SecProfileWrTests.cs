@@ -166,7 +166,7 @@ namespace BIT.Tests.Sec
         }
 
         [Fact]
-        public void Copy_OfACircleContour()
+        public void Copy_OfACircleContour_DropsEmptyDistances()
         {
             SecAssemblyWrTests.NewAssembly(out var profile);
             var circle = profile.AddCircleContour(2, "Circle1", profile.Materials[0].Id, false, 1, 1, 0.5);
@@ -178,6 +178,13 @@ namespace BIT.Tests.Sec
             var section = profile.GetSectionDefinition();
             Assert.Equal(2, section.Count);
             Assert.Equal(4, GeometryService.GetCx(section[1]), 6);
+
+            // Empty items of the distance list are dropped, as the profile's parameter solver reads it.
+            foreach (var param in new[] { "3;", "3; 2@" })
+            {
+                copy.Param = param;
+                Assert.Equal(2, profile.GetSectionDefinition().Count);
+            }
         }
     
         [Fact]

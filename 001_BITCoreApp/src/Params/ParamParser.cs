@@ -39,8 +39,8 @@ namespace BIT.Core.App.Params
             }
 
             // A formula is evaluated only when there is a solver and it knows every identifier.
-            // Otherwise the result is null and the item is dropped.
-            if (_solver != null && _solver.GetUnknownIdentifiers(fml_str).Count() == 0)
+            // Otherwise, and for an empty item, the result is null and the item is dropped.
+            if (_solver != null && !string.IsNullOrWhiteSpace(fml_str) && _solver.GetUnknownIdentifiers(fml_str).Count() == 0)
             {
                 eval = _solver.GetEval(fml_str);
             }
