@@ -75,17 +75,22 @@ namespace BIT.Tests.Fem
         }
 
         [Theory]
-        [InlineData(false, 2, -4)]
-        [InlineData(true, 1, 0)]
-        public void CTypePSPlateFemBuilder_ChannelGirdersGiveSurfaceAtCheckGirder(bool hinges, int girderNumber, double x0)
+        [InlineData(false, 2, -4, 0)]
+        [InlineData(true, 1, 0, 0)]
+        [InlineData(false, 2, 0, 0.3)]
+        public void CTypePSPlateFemBuilder_ChannelGirdersGiveSurfaceAtCheckGirder(bool hinges, int girderNumber, double x0, double skew)
         {
             // With x0 = -4 the checked girder's axis is at x = -1, the mirror plane x = -1.
-            var builder = new CTypePSPlateFemBuilder(Girders(SectionType.CType, 0, x0), new CheckPointOrder(StrengthType.M) { GirderNumber = girderNumber });
+            var builder = new CTypePSPlateFemBuilder(Girders(SectionType.CType, skew, x0), new CheckPointOrder(StrengthType.M) { GirderNumber = girderNumber });
             var definition = Construct(hinges ? builder.UseHinges() : builder);
             Assert.Equal(hinges, definition.Beams.Any(b => b.Hinge2.Contains(FemDirectionType.YAxis)));
             Assert.Contains(definition.Beams, b => b.Tag.Contains($"GirderNumber={girderNumber};LongRibOfBeam_Left;"));
             Assert.Equal(girderNumber == 1, definition.Beams.Any(b => b.Tag.Contains("MainBeam")));
-            AssertSurfacePeak(definition, x0 + 3 * (girderNumber - 1), 6);
+            // Both kinds of strip are as wide as the spacing of their copies along the span, skewed or not.
+            foreach (var tag in new[] { "MainPlate", "CrossBeamOfPlate" })
+                Assert.Equal(new[] { 0.25, 0.55, 0.7167, 1.1, 1.1833 }, definition.Beams.Where(b => b.Tag.Contains(tag)).Select(b => Math.Round(b.Section.Width, 4)).Distinct().OrderBy(w => w));
+            double x = x0 + 3 * (girderNumber - 1);
+            AssertSurfacePeak(definition, x, x * Math.Tan(skew) + 6);
         }
 
         [Fact]

@@ -226,40 +226,45 @@ namespace BIT.Core.Domain.Fem.Generators
         protected void PlateWidthCorrection(string plateTag)
         {
             var correctBeams = Beams.Where(b => b.Tag.Contains("CrossBeamOfPlate") || b.Tag.Contains("MainPlate"));
-            // Distinct positions of plate strips along the span, taken on the skew line through
-            // X = 0 (Y - X·tan(alfa)) and compared with a tolerance, in ascending order for the
-            // widths below.
-            var yCoords = correctBeams.Select(b => b.Node1.Y - b.Node1.X * Math.Tan(_alfa)).Distinct(new DoubleEqualityComparer()).OrderBy(y => y).ToList();
-
-            for (var i = 0; i < yCoords.Count(); i++)
+            // A strip and its copies along the span share the X of their ends, so each strip's
+            // width comes from the spacing of its own copies, whether its row lies square or on
+            // the skew.
+            foreach (var copies in correctBeams.GroupBy(b => (Math.Round(b.Node1.X, 6), Math.Round(b.Node2.X, 6))).ToList())
             {
-                // Each strip takes half the gap to each neighbour; for Y = 0, 2, 5 the widths are
-                // 1, 2.5 and 1.5. Edge strips only get half of one gap.
-                var realWidth = 0d;
-                if (i > 0)
-                {
-                    realWidth += 0.5d * (yCoords[i] - yCoords[i - 1]);
-                }
-                if (i < yCoords.Count() - 1)
-                {
-                    realWidth += 0.5d * (yCoords[i + 1] - yCoords[i]);
-                }
-                var yByIndex = yCoords[i];
-                var toReplace = correctBeams.Where(b => DoubleService.IsEqual(b.Node1.Y - b.Node1.X * Math.Tan(_alfa), yByIndex, 1E-6));
+                // Distinct Y positions of the copies, compared with a tolerance, in ascending
+                // order for the widths below.
+                var yCoords = copies.Select(b => b.Node1.Y).Distinct(new DoubleEqualityComparer()).OrderBy(y => y).ToList();
 
-                // A lone strip with no neighbours has zero width and keeps its original section.
-                if (!DoubleService.IsZero(realWidth, 1E-6))
+                for (var i = 0; i < yCoords.Count(); i++)
                 {
-                    foreach (var beam in toReplace)
+                    // Each strip takes half the gap to each neighbour; for Y = 0, 2, 5 the widths
+                    // are 1, 2.5 and 1.5. Edge strips only get half of one gap.
+                    var realWidth = 0d;
+                    if (i > 0)
                     {
-                        // A new rectangular section is built per beam, so each call also adds
-                        // another entry to SectionDefinitions.
-                        var section = GetFemSection(beam.Section.E, beam.Section.Nu, realWidth, beam.Section.Height);
-                        // Tag and name are copied so that later lookups by tag still find the
-                        // replaced beams.
-                        section.Tag = beam.Section.Tag;
-                        section.Name = beam.Section.Name;
-                        beam.Section = section;
+                        realWidth += 0.5d * (yCoords[i] - yCoords[i - 1]);
+                    }
+                    if (i < yCoords.Count() - 1)
+                    {
+                        realWidth += 0.5d * (yCoords[i + 1] - yCoords[i]);
+                    }
+                    var yByIndex = yCoords[i];
+                    var toReplace = copies.Where(b => DoubleService.IsEqual(b.Node1.Y, yByIndex, 1E-6));
+
+                    // A lone strip with no neighbours has zero width and keeps its original section.
+                    if (!DoubleService.IsZero(realWidth, 1E-6))
+                    {
+                        foreach (var beam in toReplace)
+                        {
+                            // A new rectangular section is built per beam, so each call also adds
+                            // another entry to SectionDefinitions.
+                            var section = GetFemSection(beam.Section.E, beam.Section.Nu, realWidth, beam.Section.Height);
+                            // Tag and name are copied so that later lookups by tag still find the
+                            // replaced beams.
+                            section.Tag = beam.Section.Tag;
+                            section.Name = beam.Section.Name;
+                            beam.Section = section;
+                        }
                     }
                 }
             }
