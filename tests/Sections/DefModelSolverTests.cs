@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using BIT.Core.App.DefModel;
 using BIT.Core.Domain.DefModel;
 using BIT.Core.Domain.Sections;
@@ -48,6 +50,16 @@ namespace BIT.Tests.Sections
         }
 
         [Fact]
+        public void Solve2EndsWhenTheLargestMomentIsZero()
+        {
+            // The first moment step, 2e11, already passes the limits, so the largest Mx found is 0.
+            var solver = Solver(Reinforced(), new Stage(new Strength(1e13, 0, 5e6)) { ContoursToAdd = { 1, 2, 3, 4, 5 } });
+            var run = Task.Run(() => solver.Solve2());
+            Assert.True(run.Wait(TimeSpan.FromSeconds(60)));
+            Assert.All(run.Result.BearingCapacity[0], p => Assert.Equal(0, p.Y));
+        }
+
+        [Fact]
         public void SolvingLeavesTheSectionAsItWas()
         {
             var section = Reinforced();
@@ -63,10 +75,10 @@ namespace BIT.Tests.Sections
             var section = Reinforced();
             ((SectionContour)section[1]).K = 3;
             Assert.Equal(3.64e6 + 2 * 160000, Solver(section, All(5e6)).Solve().BearingCapacity[0].First().X, 3.64e6 * 0.01);
-            // Bars without a yield plateau stay elastic up to R/E + 0.002, past the concrete's limit.
+            // A bar without a yield plateau, strained past R/E up to the concrete's limit, carries R, not E·ε.
             var types = new Dictionary<int, DefModelElementType> { [2] = DefModelElementType.ReinforcementNoYieldLine };
             var n = new DefModelSolver(Reinforced(), types, new[] { 2, 3, 4, 5 }, new[] { All(5e6) }, 20).Solve().BearingCapacity[0].First().X;
-            Assert.InRange(n, 3.64e6 * 1.02, 3.64e6 + 400 * (0.0035 * 200000 - 400));
+            Assert.Equal(3.64e6, n, 3.64e6 * 0.01);
         }
 
         [Fact]

@@ -59,7 +59,7 @@ namespace BIT.Core.App.DefModel
 
         /// <summary>
         /// Concrete takes no tension and follows a parabola up to ε1 = 0.002 before holding at -R;
-        /// steel is linear up to ε1 and then held at ±R.
+        /// steel is linear up to R/E and then held at ±R.
         /// </summary>
         public double σ
         {
@@ -79,7 +79,7 @@ namespace BIT.Core.App.DefModel
                 else
                 {
                     if (Math.Abs(ε) < ε1)
-                        return E * ε;
+                        return Math.Sign(ε) * Math.Min(E * Math.Abs(ε), R);
                     else
                         return R * Math.Sign(ε);
                 }
@@ -96,8 +96,8 @@ namespace BIT.Core.App.DefModel
         }
 
         /// <summary>
-        /// Strain where the stress stops growing; for steel without a yield plateau the extra 0.002
-        /// pushes the start of yield past R/E.
+        /// Strain where the concrete's stress stops growing and the steel's elastic branch ends; for
+        /// steel without a yield plateau the extra 0.002 takes that end past R/E, where σ holds at R.
         /// </summary>
         public double ε1
         {

@@ -111,9 +111,8 @@ namespace BIT.Core.App.DefModel
             {
                 IsCalculated = false
             };
-            // With n = 1000 the step is 100, so ten increments are expected; rounding in the sum
-            // can drop the last level, and a zero or negative n ends the loop at once or never.
-            for (; num1 <= n; num1 += n / 10.0)
+            // Eleven levels n·i/10, i = 0..10, so rounding drops no level and a zero n ends.
+            for (int i = 0; i <= 10; num1 = n * ++i / 10.0)
             {
                 solveResult = GetMaxStrength(StrengthType.Mx, preferredMxStep, new Strength(0.0, 0.0, num1));
                 if (!solveResult.IsCalculated)
@@ -156,7 +155,7 @@ namespace BIT.Core.App.DefModel
             };
             double mx2 = mx1;
             // The -0.001 tolerance keeps the level near zero moment despite rounding; if mx1 is
-            // zero or negative the loop does not end.
+            // zero or negative, the loop ends after that level at most.
             while (mx2 >= -0.001)
             {
                 solveResult = GetMaxStrength(StrengthType.N, preferredNstep, new Strength(mx2, 0.0, 0.0));
@@ -168,6 +167,7 @@ namespace BIT.Core.App.DefModel
                 double n = solveResult.Strength.N;
                 points.Add(new Point(n, mx2));
                 mx2 -= mx1 / 10.0;
+                if (mx1 <= 0) break;
             }
             Contour contour = new Contour(points);
             defModelOutput.BearingCapacity.Add(0.0, contour);
