@@ -12,6 +12,10 @@ namespace BIT.Tests.Core
             public uint[] Ids;
             public string __AddPoint(uint id, double x, bool flag, string name) { Last = $"{id}|{x}|{flag}|{name}"; return Last; }
             public void __Group(uint id, uint[] ids) { Ids = ids; }
+            public double[] Xs;
+            public void __Line(double[] xs) { Xs = xs; }
+            public int Cleared;
+            public void __Clear() { Cleared++; }
         }
 
         [Fact]
@@ -22,6 +26,21 @@ namespace BIT.Tests.Core
             FuncExecuter.ExecuteMethod(t, "Group(2, [1,2,3])");
             Assert.Equal(new uint[] { 1, 2, 3 }, t.Ids);
             Assert.Null(FuncExecuter.ExecuteMethod(t, "Unknown(1)"));
+            FuncExecuter.ExecuteMethod(t, "Clear()");
+            Assert.Equal(1, t.Cleared);
+        }
+
+        [Fact]
+        public void ExecuteMethod_ReadsDecimalPointsOnACommaCulture()
+        {
+            var t = new Target();
+            ParamTests.InCulture("de-DE", "de-DE", () =>
+            {
+                FuncExecuter.ExecuteMethod(t, "AddPoint(5, 2.5, true, \"p\")");
+                FuncExecuter.ExecuteMethod(t, "Line([1.5, 2])");
+            });
+            Assert.Equal("5|2.5|True|p", t.Last.Replace(',', '.'));
+            Assert.Equal(new[] { 1.5, 2 }, t.Xs);
         }
 
         [Fact]

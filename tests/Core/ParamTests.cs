@@ -1,3 +1,5 @@
+using System;
+using System.Globalization;
 using System.Linq;
 using BIT.Core.App.Params;
 using BIT.Sec.App.Wrapper;
@@ -13,6 +15,24 @@ namespace BIT.Tests.Core
             var c = new SecParamContainer();
             foreach (var p in ps) c.Add(new SecParam { Name = p.name, Formula = p.formula });
             return c;
+        }
+
+        /// <summary>
+        /// Runs a with the given culture and UI culture, then restores both.
+        /// </summary>
+        internal static void InCulture(string culture, string uiCulture, Action a)
+        {
+            var (c, ui) = (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture);
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(culture);
+                CultureInfo.CurrentUICulture = new CultureInfo(uiCulture);
+                a();
+            }
+            finally
+            {
+                (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (c, ui);
+            }
         }
 
         [Fact]
@@ -54,6 +74,21 @@ namespace BIT.Tests.Core
             Assert.Equal(new[] { 100.0, 100, 100, 50, 10 }, new ParamParser(solver).ParseParameters("3@100; 50; a*2"));
             Assert.Equal(new[] { 100.0, 100, 100, 50 }, new ParamParser().ParseParameters("3@100; 50; a*2"));
             Assert.Equal(new[] { 1.5, 1.5 }, new ParamParser().ParseParameters("2@1,5"));
+            Assert.Equal(new[] { 5.0 }, new ParamParser(solver).ParseParameters("Math.Max(a,2)"));
+        }
+
+        [Fact]
+        public void DecimalPointsReadTheSameOnACommaCulture()
+        {
+            InCulture("de-DE", "en-US", () =>
+            {
+                var c = Container(("a", "1.5"), ("b", "a*2"));
+                Assert.True(new ParamSolver(c).Solve());
+                Assert.Equal(new[] { 1.5, 3 }, c.Params.Select(p => p.Value));
+                var solver = new ParamSolver(c);
+                solver.Solve();
+                Assert.Equal(new[] { 1.5, 1.5, 4.5, 3 }, new ParamParser(solver).ParseParameters("1.5; 1,5; a*3.0; Math.Max(a,b)"));
+            });
         }
     }
 }

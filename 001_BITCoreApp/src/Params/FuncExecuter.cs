@@ -1,5 +1,6 @@
 using DynamicExpresso;
 using System;
+using System.Globalization;
 
 namespace BIT.Core.App.Params
 {
@@ -68,7 +69,7 @@ namespace BIT.Core.App.Params
                         array_type = typeof(uint);
                     }
                     else
-                        if (double.TryParse(nums[0], out double result2))
+                        if (double.TryParse(nums[0], NumberStyles.Float, CultureInfo.InvariantCulture, out double result2))
                     {
                         array_type = typeof(double);
                     }
@@ -81,7 +82,7 @@ namespace BIT.Core.App.Params
                     array_param = Array.CreateInstance(array_type, nums.Length);
                     for (int k = 0; k < nums.Length; k++)
                     {
-                        array_param.SetValue(Convert.ChangeType(nums[k], array_type), k);
+                        array_param.SetValue(Convert.ChangeType(nums[k], array_type, CultureInfo.InvariantCulture), k);
                     }
                 }
             }
@@ -91,6 +92,9 @@ namespace BIT.Core.App.Params
             ii = expStr2.IndexOf(')');
 
             var prms = expStr2.Substring(i + 1, ii - i - 1).Replace(" ", string.Empty).Split(',');
+            // Empty parentheses give no argument, unless a bracketed list fills the only slot.
+            if (!nested && prms.Length == 1 && prms[0].Length == 0)
+                prms = new string[0];
             var parameters = new object[prms.Length];
 
             var ii3 = 0;
@@ -103,7 +107,7 @@ namespace BIT.Core.App.Params
                     parameters[ii3] = result1;
                 }
                 else
-                    if (double.TryParse(str, out double result2))
+                    if (double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out double result2))
                 {
                     parameters[ii3] = result2;
                 }

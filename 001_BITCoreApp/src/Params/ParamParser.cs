@@ -27,10 +27,10 @@ namespace BIT.Core.App.Params
         private double? TryParse(string formula)
         {
             double? eval = null;
-            var decseparator = CultureInfo.CurrentUICulture.NumberFormat.CurrencyDecimalSeparator;
+            var decseparator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             // Both '.' and ',' become the culture's decimal separator, so "1.5" and "1,5" read the
-            // same. Digit grouping is not supported.
+            // same. Digit grouping is not supported. A formula reaches the solver as written.
             var fml_str = formula.Replace(".", decseparator).Replace(",", decseparator);
 
             if (double.TryParse(fml_str, out double result))
@@ -40,9 +40,9 @@ namespace BIT.Core.App.Params
 
             // A formula is evaluated only when there is a solver and it knows every identifier.
             // Otherwise, and for an empty item, the result is null and the item is dropped.
-            if (_solver != null && !string.IsNullOrWhiteSpace(fml_str) && _solver.GetUnknownIdentifiers(fml_str).Count() == 0)
+            if (_solver != null && !string.IsNullOrWhiteSpace(fml_str) && _solver.GetUnknownIdentifiers(formula).Count() == 0)
             {
-                eval = _solver.GetEval(fml_str);
+                eval = _solver.GetEval(formula);
             }
 
             return eval;

@@ -1,6 +1,7 @@
 using DynamicExpresso;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using BIT.Core.Domain;
@@ -58,7 +59,7 @@ namespace BIT.Core.App.Params
         {
             foreach (var param in this._input.GetParams())
             {
-                bool isConstant = Double.TryParse(param.Formula, out double result);
+                bool isConstant = Double.TryParse(param.Formula, NumberStyles.Float, CultureInfo.InvariantCulture, out double result) || Double.TryParse(param.Formula, out result);
                 if (isConstant) param.Value = result;
 
                 // A missing or empty formula counts as the constant 0.
