@@ -89,8 +89,8 @@ namespace BIT.Core.App.Sections
 
                 CrossSection.DataModel.SectionDefinition sectionDefinition = GetCrossSectionDefinition(this._sectionDefinition, this._solutionSettings);
 
-                // A solver exception or missing output also returns the unfilled properties.
-                // Callers cannot tell a failure from an empty result.
+                // Missing output also returns the unfilled properties; a solver exception reaches
+                // the caller.
                 try
                 {
                     new Solver().Solve(sectionDefinition);
@@ -101,7 +101,7 @@ namespace BIT.Core.App.Sections
                 }
                 catch (Exception)
                 {
-                    return props;
+                    throw;
                 }
                 return props;
             }
