@@ -63,6 +63,14 @@ namespace BIT.Tests.Fem
             FemOptions.BeamSet.CrossNodes = false;
             b.AddBeam(b.AddNode(1, -1, 0), b.AddNode(1, 1, 0), s);
             Assert.Equal(6, d.Beams.Count());
+
+            // A beam split at a node lying on it keeps its end hinges at its ends only.
+            FemOptions.BeamSet.CrossNodes = true;
+            var inner = b.AddNode(2, 5, 0);
+            var second = b.AddBeam(b.AddNode(0, 5, 0), b.AddNode(4, 5, 0), s, 0, FemHinge.LocalYOnly, FemHinge.LocalYOnly);
+            var first = d.Beams.Single(bm => bm.Node2 == inner);
+            Assert.Same(inner, second.Node1);
+            Assert.Equal((true, false, false, true), (first.Hinge1.Any(), first.Hinge2.Any(), second.Hinge1.Any(), second.Hinge2.Any()));
         }
 
         [Fact]

@@ -33,6 +33,7 @@ namespace BIT.Tests.Fem
             Assert.Equal(-1000 * 64 / (3 * FemTestModel.E * Iy), calc.GetNodeDisplacements(tip)[2], 12);
             Assert.Equal(4000, calc.GetBeamStrength(beam, 0, 1)[(int)FemStrengthType.My], 6);
             Assert.Equal(0, calc.GetBeamStrength(beam, 1, 1)[(int)FemStrengthType.My], 6);
+            Assert.Equal(4000, calc.GetBeamStrength(beam, 0)[(int)FemStrengthType.My], 6);
             Assert.Equal(1000, calc.GetNodeReactions((FemNode)root)[(int)FemReactionType.RZ], 6);
 
             // Simple beam L = 8 in 8 pieces under q = 10: reactions qL/2, mid deflection 5qL⁴/384EI,

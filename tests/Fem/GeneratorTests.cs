@@ -60,6 +60,10 @@ namespace BIT.Tests.Fem
             Assert.Equal(y, peak.Y, 0.5);
         }
 
+        /// <summary>Every node lies on the span, between the skewed supports y = x·tan(skew) and Lp further.</summary>
+        private static void AssertWithinSpan(IFemDefinition definition, double skew) =>
+            Assert.All(definition.Nodes, n => Assert.InRange(n.Y - n.X * Math.Tan(skew), -1e-9, 12 + 1e-9));
+
         [Theory]
         [InlineData(0)]
         [InlineData(0.2)]
@@ -71,6 +75,7 @@ namespace BIT.Tests.Fem
             Assert.Equal(FemStrengthType.My, ((FemSurfaceOrderOfStrength)definition.SurfaceOrders.Single()).StrengthType);
             // Strips 1.2 apart along the span, half as wide at its ends, skewed or not.
             Assert.Equal(new[] { 0.6, 1.2 }, definition.Beams.Where(b => b.Tag.Contains("MainPlate")).Select(b => Math.Round(b.Section.Width, 9)).Distinct().OrderBy(w => w));
+            AssertWithinSpan(definition, skew);
             AssertSurfacePeak(definition, 1.5, 1.5 * Math.Tan(skew) + 6);
         }
 
@@ -91,6 +96,13 @@ namespace BIT.Tests.Fem
                 Assert.Equal(new[] { 0.25, 0.55, 0.7167, 1.1, 1.1833 }, definition.Beams.Where(b => b.Tag.Contains(tag)).Select(b => Math.Round(b.Section.Width, 4)).Distinct().OrderBy(w => w));
             double x = x0 + 3 * (girderNumber - 1);
             AssertSurfacePeak(definition, x, x * Math.Tan(skew) + 6);
+        }
+
+        [Fact]
+        public void CTypePSPlateFemBuilder_CheckPointAtSpanEndRefinesWithinSpan()
+        {
+            var definition = Construct(new CTypePSPlateFemBuilder(Girders(SectionType.CType), new CheckPointOrder(StrengthType.M) { RelativePosition = 1 }));
+            AssertWithinSpan(definition, 0);
         }
 
         [Fact]

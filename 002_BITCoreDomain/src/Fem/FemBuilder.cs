@@ -495,11 +495,11 @@ namespace BIT.Core.Domain.Fem
                         ((FemOptions.BeamSet.CrossNodes || ((i + 1) > oldNodeCnt))) &&
                         (FemGeometry.IsPointOnSegment(node, Node1, Node2)))
                     {
-                        // Splits recursively at the first node found. Hinges from both ends are
-                        // given to both halves. Only the second half is returned.
+                        // Splits recursively at the first node found. Each half keeps the hinge of
+                        // its own outer end. Only the second half is returned.
                         spp = false;
-                        AddBeam(Node1, node, Section, Betta, Hinge1, Hinge2);
-                        return AddBeam(node, Node2, Section, Betta, Hinge1, Hinge2);
+                        AddBeam(Node1, node, Section, Betta, Hinge1, FemHinge.WithoutHinge);
+                        return AddBeam(node, Node2, Section, Betta, FemHinge.WithoutHinge, Hinge2);
                     }
                 }
             }

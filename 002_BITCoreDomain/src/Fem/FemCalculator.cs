@@ -215,7 +215,7 @@ namespace BIT.Core.Domain.Fem
 			return BemDisplacements;
 		}
 
-		public FemStrengthVector GetBeamStrength(IFemBeam beam, double relativePosition, int loadCase = 0)
+		public FemStrengthVector GetBeamStrength(IFemBeam beam, double relativePosition, int loadCase = -1)
 		{
 
 			FemStrengthVector res = new FemStrengthVector();
@@ -281,7 +281,7 @@ namespace BIT.Core.Domain.Fem
 
 			foreach (var bem in query)
 			{
-				FemVector locDisp = BeamDisplacement(bem, loadCase);
+				FemVector locDisp = BeamDisplacement(bem, loadCase == 0 ? -1 : loadCase);
 				FemVector globalStrength = FemService.ReactionByNodes(bem, locDisp);
 				// Node 1 takes end components 0-5 and node 2 takes 6-11.
 				int shift = (bem.Node1 == node) ? 0 : 6;

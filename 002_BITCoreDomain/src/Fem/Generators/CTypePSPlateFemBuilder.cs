@@ -243,6 +243,8 @@ namespace BIT.Core.Domain.Fem.Generators
         /// </summary>
         protected void BuildCrossPlates()
         {
+            var oldCross = FemOptions.BeamSet.CrossBeams;
+            var oldCrossNode = FemOptions.BeamSet.CrossNodes;
             FemOptions.BeamSet.CrossBeams = true;
             FemOptions.BeamSet.CrossNodes = true;
             var beamList = new List<IFemBeam>();
@@ -367,7 +369,7 @@ namespace BIT.Core.Domain.Fem.Generators
             // RelativePosition = 0.5 gives c1 = 9.5, c2 = 10.5.
             var c1 = Math.Max(0, _checkPointOrder.RelativePosition * l - 0.5);
             var c2 = Math.Min(l, _checkPointOrder.RelativePosition * l + 0.5);
-            c2 = Math.Max(c1 + 1, c2);
+            c2 = Math.Min(l, Math.Max(c1 + 1, c2));
             c1 = Math.Min(c1, c2 - 1);
             var cm = (0.5 * (c1 + c2));
 
@@ -377,8 +379,6 @@ namespace BIT.Core.Domain.Fem.Generators
             var oldCopyHinge1 = FemOptions.BeamSet.CopyHinge1;
             var oldCopyHinge2 = FemOptions.BeamSet.CopyHinge2;
 
-            var oldCross = FemOptions.BeamSet.CrossBeams;
-            var oldCrossNode = FemOptions.BeamSet.CrossNodes;
             var oldCoin = FemOptions.NodeSet.Coincidence;
 
             FemOptions.NodeSet.CopySupports = false;

@@ -145,9 +145,8 @@ namespace BIT.Core.Domain.Fem.Generators
         /// </summary>
         protected void GenerateGirderBeams()
         {
-            // Alpha stays zero, so every girder runs straight along Y and the obliquity in _alfa
-            // does not affect its position.
-            var alpha = 0d;
+            // The span is skewed by _alfa, so a girder's start Y grows with its X.
+            var alpha = _alfa;
 
             for (var r = 0; r < _beams.Count; r++)
             {

@@ -45,6 +45,7 @@ namespace BIT.Core.Domain.Fem.Generators
 
         protected void BuildCrossPlates()
         {
+            var oldCross = FemOptions.BeamSet.CrossBeams;
             FemOptions.BeamSet.CrossBeams = true;
             for (var i = 0; i < _beams.Count; i++)
             {
@@ -102,7 +103,6 @@ namespace BIT.Core.Domain.Fem.Generators
             var oldCopyHinge1 = FemOptions.BeamSet.CopyHinge1;
             var oldCopyHinge2 = FemOptions.BeamSet.CopyHinge2;
 
-            var oldCross = FemOptions.BeamSet.CrossBeams;
             var oldCrossNode = FemOptions.BeamSet.CrossNodes;
             var oldCoin = FemOptions.NodeSet.Coincidence;
 
