@@ -22,8 +22,8 @@ public class EnumDictionary<T> : Dictionary<object, string> {
         var dictionary = new Dictionary<object, string>();
         foreach (var val in vals) {
             // The key is the boxed enum value, and the text is its Description or, failing that,
-            // its member name.
-            dictionary.Add(val, EnumService.ToName(val as Enum));
+            // its member name; members sharing a value give one entry.
+            dictionary.TryAdd(val, EnumService.ToName(val as Enum));
         }
         return dictionary;
     }

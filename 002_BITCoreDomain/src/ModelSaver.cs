@@ -49,7 +49,7 @@ namespace BIT.Core.Domain;
 
         public static async Task<T> JsonDeserializeObject(string fileName) {
             if (File.Exists(fileName)) {
-                using (var fileStream = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.ReadWrite)) {
+                using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read)) {
                     using (StreamReader sr = new StreamReader(fileStream)) {
                         // The whole file is read into memory before parsing.
                         T model = JsonSerializer.Deserialize<T>(sr.ReadToEnd());

@@ -15,7 +15,7 @@ public class ReferenceEqualityComparer : EqualityComparer<object> {
         if (obj == null) {
             return 0;
         } else {
-            return obj.GetHashCode();
+            return RuntimeHelpers.GetHashCode(obj);
         }
     }
 }

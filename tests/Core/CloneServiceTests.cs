@@ -48,6 +48,23 @@ namespace BIT.Tests.Core
             Assert.False(b.HasHandlers);
         }
 
+        private class Keyed
+        {
+            public int Value;
+            public override bool Equals(object obj) => obj is Keyed k && k.Value == Value;
+            public override int GetHashCode() => Value;
+        }
+
+        [Fact]
+        public void ReferenceComparerFindsAKeyChangedAfterAdding()
+        {
+            var key = new Keyed { Value = 1 };
+            var visited = new HashSet<object>(new BIT.Core.Domain.ReferenceEqualityComparer()) { key };
+            key.Value = 2;
+            Assert.Contains(key, visited);
+            Assert.DoesNotContain(new Keyed { Value = 2 }, visited);
+        }
+
         [Fact]
         public void CopySamePublicPropertiesCopiesByNameAndSkipsNullSource()
         {

@@ -62,5 +62,16 @@ namespace BIT.Tests.Core
             Assert.Equal(5, c.Points[0].X, 9);
             Assert.Empty(new CircleSectionContour(new SectionMaterial(), 0, 0, 1, 0));
         }
+
+        [Fact]
+        public void RectangleOutlineLiesAroundItsCenter()
+        {
+            var r = new RectangleContour(5, 3, 4, 2);
+            Assert.Equal(new[] { 3.0, 7, 7, 3 }, r.Select(p => p.X));
+            Assert.Equal(new[] { 2.0, 2, 4, 4 }, r.Select(p => p.Y));
+            Assert.Equal(8, GeometryService.GetA(r), 9);
+            Assert.Equal(5, GeometryService.GetCx(r), 9);
+            Assert.Equal(3, GeometryService.GetCy(r), 9);
+        }
     }
 }
