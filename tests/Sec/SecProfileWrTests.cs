@@ -83,6 +83,24 @@ namespace BIT.Tests.Sec
         }
 
         [Fact]
+        public void StaticMoments_AboutAnAxisOffTheOrigin()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            profile.AddOrthogonalRectangleContourByTwoPoints(2, "Rect1", profile.Materials[0].Id, false, 1, 1, 3, 2);
+            Assert.Equal(2 * (1.5 - 0.5), profile.GetSx(0.5), 6);
+            Assert.Equal(2 * (2 - 3), profile.GetSy(3.0), 6);
+        }
+
+        [Fact]
+        public void UserParams_EmptyOrTakenNamesGetFreeNames()
+        {
+            SecAssemblyWrTests.NewAssembly(out var profile);
+            foreach (var name in new[] { "", "", "b", "b", "b" })
+                profile.__AddUserParam(name, "", "1");
+            Assert.Equal(new[] { "AxesLength", "D1", "D2", "b", "b1", "b2" }, profile.UserParams.Params.Select(p => p.Name));
+        }
+
+        [Fact]
         public void FilletAndBevel_AtContourVertexByParameter()
         {
             SecAssemblyWrTests.NewAssembly(out var profile);

@@ -21,33 +21,38 @@ namespace BIT.Sec.App.Services
       var paramContainer = new SecParamContainerWr();
 
       int oldSmothness = profile.CurrentSmothness;
-      // Smoothness is raised to 256 while the properties are computed and put back afterwards, but
-      // an exception from any getter skips the restore.
+      // Smoothness is raised to 256 while the properties are computed and put back afterwards, also
+      // when a getter throws.
       profile.CurrentSmothness = 256;
 
-      var methods = typeof(ProfileWrGeometry).GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-      foreach (var method in methods)
+      try
       {
-        var prs = method.GetParameters();
-        if (prs.Length == 1 && prs[0].ParameterType == typeof(SecProfileWr))
+        var methods = typeof(ProfileWrGeometry).GetMethods(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+        foreach (var method in methods)
         {
-          var dspName = method.GetCustomAttribute<System.ComponentModel.DisplayNameAttribute>();
-          var dspDesk = method.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>();
-          if (dspDesk != null)
+          var prs = method.GetParameters();
+          if (prs.Length == 1 && prs[0].ParameterType == typeof(SecProfileWr))
           {
-            // Without a DisplayName the parameter name is the method name with "Get" removed, so
-            // GetIx gives "Ix".
-            string varName = dspName == null ? method.Name.Replace("Get", "") : dspName.DisplayName;
-            string varDesc = dspDesk.Description;
-            // The cast assumes each picked method returns double, and any method that fits the
-            // filter is invoked.
-            double varVal = (double)method.Invoke(null, new object[] { profile });
-            paramContainer.AddParam(varName, varDesc, varVal.ToString(), true);
+            var dspName = method.GetCustomAttribute<System.ComponentModel.DisplayNameAttribute>();
+            var dspDesk = method.GetCustomAttribute<System.ComponentModel.DescriptionAttribute>();
+            if (dspDesk != null)
+            {
+              // Without a DisplayName the parameter name is the method name with "Get" removed, so
+              // GetIx gives "Ix".
+              string varName = dspName == null ? method.Name.Replace("Get", "") : dspName.DisplayName;
+              string varDesc = dspDesk.Description;
+              // The cast assumes each picked method returns double, and any method that fits the
+              // filter is invoked.
+              double varVal = (double)method.Invoke(null, new object[] { profile });
+              paramContainer.AddParam(varName, varDesc, varVal.ToString(), true);
+            }
           }
         }
       }
-
-      profile.CurrentSmothness = oldSmothness;
+      finally
+      {
+        profile.CurrentSmothness = oldSmothness;
+      }
 
       paramContainer.ReCalculate();
 
@@ -482,8 +487,7 @@ namespace BIT.Sec.App.Services
     /// <returns></returns>
     public static double GetSx(this SecProfileWr profile, double y)
     {
-      // The y argument is not passed to the service.
-      return SectionService.GetSx(profile);
+      return SectionService.GetSx(profile, y);
     }
 
     /// <summary>
@@ -494,8 +498,7 @@ namespace BIT.Sec.App.Services
     /// <returns></returns>
     public static double GetSy(this SecProfileWr profile, double x)
     {
-      // The x argument is not passed to the service.
-      return SectionService.GetSy(profile);
+      return SectionService.GetSy(profile, x);
     }
   }
 }

@@ -203,15 +203,14 @@ namespace BIT.Sec.App.Wrapper
             string uniqueName = name;
             if (string.IsNullOrEmpty(name))
                 uniqueName = "D1";
-            // Only the name as passed in is checked against existing names. A clash is resolved
-            // once, by bumping a numeric suffix or appending "1" (for example "Rate" becomes
-            // "Rate1").
-            if (Params.Select<SecParamWr, string>((Func<SecParamWr, string>)(p => p.Name)).Contains<string>(name))
+            // A clash is resolved by bumping a numeric suffix or appending "1" (for example "Rate"
+            // becomes "Rate1"), until the name is free.
+            while (Params.Select<SecParamWr, string>((Func<SecParamWr, string>)(p => p.Name)).Contains<string>(uniqueName))
             {
-                if (StringService.GetSuffixNumber(name).HasValue)
-                    uniqueName = StringService.TryIncreaceSuffix(name);
+                if (StringService.GetSuffixNumber(uniqueName).HasValue)
+                    uniqueName = StringService.TryIncreaceSuffix(uniqueName);
                 else
-                    uniqueName = name + "1";
+                    uniqueName = uniqueName + "1";
             }
             return this.AddParam(id, group, uniqueName, description, formula, isPublic);
         }
