@@ -160,14 +160,15 @@ namespace BIT.Tests.Sec
             Assert.False(profile.ModifyContour(999, "x", profile.Materials[0].Id, false));
             Assert.False(profile.AddPointsToContour(999, new uint[0]));
             Assert.False(profile.ModifyContour(rect.Id, "x", 999, false));
+            Assert.Equal("Rect1", rect.Name);
             Assert.False(profile.UndoRedoIsInBatch);
 
             profile.__AddPoint(3, "p", 7, 7);
             assembly.Undo();
             Assert.Equal(entities, profile.Entities.Count);
-            // The name set before the material was refused is a step of its own.
+            // The refused edits left no step: the next undo removes the rectangle.
             assembly.Undo();
-            Assert.Equal("Rect1", rect.Name);
+            Assert.Empty(profile.Contours);
         }
 
         [Fact]

@@ -236,7 +236,7 @@ namespace BIT.Sec.App.Wrapper
         }
         public IEnumerable<SecEntityWr> GetEntitiesForPoint(uint pointId)
         {
-            return Entities.Where(e => e.Point0 == pointId || e.Point1 == pointId || e.Point2 == pointId || e.Point2 == pointId);
+            return Entities.Where(e => e.Point0 == pointId || e.Point1 == pointId || e.Point2 == pointId || e.Point3 == pointId);
         }
         public IEnumerable<SecConjunctionWr> GetConjunctionsForPoint(uint pointId)
         {
@@ -1192,13 +1192,13 @@ namespace BIT.Sec.App.Wrapper
             }
 
             var cnt = contour.Single();
-            cnt.Name = name;
             if (Materials.Where(m => m.Id == material).Count() != 1)
             {
                 if (!UndoRedoIsInBatch1)
                     UndoRedoEndBatch();
                 return false;
             }
+            cnt.Name = name;
             cnt.Material = material;
             cnt.IsHole = isHole;
 
@@ -1285,11 +1285,12 @@ namespace BIT.Sec.App.Wrapper
             // The radius is stored as a bare solver parameter in the centre's group. The DISTANCE
             // entity made next refers to it by id.
             var radiusValue = AddSlvsParam(group, radius);
+            var circle = AddCircleEntity(name, ptCenter.Id, radiusValue);
 
             if (!UndoRedoIsInBatch1)
                 UndoRedoEndBatch();
 
-            return AddCircleEntity(name, ptCenter.Id, radiusValue);
+            return circle;
         }
 
         public SecEntityWr AddCircleEntity(string name, uint center, uint radius)
