@@ -32,8 +32,8 @@ namespace BIT.Sec.Domain
             if (!System.IO.File.Exists(FileName))
                 throw new System.IO.FileNotFoundException(FileName);
             // Blocks on the async load, so this synchronous call waits until the whole file is
-            // read.
-            return SecSaver.LoadFromJsonAsync(FileName).Result;
+            // read; a load error is thrown as it is, not wrapped.
+            return SecSaver.LoadFromJsonAsync(FileName).GetAwaiter().GetResult();
         }
         public async Task WriteModelData(SecAssembly model)
         {

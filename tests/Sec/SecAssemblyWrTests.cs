@@ -281,5 +281,13 @@ namespace BIT.Tests.Sec
             loaded.AddPointToContour(rect.Id, "5", 2, 0);
             Assert.Equal(5, rect.Entities.Count);
         }
+
+        [Fact]
+        public void Open_AFileThatIsNoModel_ThrowsTheJsonError()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "not a model");
+            Assert.Throws<System.Text.Json.JsonException>(() => new SecFileDataService(file).ReadModel());
+        }
     }
 }
