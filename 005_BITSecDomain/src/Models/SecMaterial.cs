@@ -22,6 +22,6 @@ namespace BIT.Sec.Domain.Models
 
         [XmlIgnore]
         [JsonIgnore]
-        public EntityType EType { get; set; } = EntityType.Action;
+        public EntityType EType { get; set; } = EntityType.Material;
     }
 }
