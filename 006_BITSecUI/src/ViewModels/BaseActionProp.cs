@@ -200,6 +200,7 @@ public abstract class BaseActionProp : SecViewNodeBase<SecActionWr>, INotifyData
 			select t).Single().FullName;
 		BaseActionProp baseActionProp = (BaseActionProp)Activator.CreateInstance(executingAssembly.GetType(fullName));
 		baseActionProp._action = secActionWr;
+		secActionWr.ErrorsChanged += (s, e) => baseActionProp.OnErrorsChanged(e.PropertyName);
 		baseActionProp._profile = profile;
 		baseActionProp._dialogService = dialogService;
 		// Selections reach this panel until CloseAction unsubscribes the same handler.

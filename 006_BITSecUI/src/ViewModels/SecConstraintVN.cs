@@ -40,10 +40,7 @@ namespace BIT.Sec.UI.ViewModels
 
         protected override ObservableCollection<MenuItemViewModel> GetCommands()
         {
-            return new ObservableCollection<MenuItemViewModel>
-            {
-                new MenuItemViewModel("Добавить материал", new PrfAddMaterialCommand(_profile, _dialogService))
-            };
+            return new ObservableCollection<MenuItemViewModel>();
         }
 
     }
