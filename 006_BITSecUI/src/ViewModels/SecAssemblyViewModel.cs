@@ -243,7 +243,9 @@ namespace BIT.Sec.UI.ViewModels
 				if (result == true)
 				{
 					// Any failure while setting the file, reading the model or rebuilding the data
-					// shows a message instead of throwing.
+					// shows a message instead of throwing; if the assembly was not replaced, the previous
+					// file name is kept, so Save does not write it over the file that failed to read.
+					var oldModel = Model.Model;
 					try
 					{
 						actService.SetFileName(dlg.FileName);
@@ -256,6 +258,7 @@ namespace BIT.Sec.UI.ViewModels
 					}
 					catch
 					{
+						if (Model.Model == oldModel) actService.SetFileName(oldFile);
 						MessageBox.Show($"Не удалось открыть файл {dlg.FileName}");
 					}
 				}
@@ -319,7 +322,7 @@ namespace BIT.Sec.UI.ViewModels
 		}
 
 		/// <summary>
-		/// The first profile becomes current, as does its first material if it has one. The tree
+		/// The first profile becomes current, as does its first material (none if it has none). The tree
 		/// and the parameter list are rebuilt from that profile, so it must not be null.
 		/// </summary>
 		private void InitNewData()
@@ -332,8 +335,11 @@ namespace BIT.Sec.UI.ViewModels
 				RaisePropertyChanged(nameof(CurrentProfile));
 				if (_CurrentProfile.Materials.Count > 0)
 					CurrentMaterial = _CurrentProfile.Materials.FirstOrDefault();
+				else CurrentMaterial = null;
 
-				Model.SlvsRecalculated += (s, e) => UpdateView();
+				// Open keeps the same Model, so a handler is taken off before it is added again.
+				Model.SlvsRecalculated -= Model_SlvsRecalculated;
+				Model.SlvsRecalculated += Model_SlvsRecalculated;
 				// Recalculating user parameters re-runs the solver, and each solver pass triggers
 				// a redraw.
 				_CurrentProfile.UserParams.ReCalculated += (s, e) => SlvsCalculate();
@@ -355,6 +361,7 @@ namespace BIT.Sec.UI.ViewModels
 			UserParamData.AddRange(_CurrentProfile.UserParams.Params);
 
 			_ProfileRegim = BIT.Sec.UI.Events.ProfileRegim.Selection;
+			Model.PropertyChanged -= Model_PropertyChanged;
 			Model.PropertyChanged += Model_PropertyChanged;
 		}
 
@@ -959,6 +966,8 @@ namespace BIT.Sec.UI.ViewModels
 			}
 		}
 
+		private void Model_SlvsRecalculated(object? sender, EventArgs e) => UpdateView();
+
 		private void UserParams_ReCalculated(object? sender, EventArgs e)
 		{
 			if (SlvsCalculate()) UpdateViewExecute();
@@ -1323,19 +1332,23 @@ namespace BIT.Sec.UI.ViewModels
 			{
 				if (draggedEntity != null)
 				{
-					// This relies on the circle being the newest entity. It removes the circle and
-					// then its centre point.
+					// This relies on the circle being the newest entity. It removes the circle's
+					// contour, the circle, its radius entity and then its centre point, as one undo step.
 					var lastCir = CurrentProfile.Entities.LastOrDefault();
 					if (lastCir.EType == EntityType.Circle)
 					{
 						var ptt = CurrentProfile.Entities
 							.Where(e => e.EType == EntityType.Point && e.Id == lastCir.Center)
 							.Single();
+						Model.UndoRedoBeginBatch();
+						CurrentProfile.Contours.Remove(CurrentProfile.GetContoursForEntity(lastCir.Id).Single());
 						CurrentProfile.Entities.Remove(lastCir);
+						CurrentProfile.Entities.Remove(CurrentProfile.GetEntity(lastCir.Radius));
 						if (ptt != null)
 						{
 							CurrentProfile.Entities.Remove(ptt);
 						}
+						Model.UndoRedoEndBatch();
 					}
 				}
 			}
@@ -1379,7 +1392,7 @@ namespace BIT.Sec.UI.ViewModels
 
 		/// <summary>
 		/// This drops the last point and last segment of the contour being built. If the contour
-		/// then lists a single segment, that segment is removed from the profile too.
+		/// then lists a single segment, that segment is removed from the profile and the contour too.
 		/// </summary>
 		private void RemoveLastPointFromContour()
 		{
@@ -1414,6 +1427,7 @@ namespace BIT.Sec.UI.ViewModels
 					if (sgg != null)
 					{
 						CurrentProfile.Entities.Remove(sgg);
+						_creatingContour.Entities.Remove(lastSg);
 					}
 				}
 			}
