@@ -40,7 +40,10 @@ namespace BIT.Sec.UI.ViewModels
 
         protected override ObservableCollection<MenuItemViewModel> GetCommands()
         {
-            return new ObservableCollection<MenuItemViewModel>();
+            return new ObservableCollection<MenuItemViewModel>
+            {
+                new MenuItemViewModel("Добавить материал", new PrfAddMaterialCommand(_profile, _dialogService))
+            };
         }
 
     }
