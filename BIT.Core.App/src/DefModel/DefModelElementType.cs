@@ -1,5 +1,4 @@
 using System;
-using BIT.Core.Domain.Mathematics;
 using BIT.Core.Domain.Sections;
 using static BIT.Core.Domain.Sections.SectionDefinition;
 using BIT.Core.Domain.Fem;

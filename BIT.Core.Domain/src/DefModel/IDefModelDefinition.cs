@@ -1,5 +1,4 @@
 using BIT.Core.Domain.Sections;
-using BIT.Core.Domain.Trains;
 
 namespace BIT.Core.Domain.DefModel
 {

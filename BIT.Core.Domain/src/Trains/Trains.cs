@@ -1,4 +1,0 @@
-// Named only by using directives; it holds no types yet.
-namespace BIT.Core.Domain.Trains
-{
-}
