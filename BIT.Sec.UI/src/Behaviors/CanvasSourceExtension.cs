@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows.Media;
 
-namespace BIT.Sec.UI.B2haviors
+namespace BIT.Sec.UI.Behaviors
 {
    public class CanvasSourceExtension : MarkupExtension
    {
