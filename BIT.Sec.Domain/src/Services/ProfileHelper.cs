@@ -142,8 +142,8 @@ namespace BIT.Sec.Domain.Services
         {
             // Smoothness is passed on to the contour generator; the false flag is forwarded as
             // given.
-            var dataEntry = new ContourGenerator(profile, parser);
-            return new SectionDefinition(dataEntry.GetSectionContours(smothness, false));
+            var generator = new ContourGenerator(profile, parser);
+            return new SectionDefinition(generator.GetSectionContours(smothness, false));
         }
     }
 }
