@@ -64,7 +64,7 @@ namespace BIT.Sec.Domain.Models
         /// <summary>
         /// A fixed type code, read-only, shared by all profiles.
         /// </summary>
-        public int TypeId => 90010;
+        public int TypeId => (int)EntityType.Profile;
 
         /// <summary Methods >
 

@@ -34,7 +34,7 @@ namespace BIT.Sec.Domain.Models
         public bool IsSystem { get; set; }
         [XmlIgnore]
         [JsonIgnore]
-        public int Type { get => 100065; set { } }
+        public int Type { get => (int)EntityType.SlvsParameter; set { } }
 
     }
 }
