@@ -48,7 +48,7 @@ namespace BIT.Sec.Domain.Services
         {
             // Id 0 is treated as "no parameter" and reports group 0 without searching; a uint can
             // never be below zero, so only 0 takes this path.
-            if (paramId <= 0) return (uint) 0;
+            if (paramId <= 0) return 0;
             return profile.SlvsParams.Where(p => p.Id == paramId).Single().Group;
         }
 
