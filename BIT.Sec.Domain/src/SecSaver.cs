@@ -36,7 +36,7 @@ namespace BIT.Sec.Domain
         /// <summary>
         /// Indented output keeps saved files readable; the field is public and can be replaced.
         /// </summary>
-        public static JsonSerializerOptions SecSavelJsonOptions = new JsonSerializerOptions
+        public static JsonSerializerOptions SecSaverJsonOptions = new JsonSerializerOptions
         {
             WriteIndented = true
         };
