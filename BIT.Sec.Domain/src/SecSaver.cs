@@ -34,7 +34,8 @@ namespace BIT.Sec.Domain
             await ModelSaver<SecAssembly>.JsonSerializeObject(model, fileName);
         }
         /// <summary>
-        /// Indented output keeps saved files readable; the field is public and can be replaced.
+        /// Not used by SaveToJsonAsync, which writes with ModelSaver's own options; the field is
+        /// public and can be replaced.
         /// </summary>
         public static JsonSerializerOptions SecSaverJsonOptions = new JsonSerializerOptions
         {
