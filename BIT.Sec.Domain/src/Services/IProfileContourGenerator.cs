@@ -12,7 +12,7 @@ namespace BIT.Sec.Domain.Services
         /// Получить контур
         /// </summary>
         /// <param name="smoothness">Подробность аппроксимации</param>
-        /// <param name="AddSupressed">Добавлять подавленные действия</param>
+        /// <param name="AddSupressed">Добавлять подавленные контуры</param>
         /// <returns>Набор контуров</returns>
         List<ISectionContour> GetSectionContours(int smoothness, bool AddSupressed = false);
     }
