@@ -57,11 +57,11 @@ namespace BIT.Core.App.DefModel
         /// </summary>
         public List<DefModelSmallest> GetMeshContours()
         {
-            List<DefModelSmallest> src = new List<DefModelSmallest>();
-            IEnumerable<ISectionContour> sectionContours1 = _allSectionDefinition.Where(bc);
-            IEnumerable<ISectionContour> sectionContours2 = _allSectionDefinition.Except(sectionContours1);
-            Mesh mesh = TriangleService.ToMesh(new SectionDefinition(sectionContours1), _meshDensity);
-            foreach (ISectionContour sectionContour in sectionContours1)
+            List<DefModelSmallest> elements = new List<DefModelSmallest>();
+            IEnumerable<ISectionContour> breakableContours = _allSectionDefinition.Where(IsBreakable);
+            IEnumerable<ISectionContour> wholeContours = _allSectionDefinition.Except(breakableContours);
+            Mesh mesh = TriangleService.ToMesh(new SectionDefinition(breakableContours), _meshDensity);
+            foreach (ISectionContour sectionContour in breakableContours)
             {
                 ISectionContour current = sectionContour;
                 foreach (var tri in mesh.Triangles.Where(tri => GeometryService.IsPointInside(current, new Point((tri.GetVertex(0).X + tri.GetVertex(1).X + tri.GetVertex(2).X) / 3.0, (tri.GetVertex(0).Y + tri.GetVertex(1).Y + tri.GetVertex(2).Y) / 3.0))))
@@ -73,18 +73,18 @@ namespace BIT.Core.App.DefModel
                     DefModelElementType modelElementType = DefModelElementType.Concrete;
                     if (_contourTypes.ContainsKey(current.Id))
                         modelElementType = _contourTypes[current.Id];
-                    src.Add(new DefModelSmallest(material) { Id = current.Id, K = current.K, ElementType = modelElementType, Points = points });
+                    elements.Add(new DefModelSmallest(material) { Id = current.Id, K = current.K, ElementType = modelElementType, Points = points });
                 }
             }
-            foreach (ISectionContour sectionContour in sectionContours2)
+            foreach (ISectionContour sectionContour in wholeContours)
             {
                 DefModelElementType modelElementType = DefModelElementType.ReinforcementYieldLine;
                 if (_contourTypes.ContainsKey(sectionContour.Id))
                     modelElementType = _contourTypes[sectionContour.Id];
                 // On a copy, so moving the elements leaves the caller's points where they are.
-                src.Add(new DefModelSmallest(sectionContour.Material, sectionContour.Copy()) { Id = sectionContour.Id, IsHole = sectionContour.IsHole, ElementType = modelElementType });
+                elements.Add(new DefModelSmallest(sectionContour.Material, sectionContour.Copy()) { Id = sectionContour.Id, IsHole = sectionContour.IsHole, ElementType = modelElementType });
             }
-            return src;
+            return elements;
         }
         /// <summary>
         /// Builds the capacity curve as (N, Mx) points: first the largest N with no moment, then
@@ -106,22 +106,22 @@ namespace BIT.Core.App.DefModel
             double n = maxStrength1.Strength.N;
             points.Add(new Point(n, 0.0));
             points.Add(new Point(0.0, 0.0));
-            double num1 = 0.0;
+            double nLevel = 0.0;
             SolveResult solveResult = new SolveResult()
             {
                 IsCalculated = false
             };
             // Eleven levels n·i/10, i = 0..10, so rounding drops no level and a zero n ends.
-            for (int i = 0; i <= 10; num1 = n * ++i / 10.0)
+            for (int i = 0; i <= 10; nLevel = n * ++i / 10.0)
             {
-                solveResult = GetMaxStrength(StrengthType.Mx, preferredMxStep, new Strength(0.0, 0.0, num1));
+                solveResult = GetMaxStrength(StrengthType.Mx, preferredMxStep, new Strength(0.0, 0.0, nLevel));
                 if (!solveResult.IsCalculated)
                 {
                     defModelOutput.Result = solveResult;
                     return defModelOutput;
                 }
                 double mx = solveResult.Strength.Mx;
-                points.Add(new Point(num1, mx));
+                points.Add(new Point(nLevel, mx));
             }
             Contour contour = new Contour(points);
             defModelOutput.BearingCapacity.Add(0.0, contour);
@@ -189,37 +189,37 @@ namespace BIT.Core.App.DefModel
                 smallest.ε = 0.0;
                 smallest.v = 1.0;
             }
-            Strength strength1 = new Strength(0.0, 0.0, 0.0);
+            Strength increment = new Strength(0.0, 0.0, 0.0);
             if (strengthType == StrengthType.Mx)
-                strength1.Mx += strengthStep;
+                increment.Mx += strengthStep;
             if (strengthType == StrengthType.My)
-                strength1.My += strengthStep;
+                increment.My += strengthStep;
             if (strengthType == StrengthType.N)
-                strength1.N += strengthStep;
+                increment.N += strengthStep;
 
             SolveResult solveResult = new SolveResult() { IsCalculated = true, Strength = new Strength() };
 
             solveResult.k_max = 0.0;
-            int num1 = 0;
-            Strength strength2 = initialStrength;
+            int step = 0;
+            Strength reachedStrength = initialStrength;
             if (strengthType == StrengthType.Mx)
-                strength2.Mx = 0.0;
+                reachedStrength.Mx = 0.0;
             if (strengthType == StrengthType.My)
-                strength2.My = 0.0;
+                reachedStrength.My = 0.0;
             if (strengthType == StrengthType.N)
-                strength2.N = 0.0;
+                reachedStrength.N = 0.0;
             List<DefModelSmallest> defModelSmallestList = Smallest;
             Stage stage = null;
-            bool flag = true;
+            bool isFirstStep = true;
             while (solveResult.k_max < 0.99)
             {
                 double currentStrength = 0.0;
                 if (strengthType == StrengthType.Mx)
-                    currentStrength = strength2.Mx;
+                    currentStrength = reachedStrength.Mx;
                 if (strengthType == StrengthType.My)
-                    currentStrength = strength2.My;
+                    currentStrength = reachedStrength.My;
                 if (strengthType == StrengthType.N)
-                    currentStrength = strength2.N;
+                    currentStrength = reachedStrength.N;
                 Stage currentStage = GetCurrentStage(strengthType, currentStrength);
                 if (currentStage != stage)
                 {
@@ -230,8 +230,8 @@ namespace BIT.Core.App.DefModel
                     // from there.
                     GeometryService.Translate(Smallest, -GeometryService.GetCx(defModelSmallestList), -GeometryService.GetCy(defModelSmallestList));
                 }
-                solveResult.Strength = strength2;
-                ++num1;
+                solveResult.Strength = reachedStrength;
+                ++step;
                 FemSMatrix symetricMatrix = new FemSMatrix(3);
                 for (int i = 0; i < 3; ++i)
                 {
@@ -242,25 +242,25 @@ namespace BIT.Core.App.DefModel
                 symetricMatrix[2, 0] = symetricMatrix[0, 2];
                 symetricMatrix[2, 1] = symetricMatrix[1, 2];
                 FemMatrix column = new FemMatrix(3, 1);
-                column[0, 0] = strength1.Mx;
-                column[1, 0] = strength1.My;
+                column[0, 0] = increment.Mx;
+                column[1, 0] = increment.My;
                 // The axial term is negated, so the sign of N is the opposite of the sum of σA;
                 // the sum for N on line 473 is negated to match.
-                column[2, 0] = -strength1.N;
+                column[2, 0] = -increment.N;
                 // The initial forces are applied only on the first step; after that each step adds
                 // only the increment, and strains build up in ε.
-                if (flag)
+                if (isFirstStep)
                 {
                     column[0, 0] = column[0, 0] + initialStrength.Mx;
                     column[1, 0] = column[1, 0] + initialStrength.My;
                     column[2, 0] = column[2, 0] + -initialStrength.N;
-                    flag = false;
+                    isFirstStep = false;
                 }
                 FemMatrix.SystemSolveReport report = new FemMatrix.SystemSolveReport();
                 FemMatrix femMatrix = FemMatrix.SPBSystemSolveMult(symetricMatrix, column, ref report);
                 if (report.r1 < 0)
                 {
-                    solveResult.Message = string.Format("Расчет завершился ошибкой решения СЛАУ на шаге {0}", num1);
+                    solveResult.Message = string.Format("Расчет завершился ошибкой решения СЛАУ на шаге {0}", step);
                     solveResult.IsCalculated = false;
                     solveResult.IsErrowSolveSystem = true;
                     break;
@@ -271,11 +271,11 @@ namespace BIT.Core.App.DefModel
                 foreach (DefModelSmallest defModelSmallest in defModelSmallestList)
                     defModelSmallest.ε += eε + eΘx * -defModelSmallest.Cy + eΘy * defModelSmallest.Cx;
                 if (strengthType == StrengthType.Mx)
-                    strength2.Mx = defModelSmallestList.Sum(shp => shp.Get_mx());
+                    reachedStrength.Mx = defModelSmallestList.Sum(shp => shp.Get_mx());
                 if (strengthType == StrengthType.My)
-                    strength2.My = defModelSmallestList.Sum(shp => shp.Get_my());
+                    reachedStrength.My = defModelSmallestList.Sum(shp => shp.Get_my());
                 if (strengthType == StrengthType.N)
-                    strength2.N = -defModelSmallestList.Sum(shp => shp.Get_n());
+                    reachedStrength.N = -defModelSmallestList.Sum(shp => shp.Get_n());
                 solveResult.k_max = defModelSmallestList.Max(shp => shp.kε);
                 // Secant factors are updated after the strains, so the next step's stiffness
                 // reflects the stresses reached now.
@@ -283,11 +283,11 @@ namespace BIT.Core.App.DefModel
                     smallest.v = smallest.Get_v();
                 double num2 = defModelSmallestList.Min(shp => shp.v);
                 double num3 = defModelSmallestList.Max(shp => shp.v);
-                int num4 = 1000;
-                if (num1 > num4)
+                int maxSteps = 1000;
+                if (step > maxSteps)
                 {
-                    CloneService.CopySamePublicProperties(strength2, solveResult.Strength);
-                    solveResult.Message = string.Format("Расчет остановлен на {0} шаге итераций.", num4);
+                    CloneService.CopySamePublicProperties(reachedStrength, solveResult.Strength);
+                    solveResult.Message = string.Format("Расчет остановлен на {0} шаге итераций.", maxSteps);
                     solveResult.IsCalculated = false;
                     solveResult.IsErrowIterationCountOutOfRange = true;
                     break;
@@ -303,8 +303,8 @@ namespace BIT.Core.App.DefModel
         {
             string name = strengthType.ToString();
             Strength strength = new Strength(0.0, 0.0, 0.0);
-            var mustNotNull = strength.GetType().GetProperty(name);
-            Stage stage = _stages.Where(st => (double)mustNotNull.GetValue(st.Strengths) > currentStrength).FirstOrDefault();
+            var property = strength.GetType().GetProperty(name);
+            Stage stage = _stages.Where(st => (double)property.GetValue(st.Strengths) > currentStrength).FirstOrDefault();
             if (stage == null)
                 stage = _stages.LastOrDefault();
             return stage;
@@ -316,12 +316,12 @@ namespace BIT.Core.App.DefModel
         private SectionDefinition GetStageSection(Stage stage)
         {
             SectionDefinition stageSection = new SectionDefinition();
-            IEnumerable<ISectionContour> sectionContours1 = _allSectionDefinition.Where(cnt => stage.ContoursToRemove.Contains(cnt.Id));
-            IEnumerable<ISectionContour> sectionContours2 = _allSectionDefinition.Where(cnt => stage.ContoursToAdd.Contains(cnt.Id));
-            stageSection.AddRange(sectionContours2);
+            IEnumerable<ISectionContour> removedContours = _allSectionDefinition.Where(cnt => stage.ContoursToRemove.Contains(cnt.Id));
+            IEnumerable<ISectionContour> addedContours = _allSectionDefinition.Where(cnt => stage.ContoursToAdd.Contains(cnt.Id));
+            stageSection.AddRange(addedContours);
             for (int index = stageSection.Count - 1; index >= 0; --index)
             {
-                if (sectionContours1.Contains(stageSection[index]))
+                if (removedContours.Contains(stageSection[index]))
                     stageSection.RemoveAt(index);
             }
             return stageSection;
@@ -337,7 +337,7 @@ namespace BIT.Core.App.DefModel
         /// </summary>
         private double GetPreferredNStep() => _stages.Max(st => st.Strengths.N) / 50.0;
         private double GetPreferredMxStep() => _stages.Max(st => st.Strengths.Mx) / 50.0;
-        private bool bc(ISectionContour cnt) => !_unbreakableContours.Contains(cnt.Id);
+        private bool IsBreakable(ISectionContour cnt) => !_unbreakableContours.Contains(cnt.Id);
 
     }
 
