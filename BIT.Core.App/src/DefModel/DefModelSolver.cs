@@ -281,8 +281,6 @@ namespace BIT.Core.App.DefModel
                 // reflects the stresses reached now.
                 foreach (DefModelSmallest smallest in defModelSmallestList)
                     smallest.v = smallest.Get_v();
-                double num2 = defModelSmallestList.Min(shp => shp.v);
-                double num3 = defModelSmallestList.Max(shp => shp.v);
                 int maxSteps = 1000;
                 if (step > maxSteps)
                 {
