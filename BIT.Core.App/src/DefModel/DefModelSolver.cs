@@ -245,7 +245,7 @@ namespace BIT.Core.App.DefModel
                 column[0, 0] = increment.Mx;
                 column[1, 0] = increment.My;
                 // The axial term is negated, so the sign of N is the opposite of the sum of σA;
-                // the sum for N on line 473 is negated to match.
+                // the sum for N below is negated to match.
                 column[2, 0] = -increment.N;
                 // The initial forces are applied only on the first step; after that each step adds
                 // only the increment, and strains build up in ε.
