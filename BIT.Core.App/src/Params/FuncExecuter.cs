@@ -27,13 +27,13 @@ namespace BIT.Core.App.Params
         /// </summary>
         public static object ExecuteMethod(object executer, string expression)
         {
-            var exe_type = executer.GetType();
+            var executerType = executer.GetType();
 
             var i = expression.IndexOf('(');
             var ii = expression.IndexOf(')');
 
             var fName = expression.Substring(0, i).Trim();
-            var method = exe_type.GetMethod("__" + fName);
+            var method = executerType.GetMethod("__" + fName);
 
             if (method == null)
                 return null;
@@ -44,7 +44,7 @@ namespace BIT.Core.App.Params
 
             string expStr2 = expression;
 
-            bool nested = false;
+            bool hasArrayParam = false;
             Array array_param = new object[0];
 
             // Only the first bracketed list is handled, and only when '[' is not the first
@@ -59,7 +59,7 @@ namespace BIT.Core.App.Params
 
                 if (nums.Length > 0)
                 {
-                    nested = true;
+                    hasArrayParam = true;
                     Type array_type = typeof(string);
 
                     // The element type comes from the first item only, and every later item must
@@ -93,38 +93,38 @@ namespace BIT.Core.App.Params
 
             var prms = expStr2.Substring(i + 1, ii - i - 1).Replace(" ", string.Empty).Split(',');
             // Empty parentheses give no argument, unless a bracketed list fills the only slot.
-            if (!nested && prms.Length == 1 && prms[0].Length == 0)
+            if (!hasArrayParam && prms.Length == 1 && prms[0].Length == 0)
                 prms = new string[0];
             var parameters = new object[prms.Length];
 
-            var ii3 = 0;
+            var argIndex = 0;
             foreach (var str in prms)
             {
                 // Each argument tries uint, then double, then bool, then string with quotes
                 // removed. So "5" becomes uint and "-1" becomes double.
                 if (uint.TryParse(str, out uint result1))
                 {
-                    parameters[ii3] = result1;
+                    parameters[argIndex] = result1;
                 }
                 else
                     if (double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out double result2))
                 {
-                    parameters[ii3] = result2;
+                    parameters[argIndex] = result2;
                 }
                 else
                     if (bool.TryParse(str, out bool result3))
                 {
-                    parameters[ii3] = result3;
+                    parameters[argIndex] = result3;
                 }
                 else
                 {
-                    parameters[ii3] = str.Trim('\"');
+                    parameters[argIndex] = str.Trim('\"');
                 }
 
-                ii3++;
+                argIndex++;
             }
 
-            if (nested) parameters[parameters.Length - 1] = array_param;
+            if (hasArrayParam) parameters[parameters.Length - 1] = array_param;
 
 
             // Argument types must fit the method's parameter types, or reflection throws.
