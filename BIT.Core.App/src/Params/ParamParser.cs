@@ -52,26 +52,26 @@ namespace BIT.Core.App.Params
         {
             string[] paramStrs = stringToParse.Split(new char[] { ';' });
 
-            foreach (var paststr_raw in paramStrs)
+            foreach (var paramStrRaw in paramStrs)
             {
-                var paststr = paststr_raw.Trim();
-                if (paststr.Contains('@'))
+                var paramStr = paramStrRaw.Trim();
+                if (paramStr.Contains('@'))
                 {
                     int multiplier = 1;
-                    var subStrings = paststr.Split(new char[] { '@' });
+                    var subStrings = paramStr.Split(new char[] { '@' });
 
-                    var res0 = TryParse(subStrings[0]);
+                    var count = TryParse(subStrings[0]);
                     // A count that cannot be parsed leaves 1. A fractional count is rounded to an
                     // integer.
-                    if (res0.HasValue) multiplier = Convert.ToInt32(res0);
+                    if (count.HasValue) multiplier = Convert.ToInt32(count);
 
-                    var res1 = TryParse(subStrings[1]);
-                    if (res1.HasValue) for (int i = 0; i < multiplier; i++) yield return res1.Value;
+                    var value = TryParse(subStrings[1]);
+                    if (value.HasValue) for (int i = 0; i < multiplier; i++) yield return value.Value;
 
                 }
                 else
                 {
-                    var res = TryParse(paststr);
+                    var res = TryParse(paramStr);
                     if (res.HasValue) yield return res.Value;
                 }
             }
