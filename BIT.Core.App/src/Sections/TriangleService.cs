@@ -112,10 +112,10 @@ namespace BIT.Core.App.Sections
             {
                 return null;
             }
-            var poitns3d = points.ToList();
+            var points3d = points.ToList();
 
-            Polygon plgn = new TriangleNet.Geometry.Polygon(poitns3d.Count);
-            poitns3d.ForEach(pt => plgn.Add(new Vertex(pt.X, pt.Y)
+            Polygon plgn = new TriangleNet.Geometry.Polygon(points3d.Count);
+            points3d.ForEach(pt => plgn.Add(new Vertex(pt.X, pt.Y)
             {
                 Label = System.Convert.ToInt32((pt.Z * 10000.0))
             }
