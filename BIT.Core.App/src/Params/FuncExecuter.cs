@@ -128,8 +128,7 @@ namespace BIT.Core.App.Params
 
 
             // Argument types must fit the method's parameter types, or reflection throws.
-            var result = method.Invoke(executer, parameters);
-            return result;
+            return method.Invoke(executer, parameters);
         }
 
     }

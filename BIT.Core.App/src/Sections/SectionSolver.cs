@@ -44,10 +44,9 @@ namespace BIT.Core.App.Sections
         public static CrossSection.DataModel.SectionContour GetCrossSectionContour(ISectionContour sectionContour)
         {
             CS.SectionMaterial csMat = GetCrossSectionMaterial(sectionContour.Material);
-            CS.SectionContour csContour = new CS.SectionContour(sectionContour.ToList().ConvertAll(
+            return new CS.SectionContour(sectionContour.ToList().ConvertAll(
                 new Converter<IPoint, CS2.Point2D>(pt => new CS2.Point2D(pt.X, pt.Y))
                 ), sectionContour.IsHole, csMat);
-            return csContour;
 
         }
 
