@@ -97,13 +97,13 @@ namespace BIT.Core.App.DefModel
             List<IPoint> points = new List<IPoint>();
             double preferredNstep = GetPreferredNStep();
             double preferredMxStep = GetPreferredMxStep();
-            SolveResult maxStrength1 = GetMaxStrength(StrengthType.N, preferredNstep, new Strength(0.0, 0.0, 0.0));
-            if (!maxStrength1.IsCalculated)
+            SolveResult maxStrength = GetMaxStrength(StrengthType.N, preferredNstep, new Strength(0.0, 0.0, 0.0));
+            if (!maxStrength.IsCalculated)
             {
-                defModelOutput.Result = maxStrength1;
+                defModelOutput.Result = maxStrength;
                 return defModelOutput;
             }
-            double n = maxStrength1.Strength.N;
+            double n = maxStrength.Strength.N;
             points.Add(new Point(n, 0.0));
             points.Add(new Point(0.0, 0.0));
             double nLevel = 0.0;
@@ -140,13 +140,13 @@ namespace BIT.Core.App.DefModel
             List<IPoint> points = new List<IPoint>();
             double preferredNstep = GetPreferredNStep();
             double preferredMxStep = GetPreferredMxStep();
-            SolveResult maxStrength1 = GetMaxStrength(StrengthType.Mx, preferredMxStep, new Strength(0.0, 0.0, 0.0));
-            if (!maxStrength1.IsCalculated)
+            SolveResult maxStrength = GetMaxStrength(StrengthType.Mx, preferredMxStep, new Strength(0.0, 0.0, 0.0));
+            if (!maxStrength.IsCalculated)
             {
-                defModelOutput.Result = maxStrength1;
+                defModelOutput.Result = maxStrength;
                 return defModelOutput;
             }
-            double mx1 = maxStrength1.Strength.Mx;
+            double mx1 = maxStrength.Strength.Mx;
             points.Add(new Point(0.0, mx1));
             points.Add(new Point(0.0, 0.0));
             SolveResult solveResult = new SolveResult()
