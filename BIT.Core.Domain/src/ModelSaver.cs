@@ -17,7 +17,7 @@ namespace BIT.Core.Domain;
         /// Only null members are omitted (loading leaves them as the model initializes them), so 0
         /// and false come back as saved; Latin and Cyrillic text is written unescaped.
         /// </summary>
-        public static JsonSerializerOptions ModelSavelJsonOptions = new JsonSerializerOptions {
+        public static JsonSerializerOptions ModelSaverJsonOptions = new JsonSerializerOptions {
             WriteIndented = true,
             DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
             Encoder = JavaScriptEncoder.Create(UnicodeRanges.BasicLatin, UnicodeRanges.Cyrillic)
@@ -68,7 +68,7 @@ namespace BIT.Core.Domain;
             var fileMode = File.Exists(fileName) ? FileMode.Create : FileMode.CreateNew;
             FileAccess fileAccess = FileAccess.ReadWrite;
             using (var fileStream = new FileStream(fileName, fileMode, fileAccess)) {
-                await JsonSerializer.SerializeAsync(fileStream, model, ModelSavelJsonOptions);
+                await JsonSerializer.SerializeAsync(fileStream, model, ModelSaverJsonOptions);
                 // Flushes before the stream is disposed.
                 await fileStream.FlushAsync();
                 fileStream.Close();
