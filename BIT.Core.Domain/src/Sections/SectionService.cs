@@ -1,7 +1,6 @@
 using BIT.Core.Domain.Geometry;
 
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace BIT.Core.Domain.Sections;
@@ -31,19 +30,19 @@ public static class SectionService
     /// Every contour result is multiplied by the contour's K, so K scales that contour's
     /// contribution to all section sums.
     /// </summary>
-    public static double GetA(this ISectionContour source) => GeometryService.GetA((IEnumerable<IPoint>)source) * source.K;
-    public static double GetSx(this ISectionContour source) => GeometryService.GetSx((IEnumerable<IPoint>)source) * source.K;
-    public static double GetSy(this ISectionContour source) => GeometryService.GetSy((IEnumerable<IPoint>)source) * source.K;
-    public static double GetSx(this ISectionContour source, double y) => GeometryService.GetSx((IEnumerable<IPoint>)source, y) * source.K;
-    public static double GetSy(this ISectionContour source, double x) => GeometryService.GetSy((IEnumerable<IPoint>)source, x) * source.K;
+    public static double GetA(this ISectionContour source) => GeometryService.GetA(source) * source.K;
+    public static double GetSx(this ISectionContour source) => GeometryService.GetSx(source) * source.K;
+    public static double GetSy(this ISectionContour source) => GeometryService.GetSy(source) * source.K;
+    public static double GetSx(this ISectionContour source, double y) => GeometryService.GetSx(source, y) * source.K;
+    public static double GetSy(this ISectionContour source, double x) => GeometryService.GetSy(source, x) * source.K;
     public static double GetIx0(this ISectionContour source) => GeometryService.GetIx0(source) * source.K;
     public static double GetIy0(this ISectionContour source) => GeometryService.GetIy0(source) * source.K;
     public static double GetIxy0(this ISectionContour source) => GeometryService.GetIxy0(source) * source.K;
-    public static double GetIx(this ISectionContour source) => GeometryService.GetIx((IEnumerable<IPoint>)source) * source.K;
-    public static double GetIy(this ISectionContour source) => GeometryService.GetIy((IEnumerable<IPoint>)source) * source.K;
-    public static double GetIxy(this ISectionContour source) => GeometryService.GetIxy((IEnumerable<IPoint>)source) * source.K;
-    public static double GetIv(this ISectionContour source) => GeometryService.GetIv((IEnumerable<IPoint>)source) * source.K;
-    public static double GetIu(this ISectionContour source) => GeometryService.GetIu((IEnumerable<IPoint>)source) * source.K;
+    public static double GetIx(this ISectionContour source) => GeometryService.GetIx(source) * source.K;
+    public static double GetIy(this ISectionContour source) => GeometryService.GetIy(source) * source.K;
+    public static double GetIxy(this ISectionContour source) => GeometryService.GetIxy(source) * source.K;
+    public static double GetIv(this ISectionContour source) => GeometryService.GetIv(source) * source.K;
+    public static double GetIu(this ISectionContour source) => GeometryService.GetIu(source) * source.K;
 
     /// <summary>
     /// This is an area-weighted mean over contours. An empty section or a zero total area gives 0
