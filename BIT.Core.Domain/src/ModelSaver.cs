@@ -52,8 +52,7 @@ namespace BIT.Core.Domain;
                 using (var fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read)) {
                     using (StreamReader sr = new StreamReader(fileStream)) {
                         // The whole file is read into memory before parsing.
-                        T model = JsonSerializer.Deserialize<T>(sr.ReadToEnd());
-                        return model;
+                        return JsonSerializer.Deserialize<T>(sr.ReadToEnd());
                     }
                 }
             }
