@@ -20,7 +20,7 @@ public class Point : IPoint
     /// <summary>
     /// The cosine of the angle between the two vectors.
     /// </summary>
-    public static double AngleBetween(Point a, Point b) => (a.X * b.X + a.Y * b.Y) / (a.GetLength() * b.GetLength());
+    public static double CosAngleBetween(Point a, Point b) => (a.X * b.X + a.Y * b.Y) / (a.GetLength() * b.GetLength());
 
     public static Point operator -(Point a, Point b) => new Point(a.X - b.X, a.Y - b.Y);
 

@@ -1097,9 +1097,9 @@ namespace BIT.Sec.UI.ViewModels
 					dA1x = CurrentProfile.GetX(entB0.Point1);
 					dA1y = CurrentProfile.GetY(entB0.Point1);
 					var entB = new BIT.Core.Domain.Geometry.Point(dA1x - dA0x, dA1y - dA0y);
-					// The AngleBetween result is fed to Acos, so it is treated as a cosine and
+					// The CosAngleBetween result is fed to Acos, so it is treated as a cosine and
 					// converted to degrees. A cosine of 0 gives 90.
-					var ang = BIT.Core.Domain.Geometry.Point.AngleBetween(entA, entB);
+					var ang = BIT.Core.Domain.Geometry.Point.CosAngleBetween(entA, entB);
 					ang = Math.Acos(ang) * 180 / Math.PI;
 					var upar3 = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upar3.Formula)) upar3.Formula = ang.ToString();
