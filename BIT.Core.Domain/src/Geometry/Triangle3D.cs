@@ -8,8 +8,8 @@ namespace BIT.Core.Domain.Geometry
     /// </summary>
     public class Triangle3D : Contour3D
     {
-        public Triangle3D(IList<IPoint3D> point)
-            : base(point)
+        public Triangle3D(IList<IPoint3D> points)
+            : base(points)
         {
         }
         public Triangle3D(IPoint3D point1, IPoint3D point2, IPoint3D point3)
