@@ -1477,14 +1477,14 @@ namespace BIT.Sec.UI.ViewModels
 			// Section properties are refreshed only in Selection mode, so they are not recomputed
 			// on every creation or drag step.
 			if (ProfileRegim == ProfileRegim.Selection)
-				RaisePropertyChanged(nameof(AssemblyСharacteristics));
+				RaisePropertyChanged(nameof(AssemblyCharacteristics));
 			RaisePropertyChanged(nameof(SelectedNode));
 		}
 
 		/// <summary>
 		/// The properties are recomputed from the current profile on every read.
 		/// </summary>
-		public SecParamContainerWr AssemblyСharacteristics => ProfileWrGeometry.GetGeometryProperties(CurrentProfile);
+		public SecParamContainerWr AssemblyCharacteristics => ProfileWrGeometry.GetGeometryProperties(CurrentProfile);
 
 		#endregion View
 
