@@ -391,10 +391,10 @@ namespace BIT.Sec.UI.ViewModels
 			if (node == null) return;
 			// The node's Model property is read by name. Only a value that is an IParamBase is
 			// published.
-			PropertyInfo proeprty = node.GetType().GetProperty("Model");
-			if (proeprty != null)
+			PropertyInfo property = node.GetType().GetProperty("Model");
+			if (property != null)
 			{
-				if (proeprty.GetValue(node) is IParamBase ipb)
+				if (property.GetValue(node) is IParamBase ipb)
 				{
 					var list = new List<IParamBase>() { ipb };
 					_ea.GetEvent<TransferEntitiesToWhaitingEvent>().Publish(list);
@@ -582,10 +582,10 @@ namespace BIT.Sec.UI.ViewModels
 					{
 						// Point visuals under the cursor take priority. Other hit visuals are
 						// highlighted only when no point is hit.
-						var pointToHitghlight = visuals.Where(v => v is PointsVisual3D);
-						if (pointToHitghlight.Count() > 0)
+						var pointsToHighlight = visuals.Where(v => v is PointsVisual3D);
+						if (pointsToHighlight.Count() > 0)
 						{
-							foreach (var visual in pointToHitghlight)
+							foreach (var visual in pointsToHighlight)
 							{
 								_assemblyVisual.HighlightVisual(visual);
 							}
@@ -1078,9 +1078,9 @@ namespace BIT.Sec.UI.ViewModels
 					var y11 = CurrentProfile.GetY(pts[1]);
 					// This is the straight-line distance between the two points. For (0,0) and
 					// (3,4) it is 5.
-					var angleDist = Math.Sqrt(Math.Pow(x11 - x00, 2) + Math.Pow(y11 - y00, 2));
+					var pointsDist = Math.Sqrt(Math.Pow(x11 - x00, 2) + Math.Pow(y11 - y00, 2));
 					var upar2 = CurrentProfile.GetUserParam(userParams[0]);
-					if (string.IsNullOrWhiteSpace(upar2.Formula)) upar2.Formula = angleDist.ToString();
+					if (string.IsNullOrWhiteSpace(upar2.Formula)) upar2.Formula = pointsDist.ToString();
 					cc = CurrentProfile.AddConstraint(ConstraintType.Pt_Pt_Distance, upar2.Id, pts[0], pts[1], 0, 0);
 					break;
 				case ProfileRegim.AddAngleDimentionConstraint:
@@ -1090,16 +1090,16 @@ namespace BIT.Sec.UI.ViewModels
 					var dA0y = CurrentProfile.GetY(entA0.Point0);
 					var dA1x = CurrentProfile.GetX(entA0.Point1);
 					var dA1y = CurrentProfile.GetY(entA0.Point1);
-					var entA = new BIT.Core.Domain.Geometry.Point(dA1x - dA0x, dA1y - dA0y);
+					var dirA = new BIT.Core.Domain.Geometry.Point(dA1x - dA0x, dA1y - dA0y);
 
 					dA0x = CurrentProfile.GetX(entB0.Point0);
 					dA0y = CurrentProfile.GetY(entB0.Point0);
 					dA1x = CurrentProfile.GetX(entB0.Point1);
 					dA1y = CurrentProfile.GetY(entB0.Point1);
-					var entB = new BIT.Core.Domain.Geometry.Point(dA1x - dA0x, dA1y - dA0y);
+					var dirB = new BIT.Core.Domain.Geometry.Point(dA1x - dA0x, dA1y - dA0y);
 					// The CosAngleBetween result is fed to Acos, so it is treated as a cosine and
 					// converted to degrees. A cosine of 0 gives 90.
-					var ang = BIT.Core.Domain.Geometry.Point.CosAngleBetween(entA, entB);
+					var ang = BIT.Core.Domain.Geometry.Point.CosAngleBetween(dirA, dirB);
 					ang = Math.Acos(ang) * 180 / Math.PI;
 					var upar3 = CurrentProfile.GetUserParam(userParams[0]);
 					if (string.IsNullOrWhiteSpace(upar3.Formula)) upar3.Formula = ang.ToString();
@@ -1142,10 +1142,10 @@ namespace BIT.Sec.UI.ViewModels
 					var entC = CurrentProfile.GetEntity(segs[0]);
 					var entR = CurrentProfile.GetEntity(entC.Radius);
 					// The diameter is twice the radius parameter. A radius of 2.5 gives 5.
-					var ddd = CurrentProfile.GetSlvsParamValue(entR.Param0) * 2;
+					var diameter = CurrentProfile.GetSlvsParamValue(entR.Param0) * 2;
 
 					var upart = CurrentProfile.GetUserParam(userParams[0]);
-					if (string.IsNullOrWhiteSpace(upart.Formula)) upart.Formula = ddd.ToString();
+					if (string.IsNullOrWhiteSpace(upart.Formula)) upart.Formula = diameter.ToString();
 					cc = CurrentProfile.AddConstraint(ConstraintType.Diameter, upart.Id, 0, 0, segs[0], 0);
 					break;
 

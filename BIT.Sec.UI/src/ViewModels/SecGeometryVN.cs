@@ -25,15 +25,15 @@ namespace BIT.Sec.UI.ViewModels
             // groups {1,2,2,3}, the count is 2 and the loop covers 1..3.
             for (uint group = 1; group <= (GetGroupCount() + 1); group++)
             {
-                var mylist = entities.Where(e => e.Group == group);
+                var groupEntities = entities.Where(e => e.Group == group);
                 // One entity shows as a plain entity node, several show as a group node, and an
                 // unused number adds nothing.
-                if (mylist.Count() == 1)
+                if (groupEntities.Count() == 1)
                 {
-                    var child = new SecEntityVN(mylist.FirstOrDefault(), _profile, this._dialogService);
+                    var child = new SecEntityVN(groupEntities.FirstOrDefault(), _profile, this._dialogService);
                     this.Children.Add(child);
                 }
-                if (mylist.Count() > 1)
+                if (groupEntities.Count() > 1)
                 {
                     var child = new SecEntityGroupVN(_profile, this._dialogService, group);
                     this.Children.Add(child);

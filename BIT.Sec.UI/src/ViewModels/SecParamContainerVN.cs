@@ -38,8 +38,8 @@ namespace BIT.Sec.UI.ViewModels
         protected override ObservableCollection<MenuItemViewModel> GetCommands()
         {
             var commands = new ObservableCollection<MenuItemViewModel>();
-            var paveType = new PrfAddParamCommand(_profile, _dialogService);
-            commands.Add(new MenuItemViewModel("Добавить параметр", paveType));
+            var addParamCommand = new PrfAddParamCommand(_profile, _dialogService);
+            commands.Add(new MenuItemViewModel("Добавить параметр", addParamCommand));
             return commands;
         }
 
