@@ -516,8 +516,8 @@ namespace BIT.Sec.UI.ViewModels
 				var oldX = _CurrentPosition.X;
 				var oldY = _CurrentPosition.Y;
 
-				_CurrentPosition.X = (p as Point?)?.X ?? 0;
-				_CurrentPosition.Y = (p as Point?)?.Y ?? 0;
+				_CurrentPosition.X = p.X;
+				_CurrentPosition.Y = p.Y;
 				_ea.GetEvent<MouseMoveEvent>().Publish(CurrentPosition);
 				_assemblyVisual.UnHighlightAllVisuals();
 
@@ -693,8 +693,8 @@ namespace BIT.Sec.UI.ViewModels
 					return;
 				}
 			}
-			var x = (p as Point?)?.X ?? 0;
-			var y = (p as Point?)?.Y ?? 0;
+			var x = p.X;
+			var y = p.Y;
 
 			var visuals = visuals3D; 
 			if (visuals.Count() == 0)
