@@ -381,8 +381,7 @@ namespace BIT.Sec.UI.SecVisual
             // colours have no effect on it.
             face.Geometry = mb.ToMesh(true);
             face.Material = MaterialHelper.CreateMaterial(color, 0.05);
-            TranslateTransform3D tf = new TranslateTransform3D(0, 0, -1);
-            face.Transform = tf;
+            face.Transform = new TranslateTransform3D(0, 0, -1);
             return face;
         }
 

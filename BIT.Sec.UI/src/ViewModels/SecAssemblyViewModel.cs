@@ -608,8 +608,6 @@ namespace BIT.Sec.UI.ViewModels
 						_previewModel.Children.Remove(_previewVisualPoint);
 						var color = Colors.OrangeRed;
 						var thick = 4;
-						var t = new Thickness(thick);
-						var sb = new SolidColorBrush(color);
 						_previewVisualPoint.Size = thick;
 						_previewVisualPoint.Color = color;
 						var currentPoint = new Point3D(p.X, p.Y, 0);
@@ -636,8 +634,6 @@ namespace BIT.Sec.UI.ViewModels
 							{
 								var color = Color.FromRgb(200, 160, 120);
 								var thick = 4;
-								var t = new Thickness(thick);
-								var sb = new SolidColorBrush(color);
 								_previewVisualLines.Thickness = thick;
 								_previewVisualLines.Color = color;
 
@@ -679,7 +675,7 @@ namespace BIT.Sec.UI.ViewModels
 				}
 			}
 		}
-		internal void OnMouseDown(Point p, MouseButtonEventArgs e, IList<Visual3D> visuals3D)
+		internal void OnMouseDown(Point p, MouseButtonEventArgs e, IList<Visual3D> visuals)
 		{
 			if (draggedEntity != null)
 			{
@@ -696,7 +692,6 @@ namespace BIT.Sec.UI.ViewModels
 			var x = p.X;
 			var y = p.Y;
 
-			var visuals = visuals3D; 
 			if (visuals.Count() == 0)
 			{
 				_selectedVisuals.Clear();
@@ -783,7 +778,6 @@ namespace BIT.Sec.UI.ViewModels
 						_previewVisualLines.Points.Add(new Point3D(x, y, 0));
 
 						var newName = $"Contour{CurrentProfile.Contours.Count + 1}";
-						var newGroup = CurrentProfile.Contours.Count == 0 ? 1 : CurrentProfile.Contours.Count + 1;
 						CurrentProfile.AddContour(newName, CurrentMaterial.Id, false, "1", x, y);
 
 						_creatingContour = CurrentProfile.Contours.LastOrDefault();
@@ -808,7 +802,6 @@ namespace BIT.Sec.UI.ViewModels
 					else
 					{
 						var newName = $"Circle{CurrentProfile.Contours.Count + 1}";
-						var newGroup = CurrentProfile.Contours.Count == 0 ? 1 : CurrentProfile.Contours.Count + 1;
 
 						uint idForNew = 1;
 						if (CurrentProfile.Entities.Count > 0)
@@ -1265,9 +1258,7 @@ namespace BIT.Sec.UI.ViewModels
 
 		internal void OnKeyDown(KeyEventArgs e)
 		{
-			var key = e.Key;
-
-			switch (key)
+			switch (e.Key)
 			{
 				case Key.Escape:
 					if (ProfileRegim == ProfileRegim.AddContour)

@@ -138,8 +138,7 @@ namespace BIT.Sec.UI.ViewModels
                     var p2 = new Point(x1, y1);
                     // Length of the vector between the endpoints. For example, (0,0) and (3,4)
                     // give "5".
-                    var l = (p1 - p2).GetLength();
-                    return l.ToString();
+                    return (p1 - p2).GetLength().ToString();
                 }
                 else
                 {
