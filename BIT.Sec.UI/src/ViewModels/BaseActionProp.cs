@@ -145,11 +145,11 @@ public abstract class BaseActionProp : SecViewNodeBase<SecActionWr>, INotifyData
 		// Items of any other type are skipped.
 		foreach (IParamBase transferElement in transferElements)
 		{
-			if (transferElement.Type == 80003)
+			if (transferElement.Type == (int)EntityType.Circle)
 			{
 				AddContourByCircle(transferElement);
 			}
-			if (transferElement.Type == 90000)
+			if (transferElement.Type == (int)EntityType.Contour)
 			{
 				AddContour(transferElement);
 			}
