@@ -716,7 +716,7 @@ namespace BIT.Sec.UI.SecVisual
                 var pointb = new Point3D(Profile.GetX(pointB), Profile.GetY(pointB), 0);
                 var pointc = new Point3D(Profile.GetX(other), Profile.GetY(other), 0);
                 // dima and dimb are always assigned by exactly one of the three branches below,
-                // because only Distance, DistanceHoriz and DistanceVert reach this block.
+                // because only Pt_Pt_Distance, XProj_Pt_Distance and YProj_Pt_Distance reach this block.
                 Point3D dima = default, dimb = default;
 
                 if (constr.CType == ConstraintType.Pt_Pt_Distance)
@@ -727,7 +727,7 @@ namespace BIT.Sec.UI.SecVisual
                 var va = VerticalAlignment.Center;
                 var ha = HorizontalAlignment.Center;
 
-                // DistanceHoriz puts the dimension line at the label's height, pointc.Y, between
+                // XProj_Pt_Distance puts the dimension line at the label's height, pointc.Y, between
                 // the x values of both points. The text is aligned to the bottom.
                 if (constr.CType == ConstraintType.XProj_Pt_Distance)
                 {
@@ -736,7 +736,7 @@ namespace BIT.Sec.UI.SecVisual
                     va = VerticalAlignment.Bottom;
                 }
 
-                // DistanceVert puts the dimension line at the label's x, pointc.X, between the y
+                // YProj_Pt_Distance puts the dimension line at the label's x, pointc.X, between the y
                 // values of both points.
                 if (constr.CType == ConstraintType.YProj_Pt_Distance)
                 {
