@@ -184,7 +184,7 @@ namespace BIT.Sec.App.Wrapper
             // New parameters join the highest existing group rather than opening a new one. An
             // empty collection, or a highest group of 0, gives group 1. For example, groups 1, 3
             // and 3 give group 3.
-            uint num = (uint)(Params.Count > 0 ? (int)Params.Max<SecParamWr, uint>((Func<SecParamWr, uint>)(p => p.Group)) : 1);
+            uint num = Params.Count > 0 ? Params.Max(p => p.Group) : 1;
             if (num == 0U)
                 num = 1U;
             return this.AddParam(num, name, description, formula, isPublic);
@@ -199,13 +199,13 @@ namespace BIT.Sec.App.Wrapper
         {
             // The id is one past the largest existing id, so gaps left by removed items are never
             // reused. For example, ids 1 and 4 give 5, and an empty collection gives 1.
-            uint id = (uint)(Params.Count > 0 ? (int)Params.Max<SecParamWr, uint>((Func<SecParamWr, uint>)(p => p.Id)) + 1 : 1);
+            uint id = Params.Count > 0 ? Params.Max(p => p.Id) + 1 : 1;
             string uniqueName = name;
             if (string.IsNullOrEmpty(name))
                 uniqueName = "D1";
             // A clash is resolved by bumping a numeric suffix or appending "1" (for example "Rate"
             // becomes "Rate1"), until the name is free.
-            while (Params.Select<SecParamWr, string>((Func<SecParamWr, string>)(p => p.Name)).Contains<string>(uniqueName))
+            while (Params.Select(p => p.Name).Contains(uniqueName))
             {
                 if (StringService.GetSuffixNumber(uniqueName).HasValue)
                     uniqueName = StringService.TryIncreaceSuffix(uniqueName);

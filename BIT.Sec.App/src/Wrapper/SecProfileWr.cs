@@ -664,7 +664,7 @@ namespace BIT.Sec.App.Wrapper
 
         public uint AddSlvsParam(uint group, double value)
         {
-            uint newID = (uint)(SlvsParams.Count > 0 ? SlvsParams.Max(p => p.Id) + 1 : 1);
+            uint newID = SlvsParams.Count > 0 ? SlvsParams.Max(p => p.Id) + 1 : 1;
             SlvsParams.Add(new SlvsParam()
             {
                 Id = newID,
@@ -683,7 +683,7 @@ namespace BIT.Sec.App.Wrapper
                 var ent = Entities.Where(e => e.EType == EntityType.Point && e.Param0 == x && e.Param1 == y).FirstOrDefault();
                 if (ent != null) return ent;
             }
-            uint newID = (uint)(Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1);
+            uint newID = Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1;
             uint grPoint = group;
             var nEnt = new SecEntityWr(new SecEntity()
             {
@@ -722,7 +722,7 @@ namespace BIT.Sec.App.Wrapper
                 var ent = Entities.Where(e => e.EType == EntityType.Segment && (e.Point0 == p1 && e.Point1 == p2 || e.Point0 == p2 && e.Point1 == p1)).FirstOrDefault();
                 if (ent != null) return ent;
             }
-            uint newID = (uint)(Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1);
+            uint newID = Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1;
             // The segment goes into the higher of its end points' groups.
             uint grPoint = Math.Max(GetEntity(p1).Group, GetEntity(p2).Group);
             var nEnt = new SecEntityWr(new SecEntity()
@@ -986,7 +986,7 @@ namespace BIT.Sec.App.Wrapper
         public SecMaterialWr __AddMaterial(string name, double E, double nu, double Ry)
         {
             var mat = new SecMaterialWr(
-                (uint)(Materials.Count > 0 ? Materials.Max(m => m.Id) + 1 : 1),
+                Materials.Count > 0 ? Materials.Max(m => m.Id) + 1 : 1,
                 name, E, nu, Ry);
             Materials.Add(mat);
             return mat;
@@ -999,7 +999,7 @@ namespace BIT.Sec.App.Wrapper
                 UndoRedoBeginBatch();
 
             int cnt = Contours.Count <= 0 ? 1 : (int)Contours.Max(c => c.Id) + 1;
-            var ptCol = new List<uint>(points.Cast<uint>());
+            var ptCol = new List<uint>(points);
             var entCol = new List<uint>();
 
             // The contour starts in group 1 and moves to its first point's group when points are
@@ -1166,7 +1166,7 @@ namespace BIT.Sec.App.Wrapper
 
             // A new group one above every existing entity group, so the start point and later
             // points added to this contour are kept apart from earlier geometry.
-            uint grb = (uint)(Entities.Count > 0 ? Entities.Max(e => e.Group) + 1 : 1);
+            uint grb = Entities.Count > 0 ? Entities.Max(e => e.Group) + 1 : 1;
             var pb = __AddPoint(grb, pointName, startX, startY, false).Id;
 
             var contour = __AddContour(contourName, material, isHole, new uint[] { pb });
@@ -1302,7 +1302,7 @@ namespace BIT.Sec.App.Wrapper
             // A circle takes two consecutive ids. newID is its DISTANCE entity holding the radius
             // parameter, and newID+1 is the CIRCLE itself. The max-plus-one rule stays valid
             // because both are added before any other entity.
-            uint newID = (uint)(Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1);
+            uint newID = Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1;
             uint grPoint = GetEntity(center).Group;
 
             var nEntRad = new SecEntityWr(new SecEntity()
