@@ -82,7 +82,7 @@ namespace BIT.Sec.App.Wrapper
         {
             BIT.Core.Domain.Slvs.SlvsSolver slvsSolver = new BIT.Core.Domain.Slvs.SlvsSolver();
             // добавление определений
-            uint group = 0, dr0 = drag0, dr1 = drag1, dr2 = drag2, dr3 = drag3;
+            uint group = 0;
             System.Collections.Generic.Dictionary<ISlvsDefinition, SecProfileWr> map = new System.Collections.Generic.Dictionary<ISlvsDefinition, SecProfileWr>();
             foreach (var profile in Profiles)
             {
@@ -109,7 +109,7 @@ namespace BIT.Sec.App.Wrapper
             // read from the solver afterwards.
             try
             {
-                slvsSolver.Solve(dragDefinition, dr0, dr1, dr2, dr3);
+                slvsSolver.Solve(dragDefinition, drag0, drag1, drag2, drag3);
             }
             catch (System.Exception)
             {

@@ -417,7 +417,7 @@ namespace BIT.Sec.App.Wrapper
 
             // Forces the coordinate frame to exist, building it on a profile that lacks one,
             // before any command needs the axes.
-            var ori = GetOriginPoint();
+            GetOriginPoint();
         }
 
         #region ПСК
@@ -684,7 +684,6 @@ namespace BIT.Sec.App.Wrapper
                 if (ent != null) return ent;
             }
             uint newID = Entities.Count > 0 ? Entities.Max(p => p.Id) + 1 : 1;
-            uint grPoint = group;
             var nEnt = new SecEntityWr(new SecEntity()
             {
                 Name = name,
@@ -692,7 +691,7 @@ namespace BIT.Sec.App.Wrapper
                 Param1 = y,
                 Id = newID,
                 EType = EntityType.Point,
-                Group = grPoint,
+                Group = group,
             });
             // Only points made here are subscribed. A point's Group change is then copied to its x
             // and y solver parameters so they stay in the same solver group.
