@@ -184,10 +184,10 @@ namespace BIT.Sec.App.Wrapper
             // New parameters join the highest existing group rather than opening a new one. An
             // empty collection, or a highest group of 0, gives group 1. For example, groups 1, 3
             // and 3 give group 3.
-            uint num = Params.Count > 0 ? Params.Max(p => p.Group) : 1;
-            if (num == 0U)
-                num = 1U;
-            return this.AddParam(num, name, description, formula, isPublic);
+            uint group = Params.Count > 0 ? Params.Max(p => p.Group) : 1;
+            if (group == 0U)
+                group = 1U;
+            return this.AddParam(group, name, description, formula, isPublic);
         }
 
         internal SecParamWr AddParam(

@@ -208,8 +208,8 @@ namespace BIT.Sec.App.Wrapper
         }
         public bool DeleteConjunction(uint conjunctionId)
         {
-            var constraint = Conjunctions.Where(c => c.Id == conjunctionId).Single();
-            return Conjunctions.Remove(constraint);
+            var conjunction = Conjunctions.Where(c => c.Id == conjunctionId).Single();
+            return Conjunctions.Remove(conjunction);
         }
         public bool DeleteBevel(uint bevelId)
         {
@@ -380,7 +380,7 @@ namespace BIT.Sec.App.Wrapper
             {
                 // The index wraps so the last point links back to the first. With 4 points this
                 // gives segments 0-1, 1-2, 2-3 and 3-0, so segment count equals point count.
-                int uy = i == points.Count - 1 ? 0 : i + 1;
+                int next = i == points.Count - 1 ? 0 : i + 1;
                 if (i < cnt.Entities.Count)
                 {
                     // Existing slots are reused by re-pointing their segment at the current
@@ -389,7 +389,7 @@ namespace BIT.Sec.App.Wrapper
                     if (seg != null)
                     {
                         seg.Point0 = points[i];
-                        seg.Point1 = points[uy];
+                        seg.Point1 = points[next];
                     }
                 }
                 else
@@ -397,7 +397,7 @@ namespace BIT.Sec.App.Wrapper
                     // The true flag skips the endpoint lookup, so every missing slot gets a fresh
                     // segment named s1, s2, … after its position, even if a segment between those
                     // points already exists.
-                    SecEntityWr seg = __AddSegmentByPoints($"s{i + 1}", points[i], points[uy], true);
+                    SecEntityWr seg = __AddSegmentByPoints($"s{i + 1}", points[i], points[next], true);
                     segments.Add(seg.Id);
                 }
             }
@@ -813,17 +813,17 @@ namespace BIT.Sec.App.Wrapper
             var ent = Constraints.AddConstraint(type, userValueId, pointA, pointB, entityA, entityB);
             // The constraint's group is the highest group among what it references, and never
             // below 1, the frame's group. Ids equal to 0 mean "not used" and are skipped.
-            List<uint> ignoreGroup = new List<uint>();
-            ignoreGroup.Add(1);
+            List<uint> groups = new List<uint>();
+            groups.Add(1);
             if (pointA > 0)
-                ignoreGroup.Add(GetEntity(pointA).Group);
+                groups.Add(GetEntity(pointA).Group);
             if (pointB > 0)
-                ignoreGroup.Add(GetEntity(pointB).Group);
+                groups.Add(GetEntity(pointB).Group);
             if (entityA > 0)
-                ignoreGroup.Add(GetEntity(entityA).Group);
+                groups.Add(GetEntity(entityA).Group);
             if (entityB > 0)
-                ignoreGroup.Add(GetEntity(entityB).Group);
-            ent.Group = ignoreGroup.Max();
+                groups.Add(GetEntity(entityB).Group);
+            ent.Group = groups.Max();
 
             // Dimension-like constraints get a hidden "%" point, flagged IsOther and IsSystem and
             // linked through Other, where the dimension is placed. Types not listed here get none.
@@ -855,11 +855,11 @@ namespace BIT.Sec.App.Wrapper
                 {
                     if (entityA > 0)
                     {
-                        var cant = Entities.Where(e => e.Id == entityA).Single();
-                        var radEnt = Entities.Where(x => x.Id == cant.Radius).Single();
+                        var circle = Entities.Where(e => e.Id == entityA).Single();
+                        var radEnt = Entities.Where(x => x.Id == circle.Radius).Single();
                         var Rad = GetSlvsParamValue(radEnt.Param0);
-                        var x0 = GetX(cant.Center);
-                        var y0 = GetY(cant.Center);
+                        var x0 = GetX(circle.Center);
+                        var y0 = GetY(circle.Center);
                         // The label point is placed relative to the centre alone: halfway along a
                         // unit vector at 45°. For centre (1,1) it lands at about (1.354,1.354)
                         // whatever the radius.
@@ -868,7 +868,7 @@ namespace BIT.Sec.App.Wrapper
                         var xg = 0.5 * (x0 + x1);
                         var yg = 0.5 * (y0 + y1);
 
-                        var ppt = __AddPoint(cant.Group, "%", xg, yg, true);
+                        var ppt = __AddPoint(circle.Group, "%", xg, yg, true);
                         ppt.IsOther = true;
                         ppt.IsSystem = true;
                         ent.Other = ppt.Id;
@@ -997,14 +997,14 @@ namespace BIT.Sec.App.Wrapper
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
 
-            int cnt = Contours.Count <= 0 ? 1 : (int)Contours.Max(c => c.Id) + 1;
+            int id = Contours.Count <= 0 ? 1 : (int)Contours.Max(c => c.Id) + 1;
             var ptCol = new List<uint>(points);
             var entCol = new List<uint>();
 
             // The contour starts in group 1 and moves to its first point's group when points are
             // given. Segments are built before the change handler is attached, so this first build
             // runs once, directly.
-            SecContourWr contour = new SecContourWr((uint)cnt, 1, name, material, ptCol, entCol, isHole);
+            SecContourWr contour = new SecContourWr((uint)id, 1, name, material, ptCol, entCol, isHole);
             if (points.Length > 0)
                 contour.Group = GetEntity(points.FirstOrDefault()).Group;
             UpdateContourSegments(contour);
@@ -1043,13 +1043,13 @@ namespace BIT.Sec.App.Wrapper
 
             int idb = Bevels.Count <= 0 ? 1 : (int)Bevels.Max(c => c.Id) + 1;
             var pt = Entities.Where(p => p.Id == point).Single();
-            var cnj = new SecBevelWr((uint)idb, pt.Group, name, point, length1, length2);
-            Bevels.Add(cnj);
+            var bevel = new SecBevelWr((uint)idb, pt.Group, name, point, length1, length2);
+            Bevels.Add(bevel);
 
             if (!UndoRedoIsInBatch1)
                 UndoRedoEndBatch();
 
-            return cnj;
+            return bevel;
         }
 
         /// <summary>
@@ -1131,13 +1131,13 @@ namespace BIT.Sec.App.Wrapper
         /// Needs at least four points in the contour so that Entities[0..3] exist. Any constraints
         /// come only from the segment order, so the points must already be laid out as a rectangle.
         /// </summary>
-        public SecContourWr AddOrthogonalRectangleContourBy4Points(string name, uint material, bool isHole, uint p1_BottomLeft, uint p2_BottomRight, uint p3_TopRight, uint p_TopLeft)
+        public SecContourWr AddOrthogonalRectangleContourBy4Points(string name, uint material, bool isHole, uint p1_BottomLeft, uint p2_BottomRight, uint p3_TopRight, uint p4_TopLeft)
         {
             bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
 
-            var contour = __AddContour(name, material, isHole, new uint[] { p1_BottomLeft, p2_BottomRight, p3_TopRight, p_TopLeft });
+            var contour = __AddContour(name, material, isHole, new uint[] { p1_BottomLeft, p2_BottomRight, p3_TopRight, p4_TopLeft });
             // Segment k runs from point k to point k+1, and the last one closes back to point 0.
             // That is why the HORIZONTAL/VERTICAL constraints below alternate starting with
             // HORIZONTAL. The caller must pass the points in that order.
@@ -1276,11 +1276,11 @@ namespace BIT.Sec.App.Wrapper
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
 
-            var crncv = Entities.Where(e => e.EType == EntityType.Circle);
+            var circles = Entities.Where(e => e.EType == EntityType.Circle);
             // The centre point's name is the circle count plus one, e.g. "3" when two circles
             // exist. Deleting circles can make these names repeat.
-            uint crn = (uint)(crncv != null && crncv.Count() > 0 ? crncv.Count()+1 : 1);
-            var ptCenter = __AddPoint(group, crn.ToString(), centerX, centerY, false);
+            uint circleNumber = (uint)(circles != null && circles.Count() > 0 ? circles.Count()+1 : 1);
+            var ptCenter = __AddPoint(group, circleNumber.ToString(), centerX, centerY, false);
             // The radius is stored as a bare solver parameter in the centre's group. The DISTANCE
             // entity made next refers to it by id.
             var radiusValue = AddSlvsParam(group, radius);
@@ -1338,11 +1338,11 @@ namespace BIT.Sec.App.Wrapper
             if (!UndoRedoIsInBatch1)
                 UndoRedoBeginBatch();
 
-            var cant = AddCircleEntity(group, name, centerX, centerY, radius);
+            var circle = AddCircleEntity(group, name, centerX, centerY, radius);
             // A circle contour holds its centre as the single point and the circle entity as its
             // one entry. With one point, UpdateContourSegments leaves the entities list alone.
-            var contour = __AddContour(name, material, isHole, new uint[] { cant.Point0 });
-            contour.Entities.Add(cant.Id);
+            var contour = __AddContour(name, material, isHole, new uint[] { circle.Point0 });
+            contour.Entities.Add(circle.Id);
 
             if (!UndoRedoIsInBatch1)
                 UndoRedoEndBatch();
