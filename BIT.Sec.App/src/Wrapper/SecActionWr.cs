@@ -84,7 +84,7 @@ namespace BIT.Sec.App.Wrapper
             // no case here need only contours.
             switch (AType)
             {
-                // A line array needs an angle parameter and a non-empty distance list in Param.
+                // A copy needs an angle parameter and a non-empty distance list in Param.
                 case ActionType.Copy:
 
                     if (UserParam1 == 0)
@@ -125,7 +125,7 @@ namespace BIT.Sec.App.Wrapper
                             "Необходимо указать вторую точку",
                             new[] { "Point2" });
                     break;
-                // A point array needs a start point and an angle parameter.
+                // A mirror by point and angle needs a start point and an angle parameter.
                 case ActionType.MirrorByPointAndAngle:
 
                     if (Point1 == 0)
@@ -158,7 +158,7 @@ namespace BIT.Sec.App.Wrapper
                             "Необходимо указать параметр для числа элементов массива вдоль оси Y",
                             new[] { "UserParam4" });
                     break;
-                // Same order as RectParamArray, but the first two parameters hold the total length
+                // Same order as RectangleArrayByDelta, but the first two parameters hold the total length
                 // along X and Y instead of the step.
                 case ActionType.RectangleArrayByLength:
 
@@ -333,7 +333,7 @@ namespace BIT.Sec.App.Wrapper
         }
 
         /// <summary>
-        /// Free text; ArrayLine requires it non-empty, and ToString shows it as a distance.
+        /// Free text; Copy requires it non-empty, and ToString shows it as a distance.
         /// </summary>
         public string Param
         {
