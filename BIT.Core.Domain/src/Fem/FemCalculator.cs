@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BIT.Core.Domain.Fem;
 using System.Threading.Tasks;
 #endregion
 

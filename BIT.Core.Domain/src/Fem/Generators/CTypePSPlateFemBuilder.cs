@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BIT.Core.Domain.Geometry;
 using BIT.Core.Domain.Sections;
-using BIT.Core.Domain.Fem;
 
 namespace BIT.Core.Domain.Fem.Generators
 {
