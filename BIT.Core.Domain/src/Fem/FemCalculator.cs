@@ -18,7 +18,7 @@ namespace BIT.Core.Domain.Fem
 		/// <summary>
 		/// Returning false from the handler asks the running solve step to stop.
 		/// </summary>
-		public delegate bool SolveStepPercentDelegate(double StepPrecent);
+		public delegate bool SolveStepPercentDelegate(double stepPercent);
 
 		protected FemMatrix Displacements = new FemMatrix(0, 0);
 		private readonly FemNodeList Nodes;
@@ -201,17 +201,17 @@ namespace BIT.Core.Domain.Fem
 
 		public FemVector BeamDisplacement(IFemBeam beam, int loadCase = -1)
 		{
-			FemVector BemDisplacements = new FemVector(12);
+			FemVector beamDisplacements = new FemVector(12);
 			FemDispVector node1Disp = new FemDispVector();
 			FemDispVector node2Disp = new FemDispVector();
 			node1Disp = GetNodeDisplacements(beam.Node1, loadCase);
 			node2Disp = GetNodeDisplacements(beam.Node2, loadCase);
 			for (int i = 0; i < 6; i++)
 			{
-				BemDisplacements[i] = node1Disp[i];
-				BemDisplacements[i + 6] = node2Disp[i];
+				beamDisplacements[i] = node1Disp[i];
+				beamDisplacements[i + 6] = node2Disp[i];
 			}
-			return BemDisplacements;
+			return beamDisplacements;
 		}
 
 		public FemStrengthVector GetBeamStrength(IFemBeam beam, double relativePosition, int loadCase = -1)
@@ -219,8 +219,8 @@ namespace BIT.Core.Domain.Fem
 
 			FemStrengthVector res = new FemStrengthVector();
 			FemVector localStrength = new FemVector(12);
-			FemVector localDisp = BeamDisplacement(beam, loadCase);
-			localStrength = FemService.GetStrengthByNodes(beam, localDisp);
+			FemVector beamDisp = BeamDisplacement(beam, loadCase);
+			localStrength = FemService.GetStrengthByNodes(beam, beamDisp);
 			for (int i = 0; i < 6; i++)
 			{
 				// Forces are interpolated linearly between the end values. Position 0 gives node 1
@@ -280,8 +280,8 @@ namespace BIT.Core.Domain.Fem
 
 			foreach (var bem in query)
 			{
-				FemVector locDisp = BeamDisplacement(bem, loadCase == 0 ? -1 : loadCase);
-				FemVector globalStrength = FemService.ReactionByNodes(bem, locDisp);
+				FemVector beamDisp = BeamDisplacement(bem, loadCase == 0 ? -1 : loadCase);
+				FemVector globalStrength = FemService.ReactionByNodes(bem, beamDisp);
 				// Node 1 takes end components 0-5 and node 2 takes 6-11.
 				int shift = (bem.Node1 == node) ? 0 : 6;
 				foreach (var lnk in node.Support)
@@ -290,7 +290,7 @@ namespace BIT.Core.Domain.Fem
 					strength[j] += globalStrength[j + shift];
 				}
 			}
-			int r1 = Nodes.EquationIndex(node);
+			int nodeIndex = Nodes.EquationIndex(node);
 			// Unlike the other lookups, 0 is treated here the same as -1 and maps to the active
 			// load case.
 			int LoadCase = (loadCase == -1 || loadCase == 0) ? FemOptions.ActiveLoadCase : loadCase;
@@ -308,7 +308,7 @@ namespace BIT.Core.Domain.Fem
 				{
 					// Applied nodal loads are subtracted so that only the support reaction
 					// remains.
-					strength[j] -= forceVector[r1 + index, LoadCase - 1];
+					strength[j] -= forceVector[nodeIndex + index, LoadCase - 1];
 				}
 			}
 			return strength;
@@ -320,15 +320,15 @@ namespace BIT.Core.Domain.Fem
 			var q = from frc in this.DriveWay
 					where frc.Node == node
 					select frc;
-			IFemForce loadCase = q.FirstOrDefault();
-			if (loadCase == null)
+			IFemForce driveWayForce = q.FirstOrDefault();
+			if (driveWayForce == null)
 			{
 				Report.Add(0, FemMessageType.Error, "Невозможно определить загружение для узла, поскольку он не является узлом ездового пояса");
 				throw new Exception("Невозможно определить загружение для узла, поскольку он не является узлом ездового пояса");
 			}
 			// Each driveway entry has its own load case, numbered from driveWayStartLoadCase in
 			// list order.
-			return this.DriveWay.IndexOf(loadCase) + driveWayStartLoadCase;
+			return this.DriveWay.IndexOf(driveWayForce) + driveWayStartLoadCase;
 
 		}
 
@@ -617,8 +617,8 @@ namespace BIT.Core.Domain.Fem
 
 		protected void ApplyForces()
 		{
-			var q0 = from fc in this.Impacts.OfType<IFemForce>() select fc;
-			AppForces.AddRange(q0);
+			var forces = from fc in this.Impacts.OfType<IFemForce>() select fc;
+			AppForces.AddRange(forces);
 		}
 
 
@@ -642,8 +642,8 @@ namespace BIT.Core.Domain.Fem
 
 		protected void ApplyForcesOnBeam()
 		{
-			var q3 = from fcb in this.Impacts.OfType<FemForceOnBeam>() select fcb;
-			foreach (FemForceOnBeam imp in q3)
+			var forcesOnBeam = from fcb in this.Impacts.OfType<FemForceOnBeam>() select fcb;
+			foreach (FemForceOnBeam imp in forcesOnBeam)
 			{
 				FemVector strength = new FemVector(12);
 				double L = FemService.GetLength(imp.Beam);
@@ -801,7 +801,7 @@ namespace BIT.Core.Domain.Fem
 			{
 				// Element blocks are compacted to active freedom degrees. Node 2's block starts at
 				// offset NDF in both directions.
-				FemSMatrix govno = (FemFreedom.GetCompactMatrix(FemService.GetGlobalStiffnessMatrix(bem)));
+				FemSMatrix beamMatrix = FemFreedom.GetCompactMatrix(FemService.GetGlobalStiffnessMatrix(bem));
 				int r1 = bem.Node1.GetEquationCount();
 				int r2 = bem.Node2.GetEquationCount();
 				int indx1 = Nodes.EquationIndex(bem.Node1);
@@ -814,16 +814,16 @@ namespace BIT.Core.Domain.Fem
 						// The j,k loops go to r1 and r2 separately, which assumes both nodes have
 						// the same equation count.
 						int k1 = indx1 + k;
-						res[j1, k1] += govno[j, k];
+						res[j1, k1] += beamMatrix[j, k];
 
 						int k2 = indx2 + k;
-						res[j1, k2] += govno[j, k + NDF];
+						res[j1, k2] += beamMatrix[j, k + NDF];
 
 						j1 = indx2 + j;
 						k1 = indx1 + k;
-						res[j1, k1] += govno[j + NDF, k];
+						res[j1, k1] += beamMatrix[j + NDF, k];
 						k2 = indx2 + k;
-						res[j1, k2] += govno[j + NDF, k + NDF];
+						res[j1, k2] += beamMatrix[j + NDF, k + NDF];
 					}
 				}
 			}

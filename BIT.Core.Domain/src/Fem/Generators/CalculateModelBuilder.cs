@@ -88,11 +88,11 @@ namespace BIT.Core.Domain.Fem.Generators
                 sectionName = Guid.NewGuid().ToString();
             }
 
-            var field = GetFemSection(sectionDefinition, false);
+            var femSection = GetFemSection(sectionDefinition, false);
 
-            field.Name = sectionName;
+            femSection.Name = sectionName;
 
-            return field;
+            return femSection;
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace BIT.Core.Domain.Fem.Generators
         protected List<IFemBeam> GenerateLongDirection(
             IList<IFemBeam> beams, double start, double end, double orientStep, bool strictStart = false, bool strictEnd = false)
         {
-            var _beams = new List<IFemBeam>();
+            var copies = new List<IFemBeam>();
             // Number of intervals, rounded to the nearest whole count; e.g. start 0, end 10, step
             // 3 gives 10/3 = 3.33, so 3 intervals. A span shorter than half a step gives zero, and
             // the division by it below then yields an infinite or NaN step.
@@ -212,10 +212,10 @@ namespace BIT.Core.Domain.Fem.Generators
             // intervals that is i = 1 and 2.
             for (var i = strictStart ? 0 : 1; i <= (strictEnd ? total : total - 1); i++)
             {
-                _beams.AddRange(CopyBeams(beams, originPoint + vector * i, 1));
+                copies.AddRange(CopyBeams(beams, originPoint + vector * i, 1));
             }
 
-            return _beams;
+            return copies;
         }
 
         /// <summary>
