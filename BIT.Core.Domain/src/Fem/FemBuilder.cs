@@ -126,7 +126,7 @@ namespace BIT.Core.Domain.Fem
             for (var i = Nodes.Count() - 1; i >= 0; i--)
             {
                 // Не принадлежащие ни одному стержню узлы рамы удаляются из списка 
-                var beamCount = Beams.Where(bm => bm.Node1 == Nodes[i] || bm.Node2 == Nodes[i]).Select(nd => nd).Count();
+                var beamCount = Beams.Where(bm => bm.Node1 == Nodes[i] || bm.Node2 == Nodes[i]).Count();
                 // Only point forces count as keeping a node; a node held by a movement impact
                 // alone is still removed.
                 var impactCount = Impacts.OfType<IFemForce>().Where(imp => imp.Node == Nodes[i]).Count();
@@ -151,7 +151,6 @@ namespace BIT.Core.Domain.Fem
             {
                 var cnt = Beams
                     .Where(bm => bm.Section == Sections[i])
-                    .Select(sec => sec)
                     .Count();
                 if (cnt < 1)
                 {
@@ -648,11 +647,9 @@ namespace BIT.Core.Domain.Fem
                 {
                     var tmpNode1 = GeometryService.Mirror3D(beam.Node1, origin, normal);
                     var tmpNode2 = GeometryService.Mirror3D(beam.Node2, origin, normal);
-                    var tmp1 = tmpNode1;
-                    var tmpNewNode1 = AddNode(tmp1, FemOptions.NodeSet.CopySupports ? beam.Node1.Support : FemSupport.WithoutSupport, false);
+                    var tmpNewNode1 = AddNode(tmpNode1, FemOptions.NodeSet.CopySupports ? beam.Node1.Support : FemSupport.WithoutSupport, false);
                     tmpNewNode1.Tag = beam.Node1.Tag;
-                    var tmp2 = tmpNode2;
-                    var tmpNewNode2 = AddNode(tmp2, FemOptions.NodeSet.CopySupports ? beam.Node2.Support : FemSupport.WithoutSupport, false);
+                    var tmpNewNode2 = AddNode(tmpNode2, FemOptions.NodeSet.CopySupports ? beam.Node2.Support : FemSupport.WithoutSupport, false);
                     tmpNewNode2.Tag = beam.Node2.Tag;
 
                     var tmpNewBeam = AddBeam(tmpNewNode1, tmpNewNode2, beam.Section, beam.Betta, (FemOptions.BeamSet.CopyHinge1) ? beam.Hinge1 : FemHinge.WithoutHinge, (FemOptions.BeamSet.CopyHinge2) ? beam.Hinge2 : FemHinge.WithoutHinge);

@@ -202,10 +202,8 @@ namespace BIT.Core.Domain.Fem
 		public FemVector BeamDisplacement(IFemBeam beam, int loadCase = -1)
 		{
 			FemVector beamDisplacements = new FemVector(12);
-			FemDispVector node1Disp = new FemDispVector();
-			FemDispVector node2Disp = new FemDispVector();
-			node1Disp = GetNodeDisplacements(beam.Node1, loadCase);
-			node2Disp = GetNodeDisplacements(beam.Node2, loadCase);
+			FemDispVector node1Disp = GetNodeDisplacements(beam.Node1, loadCase);
+			FemDispVector node2Disp = GetNodeDisplacements(beam.Node2, loadCase);
 			for (int i = 0; i < 6; i++)
 			{
 				beamDisplacements[i] = node1Disp[i];
@@ -218,9 +216,8 @@ namespace BIT.Core.Domain.Fem
 		{
 
 			FemStrengthVector res = new FemStrengthVector();
-			FemVector localStrength = new FemVector(12);
 			FemVector beamDisp = BeamDisplacement(beam, loadCase);
-			localStrength = FemService.GetStrengthByNodes(beam, beamDisp);
+			FemVector localStrength = FemService.GetStrengthByNodes(beam, beamDisp);
 			for (int i = 0; i < 6; i++)
 			{
 				// Forces are interpolated linearly between the end values. Position 0 gives node 1
@@ -561,9 +558,8 @@ namespace BIT.Core.Domain.Fem
 							double[] r = stensor.GetRow((int)strOrd.StrengthType + id);
 							FemVector rr = new FemVector(12);
 							rr.FromArray(r);
-							FemVector res = new FemVector(12);
 							convertion.Transposition();
-							res = FemMatrix.MatrixVectorProduct(convertion, rr);
+							FemVector res = FemMatrix.MatrixVectorProduct(convertion, rr);
 							FemStrengthVector res1 = new FemStrengthVector();
 							FemStrengthVector res2 = new FemStrengthVector();
 							for (int j = 0; j < res1.Length; j++)
@@ -785,8 +781,7 @@ namespace BIT.Core.Domain.Fem
 			// driveway columns.
 			var cases = AppForces.Select(imp => imp.LoadCase).Concat(this.Impacts.OfType<IFemMovement>().Select(mv => mv.LoadCase));
 			if (!cases.Any()) return 0;
-			int count = cases.Max();
-			return count;
+			return cases.Max();
 		}
 
 		#region SMatrix

@@ -84,7 +84,7 @@ namespace BIT.Core.Domain.Fem
         public static FemMatrix SPBSystemSolveMult(FemSMatrix k, FemMatrix f, out SystemSolveReport r)
         {
             r = new SystemSolveReport();
-            return SPBSystemSolveMult((FemMatrix)k, f, ref r);
+            return SPBSystemSolveMult(k, f, ref r);
         }
 
         /// <summary>

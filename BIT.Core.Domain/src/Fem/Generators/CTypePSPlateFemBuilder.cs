@@ -318,8 +318,7 @@ namespace BIT.Core.Domain.Fem.Generators
                         nextX = _beams[i + 1].XPosition;
                     }
 
-                    var nextX2 = nextX;
-                    var nextY2 = nextX2 * Math.Tan(_alfa);
+                    var nextY2 = nextX * Math.Tan(_alfa);
                     IFemNode node21;
 
                     // Detailed girders join the main plate at their rib centres; the others join
@@ -334,7 +333,7 @@ namespace BIT.Core.Domain.Fem.Generators
                     }
 
 
-                    IFemNode node22 = AddNode(0.5 * (curX + nextX2), 0.5 * (beamCenterY + nextY2), 0, FemSupport.WithoutSupport);
+                    IFemNode node22 = AddNode(0.5 * (curX + nextX), 0.5 * (beamCenterY + nextY2), 0, FemSupport.WithoutSupport);
                     var sectionP2 = GetFemSection(section.GetE(), section.GetNu(), 1, hf);
                     sectionP2.Name = "Плита";
                     var beam5 = AddBeam(node21, node22, sectionP2);
@@ -344,9 +343,8 @@ namespace BIT.Core.Domain.Fem.Generators
                         prevX = _beams[i - 1].XPosition;
                     }
 
-                    var prevX2 = prevX;
-                    var prevY2 = prevX2 * Math.Tan(_alfa);
-                    IFemNode node23 = AddNode(0.5 * (curX + prevX2), 0.5 * (beamCenterY + prevY2), 0, FemSupport.WithoutSupport);
+                    var prevY2 = prevX * Math.Tan(_alfa);
+                    IFemNode node23 = AddNode(0.5 * (curX + prevX), 0.5 * (beamCenterY + prevY2), 0, FemSupport.WithoutSupport);
                     IFemNode node24;
                     if (isCrossBeam)
                     {

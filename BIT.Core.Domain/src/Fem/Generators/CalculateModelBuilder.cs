@@ -146,14 +146,12 @@ namespace BIT.Core.Domain.Fem.Generators
         protected void GenerateGirderBeams()
         {
             // The span is skewed by _alfa, so a girder's start Y grows with its X.
-            var alpha = _alfa;
-
             for (var r = 0; r < _beams.Count; r++)
             {
                 // создаем главную
                 var beamTemplate = _beams[r];
                 var x = beamTemplate.XPosition;
-                var y = x * Math.Tan(alpha);
+                var y = x * Math.Tan(_alfa);
                 var section = GetFemSection(beamTemplate);
 
                 section.Tag += $"GirderNumber={beamTemplate.TypeNumber};MainBeam;";

@@ -68,10 +68,9 @@ namespace BIT.Core.Domain.Fem.Generators
                     nextX = _beams[i + 1].XPosition;
                 }
 
-                var nextX2 = nextX;
-                var nextY2 = nextX2 * Math.Tan(_alfa);
+                var nextY2 = nextX * Math.Tan(_alfa);
                 IFemNode node21 = AddNode(curX, curY, 0, FemSupport.WithoutSupport);
-                IFemNode node22 = AddNode(0.5 * (curX + nextX2), 0.5 * (curY + nextY2), 0, FemSupport.WithoutSupport);
+                IFemNode node22 = AddNode(0.5 * (curX + nextX), 0.5 * (curY + nextY2), 0, FemSupport.WithoutSupport);
                 var sectionP2 = GetFemSection(section.GetE(), section.GetNu(), 1, hf);
                 sectionP2.Name = "Плита";
                 var beam5 = AddBeam(node21, node22, sectionP2);
@@ -81,9 +80,8 @@ namespace BIT.Core.Domain.Fem.Generators
                     prevX = _beams[i - 1].XPosition;
                 }
 
-                var prevX2 = prevX;
-                var prevY2 = prevX2 * Math.Tan(_alfa);
-                IFemNode node23 = AddNode(0.5 * (curX + prevX2), 0.5 * (curY + prevY2), 0, FemSupport.WithoutSupport);
+                var prevY2 = prevX * Math.Tan(_alfa);
+                IFemNode node23 = AddNode(0.5 * (curX + prevX), 0.5 * (curY + prevY2), 0, FemSupport.WithoutSupport);
                 IFemNode node24 = AddNode(curX, curY, 0, FemSupport.WithoutSupport);
                 var beam6 = AddBeam(node23, node24, sectionP2);
                 beam6.Tag += "MainPlate;Left";
