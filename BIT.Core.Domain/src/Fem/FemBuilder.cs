@@ -87,11 +87,11 @@ namespace BIT.Core.Domain.Fem
             // A zero value only adds an error to the trace; the section is still created and
             // returned. Inertia values use a finer tolerance (1e-10) than the other values (1e-6)
             // because they are much smaller numbers.
-            if (DoubleService.IsZero(E, 1e-6) ||
-                DoubleService.IsZero(Nu, 1e-6) ||
-                DoubleService.IsZero(F, 1e-6) ||
-                DoubleService.IsZero(FullHeight, 1e-6) ||
-                DoubleService.IsZero(FullWidth, 1e-6) ||
+            if (DoubleService.IsZero(E, FemConstants.epsilon) ||
+                DoubleService.IsZero(Nu, FemConstants.epsilon) ||
+                DoubleService.IsZero(F, FemConstants.epsilon) ||
+                DoubleService.IsZero(FullHeight, FemConstants.epsilon) ||
+                DoubleService.IsZero(FullWidth, FemConstants.epsilon) ||
                 DoubleService.IsZero(J4_It, 1e-10) ||
                 DoubleService.IsZero(J4_Ix, 1e-10) ||
                 DoubleService.IsZero(J4_Iy, 1e-10))
@@ -252,7 +252,7 @@ namespace BIT.Core.Domain.Fem
             // Checks stop at the first failing group, so zero-length beams are reported and
             // zero-area sections are not checked until those are gone. Duplicate beams give only a
             // warning and do not make the result false.
-            var zeroLengthBeams = Beams.Where(b => DoubleService.IsZero(FemService.GetLength(b), 1e-6));
+            var zeroLengthBeams = Beams.Where(b => DoubleService.IsZero(FemService.GetLength(b), FemConstants.epsilon));
             var zeroLengthBeamCount = zeroLengthBeams.Count();
             if (zeroLengthBeamCount > 0)
             {
@@ -274,7 +274,7 @@ namespace BIT.Core.Domain.Fem
                 return false;
             }
 
-            var zeroSectionBeams = Beams.Where(b => DoubleService.IsZero(b.Section.F, 1e-6));
+            var zeroSectionBeams = Beams.Where(b => DoubleService.IsZero(b.Section.F, FemConstants.epsilon));
             var zeroSectionBeamCount = zeroSectionBeams.Count();
             if (zeroSectionBeamCount > 0)
             {
@@ -487,10 +487,10 @@ namespace BIT.Core.Domain.Fem
                     if ((node != Node1) && (node != Node2) &&
                         (!FemGeometry.IsZero2(
                             FemGeometry.LengthByPoints(node, Node1),
-                            1e-6)) &&
+                            FemConstants.epsilon)) &&
                         (!FemGeometry.IsZero2(
                             FemGeometry.LengthByPoints(node, Node2),
-                            1e-6)) &&
+                            FemConstants.epsilon)) &&
                         ((FemOptions.BeamSet.CrossNodes || ((i + 1) > oldNodeCnt))) &&
                         (FemGeometry.IsPointOnSegment(node, Node1, Node2)))
                     {

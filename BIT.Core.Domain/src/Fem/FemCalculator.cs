@@ -630,8 +630,8 @@ namespace BIT.Core.Domain.Fem
 			for (int i = 0; i < 6; i++)
 			{
 				// Equivalent nodal reactions are applied with their signs reversed as nodal loads.
-				if (!FemGeometry.IsZero2(forceVector[i], 1e-06)) AppForces.Add(new FemForce(beam.Node1, (FemDirectionType)i, -forceVector[i], loadCase));
-				if (!FemGeometry.IsZero2(forceVector[i + 6], 1e-06)) AppForces.Add(new FemForce(beam.Node2, (FemDirectionType)i, -forceVector[i + 6], loadCase));
+				if (!FemGeometry.IsZero2(forceVector[i], FemConstants.epsilon)) AppForces.Add(new FemForce(beam.Node1, (FemDirectionType)i, -forceVector[i], loadCase));
+				if (!FemGeometry.IsZero2(forceVector[i + 6], FemConstants.epsilon)) AppForces.Add(new FemForce(beam.Node2, (FemDirectionType)i, -forceVector[i + 6], loadCase));
 			}
 		}
 

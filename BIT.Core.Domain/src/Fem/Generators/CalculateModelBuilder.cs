@@ -246,10 +246,10 @@ namespace BIT.Core.Domain.Fem.Generators
                         realWidth += 0.5d * (yCoords[i + 1] - yCoords[i]);
                     }
                     var yByIndex = yCoords[i];
-                    var toReplace = copies.Where(b => DoubleService.IsEqual(b.Node1.Y, yByIndex, 1E-6));
+                    var toReplace = copies.Where(b => DoubleService.IsEqual(b.Node1.Y, yByIndex, FemConstants.epsilon));
 
                     // A lone strip with no neighbours has zero width and keeps its original section.
-                    if (!DoubleService.IsZero(realWidth, 1E-6))
+                    if (!DoubleService.IsZero(realWidth, FemConstants.epsilon))
                     {
                         foreach (var beam in toReplace)
                         {
