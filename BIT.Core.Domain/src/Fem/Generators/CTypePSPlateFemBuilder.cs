@@ -170,8 +170,6 @@ namespace BIT.Core.Domain.Fem.Generators
                         var nodeW2 = AddNode(beamCenterX, beamCenterY + _ps.Lp, 0);
                         nodeW2.Tag += "DriveWayExclude;";
 
-                        var ytop = section.GetYtop();
-
                         // Beams lying on the girder axis are removed, so that the channel is
                         // carried by the ribs and strips alone.
                         var beamsWithCore = Beams.Where(b => DoubleService.IsZero(b.Node1.X - axisX) && DoubleService.IsZero(b.Node2.X - axisX)).ToList();
@@ -252,10 +250,8 @@ namespace BIT.Core.Domain.Fem.Generators
                 var beamCenterX = beam.XPosition;
                 var beamCenterY = beamCenterX * Math.Tan(_alfa);
                 var section = beam.Section;
-                var ytop = section.GetYtop();
                 var bb = beam.b;
                 var hf = beam.hf;
-                var hs = section.GetFullHeight();
                 var ws = section.GetFullWidth();
                 if (beam.SectionType ==SectionType.CType)
                 {

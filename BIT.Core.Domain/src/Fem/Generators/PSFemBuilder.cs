@@ -57,9 +57,7 @@ namespace BIT.Core.Domain.Fem.Generators
                 var curX = beam.XPosition;
                 var curY = curX * Math.Tan(_alfa);
                 var section = beam.Section;
-                var bb = beam.b;
                 var hf = beam.hf;
-                double hs = section.GetFullHeight();
                 double ws = section.GetFullWidth();
                 var prevX = curX - ws;
                 var nextX = curX + ws;
