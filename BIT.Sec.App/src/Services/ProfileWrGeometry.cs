@@ -210,7 +210,7 @@ namespace BIT.Sec.App.Services
     [Description("Статический момент верхнего полусечения")]
     public static double GetSxc1(this SecProfileWr profile)
     {
-      return SectionService.GetSxс1(profile);
+      return SectionService.GetSxc1(profile);
     }
 
     /// <summary>

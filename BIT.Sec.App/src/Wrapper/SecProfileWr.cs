@@ -619,8 +619,8 @@ namespace BIT.Sec.App.Wrapper
             // Only the outermost command opens and closes the undo batch. Nested commands see the
             // batch already open and join it, so one call becomes one undo step. The same pattern
             // repeats in every command below.
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
             // A null result means no method matched the expression, and it is reported as
             // MissingMethodException. The batch is closed even when the command throws.
@@ -631,7 +631,7 @@ namespace BIT.Sec.App.Wrapper
             }
             finally
             {
-                if (!UndoRedoIsInBatch1)
+                if (!wasInBatch)
                     UndoRedoEndBatch();
             }
             if (result == null)
@@ -643,8 +643,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecActionWr AddAction(ActionType type, List<uint> contours)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             // Ids and groups are max plus one, so ids freed by deletion are not reused. The empty
@@ -656,7 +656,7 @@ namespace BIT.Sec.App.Wrapper
             SecActionWr ent = new SecActionWr((uint)idG, group, name, type, contours);
             Actions.Add(ent);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return ent;
@@ -799,8 +799,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecConstraintWr AddConstraint(ConstraintType type, uint userValueId, uint pointA, uint pointB, uint entityA, uint entityB)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
             
             // For the X/Y distance types, entityA names the axis along which the distance is
@@ -902,7 +902,7 @@ namespace BIT.Sec.App.Wrapper
                 }
             }
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return ent;
@@ -936,8 +936,8 @@ namespace BIT.Sec.App.Wrapper
                 var ent = Entities.Where(e => e.EType == EntityType.Point && x.IsEqual(GetX(e.Id), 0.001) && y.IsEqual(GetY(e.Id), 0.001)).FirstOrDefault();
                 if (ent != null) return ent;
             }
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             // Every point owns two new solver parameters, x then y, in the point's group. They are
@@ -946,7 +946,7 @@ namespace BIT.Sec.App.Wrapper
             uint newParamID2 = AddSlvsParam(group, y);
             var pnt = AddPointEntity(group, name, newParamID1, newParamID2, false);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return pnt;
@@ -956,8 +956,8 @@ namespace BIT.Sec.App.Wrapper
         [System.ComponentModel.Description("Cоздать и добавить новый отрезок по координатам")]
         public SecEntityWr __AddSegment(uint group, string name, double x1, double y1, double x2, double y2, bool addIfExist = false)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var p1 = __AddPoint(group, name + ".1", x1, y1, false);
@@ -967,7 +967,7 @@ namespace BIT.Sec.App.Wrapper
             p2.Group = p1.Group;
             var sgm = AddSegmentEntity(name, p1.Id, p2.Id, false);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return sgm;
@@ -993,8 +993,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecContourWr __AddContour(string name, uint material, bool isHole, uint[] points)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             int id = Contours.Count <= 0 ? 1 : (int)Contours.Max(c => c.Id) + 1;
@@ -1012,7 +1012,7 @@ namespace BIT.Sec.App.Wrapper
             contour.Points.CollectionChanged += ContourPointsCollectionChanged;
             Contours.Add(contour);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1020,8 +1020,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecConjunctionWr AddConjunction(string name, uint point, uint radius)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             int idc = Conjunctions.Count <= 0 ? 1 : (int)Conjunctions.Max(c => c.Id) + 1;
@@ -1029,7 +1029,7 @@ namespace BIT.Sec.App.Wrapper
             var cnj = new SecConjunctionWr((uint)idc, pt.Group, name, point, radius);
             Conjunctions.Add(cnj);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return cnj;
@@ -1037,8 +1037,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecBevelWr AddBevel(string name, uint point, uint length1, uint length2)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             int idb = Bevels.Count <= 0 ? 1 : (int)Bevels.Max(c => c.Id) + 1;
@@ -1046,7 +1046,7 @@ namespace BIT.Sec.App.Wrapper
             var bevel = new SecBevelWr((uint)idb, pt.Group, name, point, length1, length2);
             Bevels.Add(bevel);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return bevel;
@@ -1058,8 +1058,8 @@ namespace BIT.Sec.App.Wrapper
         /// </summary>
         public SecContourWr AddOrthogonalRectangleContourByTwoPoints(uint group, string name, uint material, bool isHole, double x1, double y1, double x2, double y2)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var p1 = __AddPoint(group, "1", x1, y1, false);
@@ -1067,7 +1067,7 @@ namespace BIT.Sec.App.Wrapper
 
             var contour = AddOrthogonalRectangleContourByTwoPoints(name, material, isHole, p1.Id, p2.Id);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1075,8 +1075,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecContourWr AddOrthogonalRectangleContourByTwoPoints(string name, uint material, bool isHole, uint p1, uint p2)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             double x1 = GetX(p1);
@@ -1121,7 +1121,7 @@ namespace BIT.Sec.App.Wrapper
             else
                 contour = AddOrthogonalRectangleContourBy4Points(name, material, isHole, p4.Id, p1, p3.Id, p2);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1133,8 +1133,8 @@ namespace BIT.Sec.App.Wrapper
         /// </summary>
         public SecContourWr AddOrthogonalRectangleContourBy4Points(string name, uint material, bool isHole, uint p1_BottomLeft, uint p2_BottomRight, uint p3_TopRight, uint p4_TopLeft)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var contour = __AddContour(name, material, isHole, new uint[] { p1_BottomLeft, p2_BottomRight, p3_TopRight, p4_TopLeft });
@@ -1151,7 +1151,7 @@ namespace BIT.Sec.App.Wrapper
             AddConstraint(ConstraintType.Horizontal, 0, 0, 0, l3, 0);
             AddConstraint(ConstraintType.Vertical, 0, 0, 0, l4, 0);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1159,8 +1159,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecContourWr AddContour(string contourName, uint material, bool isHole, string pointName, double startX, double startY)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             // A new group one above every existing entity group, so the start point and later
@@ -1170,7 +1170,7 @@ namespace BIT.Sec.App.Wrapper
 
             var contour = __AddContour(contourName, material, isHole, new uint[] { pb });
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1178,14 +1178,14 @@ namespace BIT.Sec.App.Wrapper
 
         public bool ModifyContour(uint contourId, string name, uint material, bool isHole)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var contour = Contours.Where(c => c.Id == contourId);
             if (contour.Count() != 1)
             {
-                if (!UndoRedoIsInBatch1)
+                if (!wasInBatch)
                     UndoRedoEndBatch();
                 return false;
             }
@@ -1193,7 +1193,7 @@ namespace BIT.Sec.App.Wrapper
             var cnt = contour.Single();
             if (Materials.Where(m => m.Id == material).Count() != 1)
             {
-                if (!UndoRedoIsInBatch1)
+                if (!wasInBatch)
                     UndoRedoEndBatch();
                 return false;
             }
@@ -1201,7 +1201,7 @@ namespace BIT.Sec.App.Wrapper
             cnt.Material = material;
             cnt.IsHole = isHole;
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return true;
@@ -1209,14 +1209,14 @@ namespace BIT.Sec.App.Wrapper
 
         public bool AddPointsToContour(uint contourId, uint[] points)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var contourColl = Contours.Where(c => c.Id == contourId);
             if (contourColl.Count() != 1)
             {
-                if (!UndoRedoIsInBatch1)
+                if (!wasInBatch)
                     UndoRedoEndBatch();
                 return false;
             }
@@ -1237,7 +1237,7 @@ namespace BIT.Sec.App.Wrapper
             // which rebuilds the closing segments.
             cnt.Points.AddRange(points);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return true;
@@ -1245,8 +1245,8 @@ namespace BIT.Sec.App.Wrapper
 
         public bool AddPointToContour(uint contourId, string pointName, double x, double y)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             // Created in group 1, then moved to the contour's group by AddPointsToContour when the
@@ -1254,7 +1254,7 @@ namespace BIT.Sec.App.Wrapper
             var pt = __AddPoint(1, pointName, x, y).Id;
             var ret = AddPointsToContour(contourId, new uint[] { pt });
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return ret;
@@ -1272,8 +1272,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecEntityWr AddCircleEntity(uint group, string name, double centerX, double centerY, double radius)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var circles = Entities.Where(e => e.EType == EntityType.Circle);
@@ -1286,7 +1286,7 @@ namespace BIT.Sec.App.Wrapper
             var radiusValue = AddSlvsParam(group, radius);
             var circle = AddCircleEntity(name, ptCenter.Id, radiusValue);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return circle;
@@ -1294,8 +1294,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecEntityWr AddCircleEntity(string name, uint center, uint radius)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             // A circle takes two consecutive ids. newID is its DISTANCE entity holding the radius
@@ -1326,7 +1326,7 @@ namespace BIT.Sec.App.Wrapper
             });
             Entities.Add(nEnt);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return nEnt;
@@ -1334,8 +1334,8 @@ namespace BIT.Sec.App.Wrapper
 
         public SecContourWr AddCircleContour(uint group, string name, uint material, bool isHole, double centerX, double centerY, double radius)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             var circle = AddCircleEntity(group, name, centerX, centerY, radius);
@@ -1344,7 +1344,7 @@ namespace BIT.Sec.App.Wrapper
             var contour = __AddContour(name, material, isHole, new uint[] { circle.Point0 });
             contour.Entities.Add(circle.Id);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
@@ -1353,8 +1353,8 @@ namespace BIT.Sec.App.Wrapper
         [Obsolete]
         public SecContourWr AddCircleContour(string name, uint material, bool isHole, uint centerPoint, uint radius, bool addRadiusConstrain)
         {
-            bool UndoRedoIsInBatch1 = UndoRedoIsInBatch;
-            if (!UndoRedoIsInBatch1)
+            bool wasInBatch = UndoRedoIsInBatch;
+            if (!wasInBatch)
                 UndoRedoBeginBatch();
 
             uint group = AddCircleEntity(name, centerPoint, radius).Group;
@@ -1378,7 +1378,7 @@ namespace BIT.Sec.App.Wrapper
             AddConjunction(string.Format("{0}c3", contour.Id), p3p, radius);
             AddConjunction(string.Format("{0}c4", contour.Id), p4p, radius);
 
-            if (!UndoRedoIsInBatch1)
+            if (!wasInBatch)
                 UndoRedoEndBatch();
 
             return contour;
