@@ -40,7 +40,7 @@ namespace BIT.Tests.Core
             Assert.Equal(1.863389981, s.Getix(), 6);
             Assert.Equal(1.607275127, s.Getiy(), 6);
             Assert.Equal(171.666666667, s.GetE(), 6);
-            Assert.Equal(20.027777778, s.GetSxс1(), 6);
+            Assert.Equal(20.027777778, s.GetSxc1(), 6);
             Assert.Equal(-20.027777778, s.GetSxc2(), 6);
             Assert.Equal(-s.GetSyc2(), s.GetSyc1(), 9);
             Assert.Equal(6 - 68.0 / 24, s.GetYtop(), 9);

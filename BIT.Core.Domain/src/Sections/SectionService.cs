@@ -207,7 +207,7 @@ public static class SectionService
     /// This is the part above the centroidal axis. Its moment and the lower part's moment cancel
     /// for the whole section.
     /// </summary>
-    public static double GetSxс1(this ISectionDefinition section)
+    public static double GetSxc1(this ISectionDefinition section)
     {
         var cy = section.GetCy();
         return section.GetCutUpperSx(cy);
